@@ -1,0 +1,4 @@
+/// <summary>
+/// A SceneArea subtype used by CloseSceneAreaGate.
+/// </summary>
+public class CloseSceneArea : SceneArea { }

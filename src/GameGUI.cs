@@ -1,0 +1,23 @@
+using System.Collections;
+using UnityEngine;
+
+public class GameGUI : MonoBehaviour
+{
+    public int SongID;
+    public int SceneID;
+
+    /// <summary>
+    /// Downloads a sound bundle through the cache at version 0 and plays its main asset as
+    /// background music without looping.
+    /// </summary>
+    private IEnumerator LoadSong()
+    {
+        WWW www = WWW.LoadFromCacheOrDownload("http://assets.example/upload/Assets._Sound.0002.assetbundle", 0);
+        yield return www;
+
+        if (www.isDone)
+        {
+            SingletonBehaviour<AudioManager>.instance.PlayBG(www.assetBundle.mainAsset as AudioClip, false);
+        }
+    }
+}
