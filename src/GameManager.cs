@@ -1,0 +1,110 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using sdolib;
+
+/// <summary>
+/// The first scene's script: connects the game to its server, logs in, and moves the game from one
+/// GameState to another. Each change runs PreGameStateChangeAction before and GameStateChangeAction
+/// after, with the old and the new state.
+/// </summary>
+public class GameManager : SingletonBehaviour<GameManager>
+{
+    /// <summary>
+    /// The server link the scene hands over; with none the game runs standalone.
+    /// </summary>
+    public INetConnection connection;
+
+    public GameState state = GameState.Login;
+    public List<Action<GameState, GameState>> PreGameStateChangeAction = new List<Action<GameState, GameState>>();
+    public List<Action<GameState, GameState>> GameStateChangeAction = new List<Action<GameState, GameState>>();
+
+    // The states to go back to, the latest on top.
+    readonly Stack<GameState> m_PreStates = new Stack<GameState>();
+
+    /// <summary>
+    /// True from the moment a change is queued or begun until the new state is entered.
+    /// </summary>
+    public bool statePending { get; private set; }
+
+    void Start()
+    {
+        if (connection != null)
+        {
+            NetworkManager.instance.Connect(connection);
+        }
+        StartCoroutine(Login());
+    }
+
+    IEnumerator Login()
+    {
+        yield return StartCoroutine(WaitForSetState(GameState.WorldMap));
+    }
+
+    /// <summary>
+    /// Queues the next state; SetState enters it.
+    /// </summary>
+    public void PreEnterState(GameState newState)
+    {
+        DebugerLog.Log("GameManager queued " + newState);
+        statePending = true;
+    }
+
+    public void SetState(GameState newState)
+    {
+        StartCoroutine(WaitForSetState(newState));
+    }
+
+    /// <summary>
+    /// Enters newState and ends once it is entered. Going to a state met on the way back there
+    /// drops the states after it.
+    /// </summary>
+    public IEnumerator WaitForSetState(GameState newState)
+    {
+        GameState oldState = state;
+        yield return StartCoroutine(ChangeState(newState));
+        if (m_PreStates.Contains(newState))
+        {
+            while (m_PreStates.Pop() != newState)
+            {
+            }
+        }
+        else
+        {
+            m_PreStates.Push(oldState);
+        }
+    }
+
+    /// <summary>
+    /// Goes back to the state before this one.
+    /// </summary>
+    public void PreState()
+    {
+        StartCoroutine(PreStateCoroutine());
+    }
+
+    public IEnumerator PreStateCoroutine()
+    {
+        GameState back = m_PreStates.Count > 0 ? m_PreStates.Pop() : GameState.WorldMap;
+        yield return StartCoroutine(ChangeState(back));
+    }
+
+    IEnumerator ChangeState(GameState newState)
+    {
+        GameState oldState = state;
+        statePending = true;
+        foreach (Action<GameState, GameState> action in PreGameStateChangeAction.ToArray())
+        {
+            action(oldState, newState);
+        }
+        // The new state's scene loads during this frame.
+        yield return null;
+        state = newState;
+        statePending = false;
+        DebugerLog.Log("GameManager reached " + newState + " from " + oldState);
+        foreach (Action<GameState, GameState> action in GameStateChangeAction.ToArray())
+        {
+            action(oldState, newState);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+public enum GameState
+{
+    Login,
+    Register,
+    WorldMap,
+    WaitingRoom,
+    GamePlay,
+}

@@ -1,0 +1,141 @@
+// Stand-in for the Unity engine: blank placeholder prefabs standing for missing art. Loading a prefab
+// that does not exist gives a GameObject carrying the script of that name, its object fields filled
+// with blank children; Find/GetComponent on a placeholder make what the real prefab would hold.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        /// <summary>Children of a placeholder filled for an array or list field.</summary>
+        internal const int ListCount = 3;
+        /// <summary>Fields are filled on components made at levels below this.</summary>
+        internal const int MaxFillLevel = 2;
+
+        static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
+
+        internal static string LastSegment(string path)
+        {
+            var p = path.TrimEnd('/');
+            int slash = p.LastIndexOf('/');
+            return slash < 0 ? p : p.Substring(slash + 1);
+        }
+
+        /// <summary>The blank prefab for a resources path (made once per path).</summary>
+        internal static GameObject GetPrefab(string path)
+        {
+            GameObject go;
+            if (s_prefabs.TryGetValue(path, out go) && go) return go;
+            var name = LastSegment(path);
+            go = GameObject.CreateDetached(name);
+            go.m_placeholder = true;
+            var script = TypeIndex.FindMonoBehaviour(name);
+            if (script != null) Lifecycle.AddComponent(go, script, 0);
+            s_prefabs[path] = go;
+            return go;
+        }
+
+        internal static GameObject MakeChild(GameObject parent, string name)
+        {
+            var go = GameObject.CreateDetached(name);
+            go.m_placeholder = true;
+            go.m_transform.AttachRaw(parent.m_transform);
+            if (parent.m_inScene)
+            {
+                SceneRegistry.SetInScene(go, true);
+                Lifecycle.RefreshSubtree(go);
+            }
+            return go;
+        }
+
+        /// <summary>Transform.Find on a placeholder: makes the missing part of the path.</summary>
+        internal static Transform MakePath(Transform from, string path)
+        {
+            var t = from;
+            foreach (var part in path.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                if (part == "..")
+                {
+                    if (t.m_parent == null) return null;
+                    t = t.m_parent;
+                    continue;
+                }
+                Transform next = null;
+                foreach (var child in t.m_children)
+                    if (child.m_gameObject.m_name == part) { next = child; break; }
+                t = next ?? MakeChild(t.m_gameObject, part).m_transform;
+            }
+            return t;
+        }
+
+        /// <summary>GetComponent on a placeholder: a missing concrete component is added blank.</summary>
+        internal static Component MakeMissingComponent(GameObject go, Type type)
+        {
+            if (!Lifecycle.IsConcreteComponent(type)) return null;
+            return Lifecycle.AddComponent(go, type, 1);
+        }
+
+        /// <summary>Fills the empty object fields of a placeholder's component with blank children.</summary>
+        internal static void FillFields(Component c, int level)
+        {
+            if (level >= MaxFillLevel) return;
+            var go = c.m_gameObject;
+            foreach (var f in Serialization.SerializedFields(c.GetType()))
+            {
+                var ft = f.FieldType;
+                try
+                {
+                    if (ft.IsArray)
+                    {
+                        var et = ft.GetElementType();
+                        if (!Fillable(et)) continue;
+                        var arr = f.GetValue(c) as Array;
+                        if (arr != null && arr.Length > 0) continue;
+                        arr = Array.CreateInstance(et, ListCount);
+                        for (int i = 0; i < ListCount; i++) arr.SetValue(MakeFor(go, f.Name + i, et, level), i);
+                        f.SetValue(c, arr);
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        var et = ft.GetGenericArguments()[0];
+                        if (!Fillable(et)) continue;
+                        var list = f.GetValue(c) as IList;
+                        if (list != null && list.Count > 0) continue;
+                        if (list == null) list = (IList)Activator.CreateInstance(ft);
+                        for (int i = 0; i < ListCount; i++) list.Add(MakeFor(go, f.Name + i, et, level));
+                        f.SetValue(c, list);
+                    }
+                    else if (Fillable(ft))
+                    {
+                        var current = f.GetValue(c) as Object;
+                        if (current) continue;
+                        f.SetValue(c, MakeFor(go, f.Name, ft, level));
+                    }
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, c);
+                }
+            }
+        }
+
+        static bool Fillable(Type t)
+        {
+            return t == typeof(GameObject) || t == typeof(Transform) || Lifecycle.IsConcreteComponent(t);
+        }
+
+        static Object MakeFor(GameObject parent, string name, Type type, int level)
+        {
+            var child = MakeChild(parent, name);
+            if (type == typeof(GameObject)) return child;
+            if (type == typeof(Transform)) return child.m_transform;
+            return Lifecycle.AddComponent(child, type, level + 1);
+        }
+
+        internal static void Reset() { s_prefabs.Clear(); }
+    }
+}
