@@ -5,13 +5,14 @@ using sdolib;
 
 /// <summary>
 /// Sends the game's messages through its connection, and hands each message that comes back, on
-/// the main thread, to the handlers registered for its id and to the WaitForResp waiting for its
-/// type.
+/// the main thread, to the handlers registered for its id or its type and to the WaitForResp
+/// waiting for its type.
 /// </summary>
 public class NetworkManager : SingletonBehaviour<NetworkManager>
 {
     INetConnection m_Connection;
-    readonly Dictionary<ushort, List<Action<object>>> m_Handlers = new Dictionary<ushort, List<Action<object>>>();
+    // By message id (ushort) or message type.
+    readonly Dictionary<object, List<Action<object>>> m_Handlers = new Dictionary<object, List<Action<object>>>();
     readonly Dictionary<Type, Queue<Action<object>>> m_Waiters = new Dictionary<Type, Queue<Action<object>>>();
     readonly Queue<object> m_Received = new Queue<object>();
 
@@ -30,11 +31,33 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
     /// </summary>
     public void Register(ushort id, Action<object> handler)
     {
+        Add(id, handler);
+    }
+
+    /// <summary>
+    /// Adds a handler for the messages of one type; the same handler is added once.
+    /// </summary>
+    public void Register(Type msgType, Action<object> handler)
+    {
+        Add(msgType, handler);
+    }
+
+    public void Unregister(Type msgType, Action<object> handler)
+    {
         List<Action<object>> handlers;
-        if (!m_Handlers.TryGetValue(id, out handlers))
+        if (m_Handlers.TryGetValue(msgType, out handlers))
+        {
+            handlers.Remove(handler);
+        }
+    }
+
+    void Add(object key, Action<object> handler)
+    {
+        List<Action<object>> handlers;
+        if (!m_Handlers.TryGetValue(key, out handlers))
         {
             handlers = new List<Action<object>>();
-            m_Handlers.Add(id, handlers);
+            m_Handlers.Add(key, handlers);
         }
         if (!handlers.Contains(handler))
         {
@@ -102,25 +125,35 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
     void Dispatch(object msg)
     {
         ushort id;
-        List<Action<object>> handlers;
-        if (SDO.MsgIdTable.TryGetId(msg.GetType(), out id) && m_Handlers.TryGetValue(id, out handlers))
+        if (SDO.MsgIdTable.TryGetId(msg.GetType(), out id))
         {
-            foreach (Action<object> handler in handlers.ToArray())
-            {
-                try
-                {
-                    handler(msg);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
+            Handle(id, msg);
         }
+        Handle(msg.GetType(), msg);
         Queue<Action<object>> waiters;
         if (m_Waiters.TryGetValue(msg.GetType(), out waiters) && waiters.Count > 0)
         {
             waiters.Dequeue()(msg);
+        }
+    }
+
+    void Handle(object key, object msg)
+    {
+        List<Action<object>> handlers;
+        if (!m_Handlers.TryGetValue(key, out handlers))
+        {
+            return;
+        }
+        foreach (Action<object> handler in handlers.ToArray())
+        {
+            try
+            {
+                handler(msg);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 }

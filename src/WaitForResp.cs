@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Reflection;
-using sdolib;
 
 /// <summary>
 /// Sends a request when made, and, yielded from a coroutine, waits for its reply: resp holds the
@@ -37,7 +36,7 @@ public class WaitForResp<Req, Resp> : IEnumerator where Resp : class
             error = RespErrorType.ErrorCode;
             if (showError)
             {
-                DebugerLog.LogError(NetworkManager.instance.GetErrorMessage(errorCode));
+                Singleton<MessageBoxManager>.instance.ShowMessage(NetworkManager.instance.GetErrorMessage(errorCode));
             }
         }
         m_Done = true;

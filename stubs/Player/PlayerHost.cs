@@ -32,30 +32,38 @@ public static class PlayerHost
     }
 
     /// <summary>
-    /// The active objects on screen, one path a line.
+    /// The open panels, each with the path and text of its active labels.
     /// </summary>
     public static string Show()
     {
         StringBuilder text = new StringBuilder();
-        foreach (GameObject root in EngineStandIn.RootObjects)
+        if (!UIManager.hasInstance())
         {
-            if (root.activeSelf)
+            return string.Empty;
+        }
+        foreach (string path in UIManager.instance.openPanels)
+        {
+            GameObject panel = UIManager.instance.GetPanel(path);
+            if (panel == null || !panel.activeInHierarchy)
             {
-                Show(root.transform, root.name, text);
+                continue;
+            }
+            text.AppendLine(panel.name + " (" + path + ")");
+            foreach (UILabel label in panel.GetComponentsInChildren<UILabel>())
+            {
+                text.AppendLine("  " + PathIn(panel.transform, label.transform) + ": " + label.text);
             }
         }
         return text.ToString();
     }
 
-    static void Show(Transform node, string path, StringBuilder text)
+    static string PathIn(Transform panel, Transform node)
     {
-        text.AppendLine(path);
-        foreach (Transform child in node)
+        string path = node.name;
+        for (Transform parent = node.parent; parent != panel.parent; parent = parent.parent)
         {
-            if (child.gameObject.activeSelf)
-            {
-                Show(child, path + "/" + child.name, text);
-            }
+            path = parent.name + "/" + path;
         }
+        return path;
     }
 }

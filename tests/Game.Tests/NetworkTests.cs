@@ -22,17 +22,19 @@ public class NetworkTests
     }
 
     [Fact]
-    public void ErrorCodeInReplyReachesError()
+    public void ErrorCodeInReplyReachesErrorAndIsShown()
     {
         GameServer server = GameBoot.Start();
         server.SetReply<GASExitGameReq>(new GASExitGameResp { nErrorCode = 5 });
 
-        var net = new WaitForResp<GASExitGameReq, GASExitGameResp>(new GASExitGameReq(), false);
+        var net = new WaitForResp<GASExitGameReq, GASExitGameResp>(new GASExitGameReq());
         EngineStandIn.Run(0.1f);
 
         Assert.False(net.MoveNext());
         Assert.Equal(RespErrorType.ErrorCode, net.error);
         Assert.Equal(5, net.resp.nErrorCode);
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == NetworkManager.instance.GetErrorMessage(5));
     }
 
     [Fact]
