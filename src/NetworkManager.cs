@@ -102,7 +102,7 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
 
     public string GetErrorMessage(int errorCode)
     {
-        return "Error " + errorCode;
+        return ErrorReader.GetErrorMessage(errorCode);
     }
 
     void Update()

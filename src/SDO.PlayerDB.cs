@@ -249,18 +249,33 @@ namespace SDO
     {
         public int nErrorCode;
         public List<int> arrAsset = new List<int>();
+        /// <summary>
+        /// The currency of each value of arrAsset, by index; when empty, arrAsset follows the
+        /// request's arrAssetType.
+        /// </summary>
+        public List<AssetType> arrAssetType = new List<AssetType>();
     }
 
+    /// <summary>
+    /// Asks the records of the roles in arrRoleID (none: the role logged in) for the scopes of
+    /// nRoleType, a mask of RoleInfoScope values.
+    /// </summary>
     public class PDBGetRoleInfoReq
     {
         public int nRoleType;
         public List<long> arrRoleID = new List<long>();
     }
 
+    /// <summary>
+    /// The roles' records; the lists run by index in step, each filled for the scopes asked.
+    /// </summary>
     public class PDBGetRoleInfoResp
     {
         public int nErrorCode;
         public List<RolePrivateInfo> arrRolePrivateInfo = new List<RolePrivateInfo>();
+        public List<RolePublicInfo> arrRolePublicInfo = new List<RolePublicInfo>();
+        public List<AvatarInfo> arrAvatarInfo = new List<AvatarInfo>();
+        public List<RoleSkillInfo> arrRoleSkillInfo = new List<RoleSkillInfo>();
     }
 
     public class PDBGetRoleRankInfoReq
@@ -480,6 +495,35 @@ namespace SDO
         public int nErrorCode;
     }
 
+    /// <summary>
+    /// Saves the role's guide step and one-time marks.
+    /// </summary>
+    public class PDBUpdateGuideReq
+    {
+        public long nRoleID;
+        public GuideStage guideStage;
+        public List<int> arrDataFlag = new List<int>();
+    }
+
+    public class PDBUpdateGuideResp
+    {
+        public int nErrorCode;
+    }
+
+    /// <summary>
+    /// Counts a tap on a tracked button (or item) for the server's statistics.
+    /// </summary>
+    public class PDBButtonClickReq
+    {
+        public long nRoleID;
+        public int nButtonID;
+    }
+
+    public class PDBButtonClickResp
+    {
+        public int nErrorCode;
+    }
+
     public class PDBUseItemNoti
     {
     }
@@ -687,6 +731,20 @@ namespace SDO
 
     public class RolePrivateInfo
     {
+        /// <summary>
+        /// The last step of the new player guide reached.
+        /// </summary>
+        public GuideStage guideStage;
+        /// <summary>
+        /// How the role chose to start: 0 as a new player, 1 as an experienced one.
+        /// </summary>
+        public int nFreshType;
+        /// <summary>
+        /// The one-time marks set on the role (GameDataFlag values).
+        /// </summary>
+        public List<int> arrDataFlag = new List<int>();
+        public uint nZoneID;
+        public int nChannelID;
     }
 
     public class RoleSkillInfo

@@ -256,6 +256,34 @@ namespace SDO
         public List<uint> arrValue = new List<uint>();
     }
 
+    /// <summary>
+    /// Asks the overview (public record and online state) of each role in arrRoleID.
+    /// </summary>
+    public class RLSGetRoleGeneralInfoReq
+    {
+        public List<long> arrRoleID = new List<long>();
+    }
+
+    public class RLSGetRoleGeneralInfoResp
+    {
+        public int nErrorCode;
+        public List<RoleGeneralInfo> arrRoleGeneralInfo = new List<RoleGeneralInfo>();
+    }
+
+    /// <summary>
+    /// Looks for roles by a name or an id typed as szKey.
+    /// </summary>
+    public class RLSSearchRoleReq
+    {
+        public string szKey = string.Empty;
+    }
+
+    public class RLSSearchRoleResp
+    {
+        public int nErrorCode;
+        public List<RolePublicInfo> arrRolePublicInfo = new List<RolePublicInfo>();
+    }
+
     public class RLSGetLoverInfoReq
     {
         public long roleID;

@@ -1,20 +1,42 @@
 // Stand-in for the Unity player: the program that loads the game's first scene and runs its
 // frames. It creates GameManager as the first scene would and hands it the server stand-in as its
-// connection. The tests start the game the same way.
+// connection, the server holding the data of the role that logs in. The tests start the game the
+// same way.
 using System.Text;
+using SDO;
 using UnityEngine;
 
 public static class PlayerHost
 {
     /// <summary>
-    /// Loads the first scene: its GameManager, linked to the server.
+    /// Loads the first scene: its GameManager, linked to the server, which holds the data of the
+    /// role that logs in.
     /// </summary>
     public static GameManager StartGame(GameServer server)
     {
+        GiveRole(server);
         GameObject go = new GameObject("GameManager");
         GameManager gameManager = go.AddComponent<GameManager>();
         gameManager.connection = server;
         return gameManager;
+    }
+
+    /// <summary>
+    /// The server's data of the role that logs in: its records and its currencies.
+    /// </summary>
+    static void GiveRole(GameServer server)
+    {
+        PDBGetRoleInfoResp role = new PDBGetRoleInfoResp();
+        role.arrRolePublicInfo.Add(new RolePublicInfo { nRoleID = 10001, szRoleName = "Player", gender = 1, nLevel = 1 });
+        role.arrRolePrivateInfo.Add(new RolePrivateInfo { nZoneID = 1, nChannelID = 1 });
+        role.arrAvatarInfo.Add(new AvatarInfo());
+        role.arrRoleSkillInfo.Add(new RoleSkillInfo());
+        server.SetReply<PDBGetRoleInfoReq>(role);
+
+        PDBGetRoleAssetResp assets = new PDBGetRoleAssetResp();
+        assets.arrAssetType.AddRange(new[] { AssetType.ASSET_MONEY, AssetType.ASSET_GAMECOIN, AssetType.ASSET_STAMINA });
+        assets.arrAsset.AddRange(new[] { 100, 5000, 100 });
+        server.SetReply<PDBGetRoleAssetReq>(assets);
     }
 
     /// <summary>
