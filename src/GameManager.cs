@@ -38,6 +38,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     IEnumerator Login()
     {
+        SingletonMonoBehaviour<SDKManager>.instance.Login();
         yield return StartCoroutine(RoleManager.instance.LoadMyRole());
         yield return StartCoroutine(WaitForSetState(GameState.WorldMap));
     }
