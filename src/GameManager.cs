@@ -40,6 +40,13 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         SingletonMonoBehaviour<SDKManager>.instance.Login();
         yield return StartCoroutine(RoleManager.instance.LoadMyRole());
+        InitDataLoaderInterface animations = SingletonMonoBehaviour<AnimationManager>.instance;
+        animations.PreInit();
+        animations.Load();
+        while (animations.GetCurrent() < animations.GetAllCount())
+        {
+            yield return null;
+        }
         yield return StartCoroutine(WaitForSetState(GameState.WorldMap));
     }
 

@@ -10,8 +10,6 @@ using UnityEngine;
 /// </summary>
 public class ResourceManager : Singleton<ResourceManager>
 {
-    const string AssetsRoot = "assets/customassets/";
-
     readonly Dictionary<string, UnityEngine.Object> m_Assets = new Dictionary<string, UnityEngine.Object>();
     readonly List<string> m_Records = new List<string>();
     bool m_Recording;
@@ -105,7 +103,9 @@ public class ResourceManager : Singleton<ResourceManager>
     IEnumerator LoadLater(string name)
     {
         yield return null;
-        m_Assets[name] = Resources.Load(ResourcesPath(name));
+        // The clips of the animation and dance folders load as clips.
+        bool clip = name.StartsWith(PathSetting.AnimationPath, StringComparison.OrdinalIgnoreCase) || name.StartsWith(PathSetting.DancePath, StringComparison.OrdinalIgnoreCase);
+        m_Assets[name] = clip ? Resources.Load<AnimationClip>(ResourcesPath(name)) : Resources.Load(ResourcesPath(name));
         if (AssetDownloadComplete != null)
         {
             AssetDownloadComplete(name);
@@ -114,6 +114,6 @@ public class ResourceManager : Singleton<ResourceManager>
 
     static string ResourcesPath(string path)
     {
-        return path.StartsWith(AssetsRoot, StringComparison.OrdinalIgnoreCase) ? path.Substring(AssetsRoot.Length) : path;
+        return path.StartsWith(PathSetting.AssetsRoot, StringComparison.OrdinalIgnoreCase) ? path.Substring(PathSetting.AssetsRoot.Length) : path;
     }
 }

@@ -31,6 +31,7 @@ public static class RichTextFormat
 	public enum Overflow
 	{
 		ResizeHeight,
+		ResizeWidth,
 		ResizeFreely
 	}
 

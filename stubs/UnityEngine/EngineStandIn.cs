@@ -97,6 +97,10 @@ namespace UnityEngine
             Time.Reset();
             Application.Reset();
             Screen.Reset();
+            Input.Reset();
+            RenderTexture.ResetAll();
+            LightmapSettings.Reset();
+            RenderSettings.Reset();
             s_quitSent = false;
         }
 
