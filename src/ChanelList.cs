@@ -116,7 +116,7 @@ public class ChanelList : BaseDialogPanel
     {
        
     }
-    public void SetInfo(List<SDO.ZoneRole> info)
+    public void SetInfo(List<ZoneRole> info)
     {
         SetRoleList(info);
     }

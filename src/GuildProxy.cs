@@ -78,7 +78,7 @@ public class GuildProxy : Singleton<GuildProxy>
 		SDO.RLSGetRoleGuildInfoReq req = new SDO.RLSGetRoleGuildInfoReq();
 		req.roleid = id;
 		var net = new WaitForResp<SDO.RLSGetRoleGuildInfoReq, SDO.RLSGetRoleGuildInfoResp>(req, true);
-		yield return CoroutineProvider.StartCoroutine(net);
+		yield return CoroutineProvider.instance.StartCoroutine(net);
 		if (!net.error.HasValue)
 		{
 			refdata.data = net.resp.guildInfo;
@@ -933,7 +933,7 @@ public class GuildProxy : Singleton<GuildProxy>
             {
                 if (result == MessageBoxManager.Result.OK)
                 {
-                    CoroutineProvider.StartCoroutine(Req_TransferMaster(m_SelectMemberId));
+                    CoroutineProvider.instance.StartCoroutine(Req_TransferMaster(m_SelectMemberId));
                 }
             },
             MessageBoxManager.Style.CancleAndOK);
@@ -1861,7 +1861,7 @@ public class GuildProxy : Singleton<GuildProxy>
     {
         if (m_MyGuildInfo == null)
 		{
-			CoroutineProvider.StartCoroutine(Req_GetRoleGuildInfo(SingletonMonoBehaviour<RoleManager>.instance.RoleId));
+			CoroutineProvider.instance.StartCoroutine(Req_GetRoleGuildInfo(SingletonMonoBehaviour<RoleManager>.instance.RoleId));
 		}
 		else
 		{
@@ -2002,7 +2002,7 @@ public class GuildProxy : Singleton<GuildProxy>
 		if (resp.nErrorCode == 0)
 		{
 			DebugerLog.Log("Resp_JoinGuild Success!!!");
-            CoroutineProvider.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
+            CoroutineProvider.instance.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
 		}
 		else
 		{
@@ -2124,7 +2124,7 @@ public class GuildProxy : Singleton<GuildProxy>
 			// A roleId of 0 means the local role.
 			req.roleid = roleId == 0 ? SingletonMonoBehaviour<RoleManager>.instance.RoleId : roleId;
 			var net = new WaitForResp<SDO.RLSGetRoleGuildInfoReq, SDO.RLSGetRoleGuildInfoResp>(req, true);
-			yield return CoroutineProvider.StartCoroutine(net);
+			yield return CoroutineProvider.instance.StartCoroutine(net);
 			if (!net.error.HasValue)
 			{
 				Resp_GetRoleGuildInfo(net.resp, req.roleid);
@@ -2248,7 +2248,7 @@ public class GuildProxy : Singleton<GuildProxy>
         if (m_MyGuildInfo == null && noti.newInfo != null)
         {
             Singleton<MessageBoxManager>.instance.ShowMessageBox(Singleton<StringTableReader>.instance.GetItem("guildproxy_15"));
-            CoroutineProvider.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
+            CoroutineProvider.instance.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
         }
         
         if (noti.nRoleID == SingletonMonoBehaviour<RoleManager>.instance.RoleId && m_MyGuildInfo != null)
@@ -2276,7 +2276,7 @@ public class GuildProxy : Singleton<GuildProxy>
 		SDO.RLSGuildApplyNoti noti = (SDO.RLSGuildApplyNoti)noti_;
 		if (noti.answer == SDO.AnswerResultType.GAR_ACCESS)
 		{
-			CoroutineProvider.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
+			CoroutineProvider.instance.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo());
             Singleton<MessageBoxManager>.instance.ShowMessage(Singleton<StringTableReader>.instance.GetItem("guildproxy_15"));
 			m_MyGuildInfo = noti.guildInfo;
             Singleton<NoticProxy>.instance.NoticUnLockChange("guild", 20200008,false);
@@ -2284,7 +2284,7 @@ public class GuildProxy : Singleton<GuildProxy>
 			if (SingletonBehaviour<UIManager>.instance.IsPanelActive(UIPath.JoinGuildPanel))
 			{
 				SingletonBehaviour<UIManager>.instance.DestroyPanel(UIPath.JoinGuildPanel);
-                CoroutineProvider.StartCoroutine(Req_GetRoleGuildInfo(SingletonMonoBehaviour<RoleManager>.instance.RoleId));
+                CoroutineProvider.instance.StartCoroutine(Req_GetRoleGuildInfo(SingletonMonoBehaviour<RoleManager>.instance.RoleId));
 			}
 		}
 		else if (noti.answer == SDO.AnswerResultType.GAR_REFUSE)
@@ -2388,7 +2388,7 @@ public class GuildProxy : Singleton<GuildProxy>
 	{
 		SDO.RLSGetPostMemberListReq req = new SDO.RLSGetPostMemberListReq();
 		var net = new WaitForResp<SDO.RLSGetPostMemberListReq, SDO.RLSGetPostMemberListResp>(req, true);
-		yield return CoroutineProvider.StartCoroutine(net);
+		yield return CoroutineProvider.instance.StartCoroutine(net);
 	}
 
 	// 军团职位列表
@@ -2539,12 +2539,12 @@ public class GuildProxy : Singleton<GuildProxy>
 		req.guildID = m_MyGuildInfo.guildID;
 		req.postIndex = (UInt32)index;
 		req.roleList.Add(rolelist);
-        CoroutineProvider.StartCoroutine(PostMemberReq(req));
+        CoroutineProvider.instance.StartCoroutine(PostMemberReq(req));
 	}
 	 private IEnumerator PostMemberReq(SDO.RLSSetPostMemberReq req)
     {
         var net = new WaitForResp<SDO.RLSSetPostMemberReq, SDO.RLSSetPostMemberResp>(req, true);
-        yield return CoroutineProvider.StartCoroutine(net);
+        yield return CoroutineProvider.instance.StartCoroutine(net);
     }
 	 void SetPostMemberResp(object resp_)
 	 {
@@ -2685,7 +2685,7 @@ public class GuildProxy : Singleton<GuildProxy>
     #endregion
     private void OpenGuildTask()
     {
-        CoroutineProvider.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo(true));
+        CoroutineProvider.instance.StartCoroutine(Singleton<GuildTaskPanelProxy>.instance.GetTaskInfo(true));
     }
     #region 军团徽章名称
 
@@ -2731,7 +2731,7 @@ public class GuildProxy : Singleton<GuildProxy>
             req.guildID = id;
         }
         var net = new WaitForResp<SDO.RLSJoinGuildReq, SDO.RLSJoinGuildResp>(req);
-        yield return CoroutineProvider.StartCoroutine(net);
+        yield return CoroutineProvider.instance.StartCoroutine(net);
         if (!net.error.HasValue)
         { 
             if(net.resp .nErrorCode ==0)
@@ -2747,7 +2747,7 @@ public class GuildProxy : Singleton<GuildProxy>
         req.nAimRoleID = roleId;
 
         var net = new WaitForResp<SDO.RLSTransferMasterReq, SDO.RLSTransferMasterResp>(req, true);
-        yield return CoroutineProvider.StartCoroutine(net);
+        yield return CoroutineProvider.instance.StartCoroutine(net);
 
         if (!net.error.HasValue)
         {
@@ -2779,7 +2779,7 @@ public class GuildProxy : Singleton<GuildProxy>
                     // An invite is only accepted when the player is not already in a guild.
                     if (!GetInvGuildPower())
                     {
-                        CoroutineProvider.StartCoroutine(Singleton<GuildProxy>.instance.Req_InvJoinGuild(_noti.stInviterInfo.nRoleID, SDO.JoinType.JT_ANSWER, _noti.stGuildInfo.guildID));
+                        CoroutineProvider.instance.StartCoroutine(Singleton<GuildProxy>.instance.Req_InvJoinGuild(_noti.stInviterInfo.nRoleID, SDO.JoinType.JT_ANSWER, _noti.stGuildInfo.guildID));
                     }
                     else
                     {
@@ -2810,11 +2810,11 @@ public class GuildProxy : Singleton<GuildProxy>
                {
                    if (myGuildInfo != null && myGuildInfo.guildState == 0)
                    {
-                       CoroutineProvider.StartCoroutine(Singleton<GuildProxy>.instance.Req_DisbandGuild(0));
+                       CoroutineProvider.instance.StartCoroutine(Singleton<GuildProxy>.instance.Req_DisbandGuild(0));
                    }
                    else
                    {
-                       CoroutineProvider.StartCoroutine(Singleton<GuildProxy>.instance.Req_DisbandGuild(1));
+                       CoroutineProvider.instance.StartCoroutine(Singleton<GuildProxy>.instance.Req_DisbandGuild(1));
                    }
                }
            }, MessageBoxManager.Style.CancleAndOK);
@@ -2850,7 +2850,7 @@ public class GuildProxy : Singleton<GuildProxy>
            SDO.RLSDisbandGuildReq req = new SDO.RLSDisbandGuildReq();
            req.nOperate = state;
            var net = new WaitForResp<SDO.RLSDisbandGuildReq, SDO.RLSDisbandGuildResp>(req, true);
-           yield return CoroutineProvider.StartCoroutine(net);
+           yield return CoroutineProvider.instance.StartCoroutine(net);
 		   if (!net.error.HasValue)
 		   {
 			   if (net.resp.nErrorCode == 0)
@@ -2898,7 +2898,7 @@ public class GuildProxy : Singleton<GuildProxy>
         SDO.RLSUpdateGuildBuildReq req = new SDO.RLSUpdateGuildBuildReq();
         req.nBuildType = type;
         var net = new WaitForResp<SDO.RLSUpdateGuildBuildReq, SDO.RLSUpdateGuildBuildResp>(req, true);
-        yield return CoroutineProvider.StartCoroutine(net);
+        yield return CoroutineProvider.instance.StartCoroutine(net);
     }
 	//设施加速
 
@@ -2908,7 +2908,7 @@ public class GuildProxy : Singleton<GuildProxy>
         req.nBuildType = type;
         req.nUseMoney = Index;
         var net = new WaitForResp<SDO.RLSSpeedUpGuildBuildReq, SDO.RLSSpeedUpGuildBuildResp>(req, true);
-        yield return CoroutineProvider.StartCoroutine(net);
+        yield return CoroutineProvider.instance.StartCoroutine(net);
     }
     #endregion
 

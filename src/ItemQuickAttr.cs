@@ -127,7 +127,7 @@ public class ItemQuickAttr : MonoBehaviour
     m_SkillList.onInitializeItem = OnSkillItem;
   }
 
-  public void ResetSkills(int iCount, bool bRePos)
+  public void ResetSkills(int iCount, bool bRePos = true)
   {
     m_SkillList.ResetContent(iCount, bRePos,false);
   }

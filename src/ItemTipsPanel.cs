@@ -308,7 +308,7 @@ public class ItemTipsPanel : BaseDialogPanel
   /// order the dictionary enumerates them. Zero or negative prices are skipped without using a
   /// slot. A null or empty map leaves every price hidden, including the tag.
   /// </summary>
-  public void SetPriceInfo(Dictionary<RALSAVO.AssetType, int> kGoodsPrices)
+  public void SetPriceInfo(Dictionary<SDO.AssetType, int> kGoodsPrices)
   {
     ResetPrice();
     if (kGoodsPrices == null || kGoodsPrices.Count == 0)
@@ -319,7 +319,7 @@ public class ItemTipsPanel : BaseDialogPanel
     m_MoneyTag.gameObject.SetActive(true);
     
     int i = 0;
-    foreach (KeyValuePair<RALSAVO.AssetType, int> kPair in kGoodsPrices)
+    foreach (KeyValuePair<SDO.AssetType, int> kPair in kGoodsPrices)
     {
       if (i >= m_prices.Count)
       {

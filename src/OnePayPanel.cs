@@ -1,7 +1,6 @@
 using UnityEngine;
 using Cmd;
 using System.Collections.Generic;
-using Story;
 using System;
 
 public class OnePayPanel : BaseDialogPanel

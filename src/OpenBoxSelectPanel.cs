@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Story;
 using System.Linq;
 
 public class OpenBoxSelectPanel : BaseDialogPanel

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Story;
 using System;
 using Cmd;
 using System.Collections.Generic;

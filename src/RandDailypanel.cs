@@ -132,7 +132,7 @@ public class RandDailypanel : BaseDialogPanel
 		else if (go == m_tabAll)
 		{
 			m_TabToggle.ToggleButton(1);
-			StartCoroutine (Singleton<RaffleProxy>.instance.GetRaffleRecordReq ((uint)SDO.RflLogType.RFL_REC_TYPE_OTHERS,raffleType));
+			StartCoroutine (Singleton<RaffleProxy>.instance.GetRaffleRecordReq ((int)SDO.RflLogType.RFL_REC_TYPE_OTHERS,raffleType));
 		}
 	}
 	

@@ -390,7 +390,7 @@ public class SelectFriendPanel : BaseDialogPanel
                 }
                 break;
             case UIType.RoomPlayers:
-                RoleRoomDetail[] ds = WaitingRoomManager.instance.roomInfo.nRoomPlayers;
+                List<RoleRoomDetail> ds = WaitingRoomManager.instance.roomInfo.nRoomPlayers;
                 foreach (RoleRoomDetail room in ds)
                 {
                     //有排除列表的时候需要排除

@@ -909,7 +909,7 @@ public class StoreProxy : Singleton<StoreProxy>
     /// 物品属性 含该等级玩家的精华回馈
     /// </summary>
     /// <returns></returns>
-    public static int[] ItemAttributeValues(uint itemId, int iRank, int iLevel)
+    public static int[] ItemAttributeValues(uint itemId, int iRank, int iLevel = 0)
     {
         ItemAttributeReader.TInfo itemAttr = Singleton<ItemAttributeReader>.instance.GetItem(new ItemAttributeReader.TKey((int)itemId));
         if(itemAttr == null) return null;

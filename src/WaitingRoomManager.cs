@@ -989,7 +989,7 @@ public class WaitingRoomManager : NetSingletonMonoBehaviour<WaitingRoomManager>
     {
         // Invites are ignored during state changes, missions, guides, gameplay, login or
         // registration, and before the experience mall is obtained.
-        if (SingletonBehaviour<GameManager>.instance.statePending || MissionCreator.instance.IsOn() || Singleton<GuideProxy>.instance.curType != GuideProxy.GuideType.Nothing ||
+        if (SingletonBehaviour<GameManager>.instance.statePending || MissionCreator.instance.IsOn() || Singleton<GuideProxy>.instance.curType != GuideType.TypeNull ||
             SingletonBehaviour<GameManager>.instance.state == GameState.GamePlay || SingletonBehaviour<GameManager>.instance.state == GameState.Login ||
             SingletonBehaviour<GameManager>.instance.state == GameState.Register || !Singleton<MissionProxy>.instance.GotExperienceMall())
         {
