@@ -1,9 +1,5 @@
 using UnityEngine;
-using ProtoBuf;
-using NetMessage;
-using Protocol;
 using sdolib;
-using ProtoTable;
 
 /// <summary>
 /// Purchase activity panel using a five-item wrap list and showing start and end dates with a logo.

@@ -1,8 +1,6 @@
 using ChatRoom;
-using ProtoBuf;
 using SDO;
 using UnityEngine;
-using Pathfinding.Ionic.Zip;
 using System;
 
 /// <summary>

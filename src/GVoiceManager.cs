@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using gcloud_voice;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using sdo;
-using net;
 using SDO;
 
 public class GVoiceManager : SingletonBehaviour<GVoiceManager> {

@@ -1,5 +1,4 @@
 using SDO;
-using Pathfinding.Serialization.JsonFx;
 using System.Collections.Generic;
 using UnityEngine;
 

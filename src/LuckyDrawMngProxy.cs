@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using ProtoBuf;
 using SDO;
 public class LuckyDrawMngProxy : Singleton<LuckyDrawMngProxy>
 {

@@ -1,14 +1,10 @@
 using System;
-using Image = UnityEngine.UI.Image;
-using ProtoBuf;
 using SDO;
 using QTR;
 using UnityEngine;
-using UnityEngine.UI;
 using QTR.Animation;
 using QTR.Message.GameMessage;
 using Random = UnityEngine.Random;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Versus HUD: a score moves health from the neutral pool to red and fills red mana and the special

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Image = UnityEngine.UI.Image;
-using ProtoBuf;
 using SDO;
 using QTR;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Module.Log;
-using DG.Tweening;
 using SDK.Storage;
 
 /// <summary>

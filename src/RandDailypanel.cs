@@ -3,7 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Module.Log;
-using DG.Tweening;
 using SDK.Storage;
 using SDO;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Pathfinding.JsonFx;
 using RALSAVO;
 using UnityEngine;
 #region 红包数据信息
