@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cmd;
 using System.Collections.Generic;
 using System;
 

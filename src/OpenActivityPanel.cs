@@ -1,4 +1,3 @@
-using ArrayExtension;
 using SDO;
 using System;
 using System.Collections.Generic;

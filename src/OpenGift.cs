@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Cmd;
 using System.Collections.Generic;
 using SDO;
 

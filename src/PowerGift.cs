@@ -1,4 +1,3 @@
-using DataTable;
 using SDO;
 using System;
 using UnityEngine;
