@@ -32,11 +32,11 @@ public class BaseDialogPanel : BasePanel
         base.OnDestroy();
     }
 
-    public virtual void Close()
+    public override void Close()
     {
         if (panelType == PanelType.Normal || string.IsNullOrEmpty(panelPath))
         {
-            gameObject.SetActive(false);
+            base.Close();
         }
         else
         {

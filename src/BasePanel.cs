@@ -14,6 +14,14 @@ public class BasePanel : ObserverMonoBehaviour
     }
 
     /// <summary>
+    /// Takes the panel off the screen.
+    /// </summary>
+    public virtual void Close()
+    {
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>
     /// The screen position of a widget's centre and its size on screen; false when no camera
     /// draws it.
     /// </summary>

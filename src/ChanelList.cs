@@ -1,4 +1,3 @@
-using ChatRoom;
 using SDO;
 using UnityEngine;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SolleTia;
 
 public class GameSetProxy : Singleton<GameSetProxy>
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 
 using SDO;
-using DataDefine;
 
 /// <summary>
 /// Client state of the garden currently shown, whose owner is m_GardenHostId: either the player's

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using System;
-using SdoLib;
 using SDO;
-using SP.Game.Module;
 
 public class LeisureRoom3DProxy : BaseProxy<IRoom3DProxy>
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using SDO;
 using UnityEngine;
-using Module.Utils;
 
 /// <summary>
 /// Client-side cache of the wedding event state, filled from server replies and read by the event

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 using SDO;
-using Utils;
 
 public class NewFriendPanel : BaseDialogPanel, IFriendProxy
 {

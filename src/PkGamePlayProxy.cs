@@ -1,9 +1,6 @@
 using System;
 using SDO;
-using QTR;
 using UnityEngine;
-using QTR.Animation;
-using QTR.Message.GameMessage;
 using Random = UnityEngine.Random;
 
 /// <summary>

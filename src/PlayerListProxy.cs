@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using SDO;
-using QTR;
 using UnityEngine;
-using QTR.Animation;
-using QTR.Message.GameMessage;
 using Random = UnityEngine.Random;
-using FileLoadCallback = QTR.FileLoadCallback;
 
 //全球玩家比赛的数据
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NetLib;
 using SDO;
 using System;
 using System.Collections;

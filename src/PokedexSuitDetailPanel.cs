@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using SDO;
-using CommonUtility;
-using Proto;
-using ISpine = SpineInstance.ISpine;
-using ISpineType = SpineInstance.ISpineType;
 
 /// <summary>
 /// Collection detail panel for one suit: shows the suit's pieces in two fixed grids, dresses one

@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using Proto;
 using SDO;
 using UnityEngine;
-using CommonUtility;
 
 /// <summary>
 /// Fills PokedexSuitDetailPanel when a suit is selected and sends reward claims to the server.

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Module.Log;
-using SDK.Storage;
 
 /// <summary>
 /// Prize-preview dialog with three tabs: m_fushi lists Tabfushi through m_activesListgift, while

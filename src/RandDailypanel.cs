@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using Module.Log;
-using SDK.Storage;
 using SDO;
 
 public class RandDailypanel : BaseDialogPanel

@@ -1,5 +1,3 @@
-using Apprentice.Utility;
-using DigitalOpus.MB.Core;
 using SDO;
 using sdolib;
 using System;

@@ -5,7 +5,6 @@ using SDO;
 using sdolib;
 using System;
 using System.Linq;
-using PGNet.UI;
 
 public enum ItemFilterType
 {
