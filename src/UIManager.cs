@@ -6,7 +6,7 @@ using UnityEngine;
 
 /// <summary>
 /// Opens the panels by their UIPath path under the UI root, keeps one of each, and closes them.
-/// A panel's prefab comes through ResourceManager; opening completes on a later frame.
+/// A panel's prefab comes through ResourceManager.
 /// </summary>
 public class UIManager : SingletonBehaviour<UIManager>
 {
@@ -15,7 +15,6 @@ public class UIManager : SingletonBehaviour<UIManager>
     public const int HighResolutionHeight = 720;
 
     readonly Dictionary<string, GameObject> m_Panels = new Dictionary<string, GameObject>();
-    readonly HashSet<string> m_Opening = new HashSet<string>();
     readonly Dictionary<string, GameObject> m_Prefabs = new Dictionary<string, GameObject>();
     readonly Dictionary<string, KeyValuePair<Transform, bool>> m_Positions = new Dictionary<string, KeyValuePair<Transform, bool>>();
     readonly HashSet<LoadingType> m_Loadings = new HashSet<LoadingType>();
@@ -78,15 +77,11 @@ public class UIManager : SingletonBehaviour<UIManager>
     }
 
     /// <summary>
-    /// Opens a panel at once from its preloaded prefab.
+    /// Opens a panel from its preloaded prefab.
     /// </summary>
     public void AddPrePanel(string path)
     {
-        if (!m_Panels.ContainsKey(path))
-        {
-            Create(path);
-        }
-        m_Panels[path].SetActive(true);
+        AddPanelAsync(path);
     }
 
     public GameObject GetPanel(string path)
@@ -127,7 +122,6 @@ public class UIManager : SingletonBehaviour<UIManager>
     public void DestroyPanel(string path, bool keepHidden = false, bool instant = false)
     {
         GameObject panel = GetPanel(path);
-        m_Opening.Remove(path);
         if (panel == null)
         {
             return;
@@ -197,57 +191,38 @@ public class UIManager : SingletonBehaviour<UIManager>
     void Open(string path, object data, Action<GameObject> callback, bool afterStart)
     {
         GameObject panel = GetPanel(path);
-        if (panel != null)
-        {
-            panel.SetActive(true);
-            InitData(panel, data);
-            if (callback != null)
-            {
-                callback(panel);
-            }
-            return;
-        }
-        if (m_Opening.Add(path))
-        {
-            StartCoroutine(Load(path));
-        }
-        StartCoroutine(WhenOpen(path, data, callback, afterStart));
-    }
-
-    IEnumerator Load(string path)
-    {
-        // The prefab loads during this frame.
-        yield return null;
-        if (m_Opening.Remove(path))
-        {
-            Create(path);
-        }
-    }
-
-    IEnumerator WhenOpen(string path, object data, Action<GameObject> callback, bool afterStart)
-    {
-        while (m_Opening.Contains(path))
-        {
-            yield return null;
-        }
-        GameObject panel = GetPanel(path);
         if (panel == null)
         {
-            yield break;
+            // The prefabs are on this machine, so the panel is there at once.
+            panel = Create(path);
         }
+        panel.SetActive(true);
         InitData(panel, data);
+        if (callback == null)
+        {
+            return;
+        }
         if (afterStart)
         {
-            // Start runs before the next frame's Update.
-            yield return null;
+            StartCoroutine(AfterStart(panel, callback));
         }
-        if (callback != null && panel != null)
+        else
         {
             callback(panel);
         }
     }
 
-    void Create(string path)
+    IEnumerator AfterStart(GameObject panel, Action<GameObject> callback)
+    {
+        // Start runs before the next frame's Update.
+        yield return null;
+        if (panel != null)
+        {
+            callback(panel);
+        }
+    }
+
+    GameObject Create(string path)
     {
         GameObject panel = NGUITools.AddChild(m_Root, Prefab(path));
         panel.name = m_Prefabs[path].name;
@@ -258,6 +233,7 @@ public class UIManager : SingletonBehaviour<UIManager>
             dialog.panelPath = path;
         }
         Place(path);
+        return panel;
     }
 
     GameObject Prefab(string path)
