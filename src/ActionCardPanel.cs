@@ -1,4 +1,5 @@
 using UnityEngine;
+using sdolib;
 
 using System;
 

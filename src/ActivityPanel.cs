@@ -119,7 +119,7 @@ public class ActivityPanel : BaseDialogPanel
         }
     }
     
-    public void ResetActivitys(int iCount,bool rePos)
+    public void ResetActivitys(int iCount,bool rePos = true)
     {
         // Clears the selection before the rows are rebuilt, so a stale index cannot re-enable a
         // recycled row.

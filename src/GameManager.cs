@@ -47,7 +47,43 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             yield return null;
         }
+        RegisterProxies();
         yield return StartCoroutine(WaitForSetState(GameState.WorldMap));
+    }
+
+    /// <summary>
+    /// Hooks each feature's proxy to the network and the game's events, as the login hands over to
+    /// the world map. The proxies that register themselves when made are made here.
+    /// </summary>
+    void RegisterProxies()
+    {
+        _ = Singleton<AchievementProxy>.instance;
+        _ = Singleton<AchievementListProxy>.instance;
+        _ = Singleton<GuildProxy>.instance;
+        _ = Singleton<GardenProxy>.instance;
+        _ = Singleton<GardenEventProxy>.instance;
+        _ = Singleton<StoreLobbyProxy>.instance;
+        _ = Singleton<PokedexDetailProxy>.instance;
+        _ = Singleton<PokedexSuitProxy>.instance;
+        Singleton<ActProxy>.instance.InitRegisterEvent();
+        Singleton<ActOpenProxy>.instance.RegisterEvent();
+        Singleton<ActRechangeProxy>.instance.RegisterEvent();
+        Singleton<ReChangeGiftProxy>.instance.RegisterEvent();
+        Singleton<StoreProxy>.instance.RegisterEvent();
+        Singleton<AvatarStyleProxy>.instance.RegisterEvent();
+        Singleton<ItemTipsProxy>.instance.RegisterEvent();
+        Singleton<MissionProxy>.instance.RegisterEvent();
+        Singleton<PlayerListProxy>.instance.RegisterEvent();
+        Singleton<PokedexMainProxy>.instance.RegisterEvent();
+        Singleton<RaffleProxy>.instance.RegisterEvent();
+        Singleton<FlayStepGameProxy>.instance.RegisterEvent();
+        Singleton<MarryActProxy>.instance.RegisterEvent();
+        Singleton<RedPacketProxy>.instance.Register();
+        SingletonMonoBehaviour<PhysicalBuyProxy>.instance.RegisterEvent();
+        SingletonBehaviour<GVoiceManager>.instance.RegisterEvent();
+        _ = SingletonMonoBehaviour<WaitingRoomManager>.instance;
+        _ = SingletonMonoBehaviour<ChatManager>.instance;
+        _ = SingletonMonoBehaviour<FriendManager>.instance;
     }
 
     /// <summary>

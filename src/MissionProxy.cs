@@ -1,4 +1,5 @@
 using UnityEngine;
+using sdolib;
 using SDO;
 using System.Collections;
 using System.Collections.Generic;

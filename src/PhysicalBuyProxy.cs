@@ -172,7 +172,7 @@ public class PhysicalBuyProxy : SingletonMonoBehaviour<PhysicalBuyProxy>
 
     public void AssetBuyReq(PDBBuyAssetReq req)
     {
-        NetworkManager.instance.sendOneMsg(req, true);
+        NetworkManager.instance.sendOneMsg(req);
     }
 
     public void AssetBuyResp(object _resp)

@@ -36,6 +36,11 @@ public class PlayerPublicInfo
     /// </summary>
     public List<ItemBuffer> BufferList = new List<ItemBuffer>();
 
+    /// <summary>
+    /// The role's dance attributes, as its match or its NPC row gives them.
+    /// </summary>
+    public RoleAttrInfo attrInfo;
+
     public int Level
     {
         get { return publicInfo != null ? publicInfo.nLevel : 0; }
@@ -49,6 +54,30 @@ public class PlayerPublicInfo
     public int VipLevel
     {
         get { return publicInfo != null ? publicInfo.vipLevel : 0; }
+    }
+
+    /// <summary>
+    /// The colour the role's name is shown in.
+    /// </summary>
+    public int RoleNameColor
+    {
+        get { return publicInfo != null ? publicInfo.nNameRGB : 0; }
+    }
+
+    /// <summary>
+    /// The role broadcasts as an anchor.
+    /// </summary>
+    public bool IsTV
+    {
+        get { return publicInfo != null && publicInfo.bIsTV; }
+    }
+
+    /// <summary>
+    /// The head picture (a guild medal) the role shows.
+    /// </summary>
+    public int photoId
+    {
+        get { return publicInfo != null && publicInfo.stHeadPic != null ? (int)publicInfo.stHeadPic.headID : 0; }
     }
 
     /// <summary>

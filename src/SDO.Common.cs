@@ -369,10 +369,27 @@ namespace SDO
 
     public class RoleLoverInfo
     {
+        public long loverID;
+        public int nKeepsakeLevel;
+        public int nKeepsakeSEID;
+    }
+
+    /// <summary>
+    /// A role's head picture: which picture, and whether it is a stock or an uploaded one.
+    /// </summary>
+    public class HeadPic
+    {
+        public uint headID;
+        public uint headType;
     }
 
     public class RolePublicInfo
     {
+        public int nPower;
+        public int nDance;
+        public int nNameRGB;
+        public bool bIsTV;
+        public HeadPic stHeadPic = new HeadPic();
         public long nRoleID;
         public string szRoleName = string.Empty;
         public int gender;
@@ -383,12 +400,19 @@ namespace SDO
     public class RoleRoomDetailInfo
     {
         public RoleRoomGeneralInfo stRoleRoomGeneralInfo;
+        public int nPosID;
+        public int nPosIdex;
+        public long nPlaneRoleID;
     }
 
     public class RoleRoomGeneralInfo
     {
         public long nRoleID;
         public PlayerRoomState playerRoomState;
+        public GameMeans gameMeans;
+        public bool bIsHost;
+        public Team team;
+        public ActionState acState;
     }
 
     public class RoomDetailInfo
@@ -406,8 +430,8 @@ namespace SDO
     public class RoomGeneralInfo
     {
         public GamePlayMode gameMode;
-        public int gamePlay;
-        public int musicLevel;
+        public PlayType gamePlay;
+        public SongDifficulty musicLevel;
         public int nBackgroundID;
         public int nChannelID;
         public int nCreateRoomPrice;

@@ -334,7 +334,7 @@ namespace SDO
     {
         public bool bLocked;
         public GamePlayMode gameMode;
-        public int gamePlay;
+        public PlayType gamePlay;
         public int nCreateRoomPrice;
         public int nCreateRoomTime;
         public int nCurObserverCount;

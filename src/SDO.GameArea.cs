@@ -35,6 +35,9 @@ namespace SDO
 
     public class GASChestResultNoti
     {
+        public List<long> arrRoleID = new List<long>();
+        public List<ItemGained> arrItemGained = new List<ItemGained>();
+        public List<int> arrPrice = new List<int>();
     }
 
     public class GASClearWeddingRecordReq
@@ -233,6 +236,7 @@ namespace SDO
     /// </summary>
     public class MatchStartInfo
     {
+        public List<NPCAttrInfo> arrNPCAttr = new List<NPCAttrInfo>();
     }
 
     public class MatchEndInfo

@@ -745,6 +745,19 @@ namespace SDO
         public List<int> arrDataFlag = new List<int>();
         public uint nZoneID;
         public int nChannelID;
+        public int nStamina;
+        public long nTel;
+        public string szQQ = string.Empty;
+        public string szWords = string.Empty;
+        public int nBestRank;
+        /// <summary>
+        /// What the role has bought today of each kind, against the daily limits.
+        /// </summary>
+        public uint nTodayStaminaCnt;
+        public uint nTodayGCoinCnt;
+        public uint nTodayFruitCnt;
+        public uint nTodayStoneCnt;
+        public uint nTodayStone2Cnt;
     }
 
     public class RoleSkillInfo

@@ -705,12 +705,16 @@ namespace SDO
 
     public class LoverInfo
     {
+        public long confressTime;
+        public long totalLoverValue;
         public FriendInfo loverFrindship;
         public long loverID;
         public int loverLevel;
         public int nKeepsakeLevel;
         public int nKeepsakeSEID;
         public long roleID;
+        public uint marryTime;
+        public bool marryTimeSpecified;
     }
 
     public class PostInfo
@@ -725,9 +729,9 @@ namespace SDO
     {
         public int fruitId;
         public uint id;
-        public int isTreasure;
+        public bool isTreasure;
         public uint ripeTimestamp;
-        public int seedId;
+        public uint seedId;
         public uint shortageNum;
         public uint waterCountdownTime;
     }
@@ -737,7 +741,7 @@ namespace SDO
         public int gender;
         public int level;
         public long roleID;
-        public int roleName;
+        public string roleName = string.Empty;
     }
 
     public class WeddingActChest
@@ -755,6 +759,8 @@ namespace SDO
 
     public class FriendInfo
     {
+        public int level;
+        public int intimacyLevel;
         public string accountID = string.Empty;
         public long friendID;
         public string friendName = string.Empty;

@@ -12,4 +12,5 @@ public enum ToolTipType
     TitleItem2,
     AvatarView,
     NpcProperty,
+    Skill,
 }

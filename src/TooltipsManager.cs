@@ -76,6 +76,33 @@ public class TooltipsManager : SingletonMonoBehaviour<TooltipsManager>
     }
 
     /// <summary>
+    /// A skill's name and what it does, beside the widget under the pointer.
+    /// </summary>
+    public void Show(GameSkillReader.TInfo skill)
+    {
+        ShowSkill2(skill);
+        if (m_Current != null && UICamera.hoveredObject != null)
+        {
+            AutoPosition(m_Current, UICamera.hoveredObject.transform, UICamera.hoveredObject.transform, UIWidget.Pivot.Center);
+        }
+    }
+
+    /// <summary>
+    /// A skill's name and what it does; the caller places it (tipTran, AutoPosition).
+    /// </summary>
+    public void ShowSkill2(GameSkillReader.TInfo skill)
+    {
+        SimpleTipsBox box = GetOrCreate(ToolTipType.Skill) as SimpleTipsBox;
+        if (box == null || skill == null)
+        {
+            return;
+        }
+        box.SetItem(skill.name, skill.desc);
+        box.Show();
+        m_Current = box;
+    }
+
+    /// <summary>
     /// What one of the role's assets (currencies, points) is, beside the widget showing it.
     /// </summary>
     public void ShowRoleAsset(GameObject target, SDO.AssetType type)
@@ -200,6 +227,8 @@ public class TooltipsManager : SingletonMonoBehaviour<TooltipsManager>
             case ToolTipType.TitleItem:
             case ToolTipType.TitleItem2:
                 return "UI/ToolTips/TitleTipsBox";
+            case ToolTipType.Skill:
+                return UIPath.GameSkillTooltip;
             default:
                 return "UI/ToolTips/NpcPropertyBox";
         }
@@ -213,6 +242,7 @@ public class TooltipsManager : SingletonMonoBehaviour<TooltipsManager>
             case ToolTipType.Text:
                 return typeof(TextTooltip);
             case ToolTipType.CommonSimple:
+            case ToolTipType.Skill:
                 return typeof(SimpleTipsBox);
             default:
                 return null;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SDO;
 
 /// <summary>
@@ -11,6 +12,43 @@ public class VipPayProxy : Singleton<VipPayProxy>
     public void ShowPayPanel(bool pay)
     {
         SingletonBehaviour<UIManager>.instance.AddPanelAsync(pay ? UIPath.PayPanel : UIPath.VipPanel);
+    }
+
+    // The activity types of the first top-up gift and of the top-up gifts.
+    const int GiftInfoType = 1;
+    const int GiftInfoRechangeType = 1;
+
+    /// <summary>
+    /// Puts the first top-up gift among the activity pages when the server lists it; its page
+    /// opens the top-up panel.
+    /// </summary>
+    public void RegisterGiftInfo()
+    {
+        RegisterPayPage(ActBigtype.EActivityOpen, GiftInfoType);
+    }
+
+    /// <summary>
+    /// Puts the top-up gifts among the top-up activity pages when the server lists them.
+    /// </summary>
+    public void RegisterGiftInfoRechange()
+    {
+        RegisterPayPage(ActBigtype.EActivityRechangeMoney, GiftInfoRechangeType);
+    }
+
+    void RegisterPayPage(ActBigtype bigtype, int type)
+    {
+        ActivityAllInfokey key = new ActivityAllInfokey();
+        key.bigtype = bigtype;
+        key.type = type;
+        List<ActivityAllInfo> info = Singleton<ActProxy>.instance.GetListActivityAllInfo(key, true);
+        if (info == null || info.Count == 0)
+        {
+            return;
+        }
+        ActPageInfo page = new ActPageInfo();
+        page.eType = key;
+        page.ShowPanel = shown => ShowPayPanel(true);
+        Singleton<ActProxy>.instance.RegisterPage(page);
     }
 
     /// <summary>

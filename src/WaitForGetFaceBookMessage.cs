@@ -17,7 +17,7 @@ public class WaitForGetFaceBookMessage : IEnumerator
     /// not in the build yet. The platform has no social network here, so its answer is always
     /// an error anyway.
     /// </summary>
-    public List<object> friends = new List<object>();
+    public List<FaceBookFriendVO> friends = new List<FaceBookFriendVO>();
 
     public WaitForGetFaceBookMessage()
     {

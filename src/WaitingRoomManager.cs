@@ -1908,7 +1908,7 @@ public class WaitingRoomManager : NetSingletonMonoBehaviour<WaitingRoomManager>
         gameInfo.roomType = noti.stRoomDetailInfo.stRoomGeneralInfo.roomType;
         // The source is copied before the notification's own source is overwritten below, so
         // gameInfo keeps the server's value.
-        gameInfo.source = noti.stRoomDetailInfo.stRoomGeneralInfo.source;
+        gameInfo.source = (RoomType)noti.stRoomDetailInfo.stRoomGeneralInfo.source;
         gameInfo.startInfo = noti.stMatchStartInfo;
         gameInfo.playType = SongInfo.GetPlayTypeBySongId(noti.nMusicID);
         gameInfo.round = noti.arrRoundGoal;

@@ -14,6 +14,18 @@ public class GameManagerTests
     }
 
     [Fact]
+    public void StartRegistersTheProxiesForTheirNotifications()
+    {
+        GameServer server = GameBoot.Start();
+
+        server.Push(new SDO.RLSBeKickedOutNoti { kickerName = "Ann" });
+        EngineStandIn.Run(0.1f);
+
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == "Ann removed you from the guild.");
+    }
+
+    [Fact]
     public void PreStateGoesBackTheWayItCame()
     {
         GameBoot.Start();

@@ -1,0 +1,6 @@
+/// <summary>
+/// A confirmed friend of the player.
+/// </summary>
+public class FriendVO : RelationVO
+{
+}

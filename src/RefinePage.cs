@@ -1,0 +1,8 @@
+/// <summary>
+/// The pages of RefinePanel.
+/// </summary>
+public enum RefinePage
+{
+    LevelUp,
+    RankUp,
+}
