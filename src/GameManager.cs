@@ -146,6 +146,15 @@ public class GameManager : SingletonBehaviour<GameManager>
         yield return null;
         state = newState;
         statePending = false;
+        // The world map's own panel is its scene's UI.
+        if (oldState == GameState.WorldMap && newState != GameState.WorldMap)
+        {
+            SingletonBehaviour<UIManager>.instance.DestroyPanel(UIPath.WorldMapPanel);
+        }
+        else if (newState == GameState.WorldMap)
+        {
+            SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.WorldMapPanel);
+        }
         DebugerLog.Log("GameManager reached " + newState + " from " + oldState);
         foreach (Action<GameState, GameState> action in GameStateChangeAction.ToArray())
         {

@@ -273,6 +273,14 @@ namespace UnityEngine
         internal static Type FindMonoBehaviour(string name)
         {
             var t = FindComponentType(name);
+            if (t == null && !string.IsNullOrEmpty(name))
+            {
+                // An asset's name may differ from its script's name in letter case alone.
+                foreach (var pair in s_components)
+                {
+                    if (string.Equals(pair.Key, name, StringComparison.OrdinalIgnoreCase)) { t = pair.Value; break; }
+                }
+            }
             return t != null && typeof(MonoBehaviour).IsAssignableFrom(t) ? t : null;
         }
     }

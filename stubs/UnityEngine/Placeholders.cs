@@ -94,10 +94,16 @@ namespace UnityEngine
                         var et = ft.GetElementType();
                         if (!Fillable(et)) continue;
                         var arr = f.GetValue(c) as Array;
-                        if (arr != null && arr.Length > 0) continue;
-                        arr = Array.CreateInstance(et, ListCount);
-                        for (int i = 0; i < ListCount; i++) arr.SetValue(MakeFor(go, f.Name + i, et, level), i);
-                        f.SetValue(c, arr);
+                        if (arr == null || arr.Length == 0)
+                        {
+                            arr = Array.CreateInstance(et, ListCount);
+                            f.SetValue(c, arr);
+                        }
+                        // A sized array the script made itself gets its empty slots filled.
+                        for (int i = 0; i < arr.Length; i++)
+                        {
+                            if (!(arr.GetValue(i) as Object)) arr.SetValue(MakeFor(go, f.Name + i, et, level), i);
+                        }
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     {

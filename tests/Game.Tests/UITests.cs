@@ -45,7 +45,7 @@ public class UITests
         EngineStandIn.Run(0.1f);
 
         Assert.Equal(42, UIManager.instance.GetPanelComp<DataPanel>("UI/Test/DataPanel").roleId);
-        Assert.Single(UIManager.instance.openPanels);
+        Assert.Single(Object.FindObjectsOfType<DataPanel>());
         UIManager.instance.DestroyPanel("UI/Test/DataPanel");
         EngineStandIn.Run(0.1f);
         Assert.Null(UIManager.instance.GetPanel("UI/Test/DataPanel"));
