@@ -21,6 +21,8 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     // The states to go back to, the latest on top.
     readonly Stack<GameState> m_PreStates = new Stack<GameState>();
+    // Loads and shows the scene and panels of the state that has one (the waiting room).
+    BaseStateChangeControl m_StateControl;
 
     /// <summary>
     /// True from the moment a change is queued or begun until the new state is entered.
@@ -71,6 +73,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         Singleton<ReChangeGiftProxy>.instance.RegisterEvent();
         Singleton<StoreProxy>.instance.RegisterEvent();
         Singleton<AvatarStyleProxy>.instance.RegisterEvent();
+        Singleton<ItemProxy>.instance.RegisterEvent();
         Singleton<ItemTipsProxy>.instance.RegisterEvent();
         Singleton<MissionProxy>.instance.RegisterEvent();
         Singleton<PlayerListProxy>.instance.RegisterEvent();
@@ -142,18 +145,28 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             action(oldState, newState);
         }
-        // The new state's scene loads during this frame.
-        yield return null;
-        state = newState;
-        statePending = false;
-        // The world map's own panel is its scene's UI.
+        // The old state's scene and panels go; the new state's load during this frame.
+        if (m_StateControl != null)
+        {
+            m_StateControl.Quit();
+            m_StateControl = null;
+        }
         if (oldState == GameState.WorldMap && newState != GameState.WorldMap)
         {
             SingletonBehaviour<UIManager>.instance.DestroyPanel(UIPath.WorldMapPanel);
         }
-        else if (newState == GameState.WorldMap)
+        yield return null;
+        state = newState;
+        statePending = false;
+        if (newState == GameState.WorldMap)
         {
+            // The world map's own panel is its scene's UI.
             SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.WorldMapPanel);
+        }
+        else if (newState == GameState.WaitingRoom)
+        {
+            m_StateControl = new WaitingRoomManager.ChageStateControl(oldState);
+            yield return StartCoroutine(m_StateControl.Enter());
         }
         DebugerLog.Log("GameManager reached " + newState + " from " + oldState);
         foreach (Action<GameState, GameState> action in GameStateChangeAction.ToArray())

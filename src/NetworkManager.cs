@@ -11,8 +11,8 @@ using sdolib;
 public class NetworkManager : SingletonBehaviour<NetworkManager>
 {
     INetConnection m_Connection;
-    // By message id (ushort) or message type; the proxies register once for the whole run.
-    static readonly Dictionary<object, List<Action<object>>> s_Handlers = new Dictionary<object, List<Action<object>>>();
+    // By message id (ushort) or message type.
+    readonly Dictionary<object, List<Action<object>>> m_Handlers = new Dictionary<object, List<Action<object>>>();
     readonly Dictionary<Type, Queue<Action<object>>> m_Waiters = new Dictionary<Type, Queue<Action<object>>>();
     readonly Queue<object> m_Received = new Queue<object>();
 
@@ -45,7 +45,7 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
     public void Unregister(Type msgType, Action<object> handler)
     {
         List<Action<object>> handlers;
-        if (s_Handlers.TryGetValue(msgType, out handlers))
+        if (m_Handlers.TryGetValue(msgType, out handlers))
         {
             handlers.Remove(handler);
         }
@@ -54,10 +54,10 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
     void Add(object key, Action<object> handler)
     {
         List<Action<object>> handlers;
-        if (!s_Handlers.TryGetValue(key, out handlers))
+        if (!m_Handlers.TryGetValue(key, out handlers))
         {
             handlers = new List<Action<object>>();
-            s_Handlers.Add(key, handlers);
+            m_Handlers.Add(key, handlers);
         }
         if (!handlers.Contains(handler))
         {
@@ -140,7 +140,7 @@ public class NetworkManager : SingletonBehaviour<NetworkManager>
     void Handle(object key, object msg)
     {
         List<Action<object>> handlers;
-        if (!s_Handlers.TryGetValue(key, out handlers))
+        if (!m_Handlers.TryGetValue(key, out handlers))
         {
             return;
         }

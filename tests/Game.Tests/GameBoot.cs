@@ -1,16 +1,28 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the game as the Player does, on a fresh scene, with a server stand-in of its own.
+/// Starts the game as the Player does, on a fresh scene with fresh proxies, with a server
+/// stand-in of its own.
 /// </summary>
 static class GameBoot
 {
     public static GameServer Start()
     {
         EngineStandIn.Reset();
+        // A new process would make each Singleton anew.
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+        {
+            if (type.IsGenericType || type.BaseType == null || !type.BaseType.IsGenericType || type.BaseType.GetGenericTypeDefinition() != typeof(Singleton<>))
+            {
+                continue;
+            }
+            type.BaseType.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
         GameServer server = new GameServer();
         PlayerHost.StartGame(server);
         EngineStandIn.Run(0.5f);

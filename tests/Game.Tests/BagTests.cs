@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The bag (ItemProxy, BagPanel) and the item tips (ItemTipsProxy, ItemTipsPanel): the items come
+/// from the server onto the bag's rows, notifications change them, and the tips' buttons use or
+/// sell an item.
+/// </summary>
+public class BagTests
+{
+    // GameManager.RegisterProxies never calls ItemProxy.RegisterEvent, so the bag's rows get no
+    // data, item notifications reach no handler and the sell panel's button does nothing.
+
+    const uint Ticket = 91001;
+    const uint Box = 91002;
+    const ulong TicketIns = 7001;
+
+    /// <summary>
+    /// Boots, adds the table rows of a usable, sellable ticket and a pick-one box, and opens the bag
+    /// on its Item tab with the server holding the given items.
+    /// </summary>
+    static GameServer OpenBag(params ItemUnit[] items)
+    {
+        GameServer server = GameBoot.Start();
+        AddItemRow(Ticket, "Dance Ticket", "FunctionCard", "");
+        AddItemRow(Box, "Gift Box", "SelectBox", "5274:2,5275:3");
+        PDBGetItemListResp list = new PDBGetItemListResp { nCapLimit = 100 };
+        list.arrItemUnit.AddRange(items);
+        server.SetReply<PDBGetItemListReq>(list);
+        server.SetReply<PDBGradeAvatarReq>(new PDBGradeAvatarResp { stAvatarInfo = new AvatarInfo(), stRoleSkillInfo = new RoleSkillInfo() });
+        ItemProxy.instance.Clear();
+        ItemProxy.instance.selectGroup = BagGroupType.Item;
+
+        ItemProxy.instance.PendingShowBagPanel();
+        EngineStandIn.Run(0.5f);
+        return server;
+    }
+
+    static void AddItemRow(uint id, string name, string kind, string selectBox)
+    {
+        Dictionary<string, int> columns = new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 }, { "Desc", 2 }, { "Kind", 3 }, { "selectBoxParamss", 4 } };
+        string[] cells = { id.ToString(), name, "About " + name, kind, selectBox };
+        ItemReader.instance.datas[id] = new ItemData(new TableLoader.Row(columns, cells));
+    }
+
+    static ItemUnit Unit(uint itemId, ulong insId, uint quantity)
+    {
+        return new ItemUnit { nItemID = (int)itemId, nItemInsID = insId, nQuantity = quantity, stItemAttr = new AttrInfo() };
+    }
+
+    static List<ItemItem> ShownRows()
+    {
+        BagPanel bag = UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel);
+        List<ItemItem> rows = new List<ItemItem>();
+        foreach (ItemItem row in bag.m_ItemList.GetComponentsInChildren<ItemItem>(true))
+        {
+            if (row.gameObject.activeSelf && row.index >= 0)
+            {
+                rows.Add(row);
+            }
+        }
+        rows.Sort((a, b) => a.index.CompareTo(b.index));
+        return rows;
+    }
+
+    static ItemTipsPanel OpenTips(ulong insId)
+    {
+        ItemTipsProxy.instance.ShowItemDetailInfo(insId, true);
+        EngineStandIn.Run(0.1f);
+        return UIManager.instance.GetPanelComp<ItemTipsPanel>(UIPath.ItemTipsPanel);
+    }
+
+    static void Tap(Component widget)
+    {
+        widget.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+    }
+
+    [Fact]
+    public void OpeningTheBagLoadsTheServersItemsOntoItsRows()
+    {
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+
+        Assert.Equal(10001, server.Last<PDBGetItemListReq>().nRoleID);
+        ItemItem row = Assert.Single(ShownRows());
+        Assert.Equal("Dance Ticket", row.namex.text);
+        Assert.Equal("3", row.info.text);
+    }
+
+    [Fact]
+    public void ItemUpdateNotificationRedrawsTheBag()
+    {
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+        PDBItemUpdateNoti noti = new PDBItemUpdateNoti();
+        noti.arrUpdatedItemUnit.Add(Unit(Ticket, TicketIns, 5));
+        noti.arrAddedItemUnit.Add(Unit(Box, 7002, 1));
+
+        server.Push(noti);
+        EngineStandIn.Run(0.1f);
+
+        List<ItemItem> rows = ShownRows();
+        Assert.Equal(2, rows.Count);
+        Assert.Contains(rows, r => r.namex.text == "Dance Ticket" && r.info.text == "5");
+        Assert.Contains(rows, r => r.namex.text == "Gift Box");
+    }
+
+    [Fact]
+    public void TipsShowTheBagItemAndItsButtons()
+    {
+        OpenBag(Unit(Ticket, TicketIns, 3));
+
+        ItemTipsPanel tips = OpenTips(TicketIns);
+
+        Assert.Equal("Dance Ticket", tips.transform.FindChild("root/itemarea/itemroot/name").GetComponent<UILabel>().text);
+        Assert.Equal("About Dance Ticket", tips.transform.FindChild("root/itemarea/itemroot/desc").GetComponent<UILabel>().text);
+        Assert.Equal("1/3", tips.m_Count.text);
+        Assert.True(tips.m_Button_2_1.gameObject.activeSelf);
+        Assert.Equal("use_1", tips.m_Button_Label_2_1.text);
+        Assert.Equal("sale_1", tips.m_Button_Label_2_2.text);
+    }
+
+    [Fact]
+    public void UseInTheTipsSendsTheUseRequestOnceConfirmed()
+    {
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+        ItemTipsPanel tips = OpenTips(TicketIns);
+
+        Tap(tips.m_Button_2_1);
+        Tap(UIManager.instance.GetPanelComp<MessageBoxPanel>(UIPath.MessageBox).m_OKButton);
+
+        PDBUseItemReq req = server.Last<PDBUseItemReq>();
+        Assert.Equal(10001, req.nTargetID);
+        OperateItemInfo used = Assert.Single(req.arrOperateItemInfo);
+        Assert.Equal(TicketIns, used.nItemInsID);
+        Assert.Equal(1u, used.nQuantity);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.ItemTipsPanel));
+    }
+
+    [Fact]
+    public void SellInTheTipsSendsTheSaleRequestAndClosesOnSuccess()
+    {
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+        ItemTipsPanel tips = OpenTips(TicketIns);
+
+        Tap(tips.m_Button_2_2);
+        DestroyItemPanel sell = UIManager.instance.GetPanelComp<DestroyItemPanel>(UIPath.DestroyItemPanel);
+        Assert.Equal("Dance Ticket", sell.m_Name.text);
+        Tap(sell.m_Sell.transform);
+
+        ItemExtra sold = Assert.Single(server.Last<PDBSaleItemReq>().arrItemExtra);
+        Assert.Equal(TicketIns, sold.nItemInsID);
+        Assert.Equal(1u, sold.nQuantity);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.DestroyItemPanel));
+        Assert.Null(UIManager.instance.GetPanel(UIPath.ItemTipsPanel));
+    }
+
+    [Fact]
+    public void PickOneBoxAsksForTheChoiceBeforeItIsOpened()
+    {
+        GameServer server = OpenBag(Unit(Box, 7002, 1));
+        ItemTipsPanel tips = OpenTips(7002);
+
+        Tap(tips.m_Button_1);
+        Assert.Null(server.Last<PDBUseItemReq>());
+        OpenBoxSelectPanel chooser = UIManager.instance.GetPanelComp<OpenBoxSelectPanel>(UIPath.OpenBoxSelectPanel);
+        Tap(chooser.m_OK.transform);
+
+        PDBUseItemReq req = server.Last<PDBUseItemReq>();
+        Assert.Equal(7002ul, Assert.Single(req.arrOperateItemInfo).nItemInsID);
+        Assert.Equal(5274, req.nOption1);
+        Assert.Equal(2, req.nOption2);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.OpenBoxSelectPanel));
+    }
+}
