@@ -1,0 +1,262 @@
+using System.Collections.Generic;
+using System.Linq;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The guild, the leaderboards, the arena and the celebrity vote, through their proxies and panels.
+/// </summary>
+public class GuildTests
+{
+    static GuildMemberInfo Member(long roleId, int level, OnlineState state)
+    {
+        return new GuildMemberInfo
+        {
+            roleID = roleId,
+            totalWealth = 120,
+            genInfo = new RoleGeneralInfo
+            {
+                onlineState = state,
+                stRolePublicInfo = new RolePublicInfo { nRoleID = roleId, nLevel = level },
+            },
+        };
+    }
+
+    /// <summary>
+    /// Opens the guild as the game does, the server holding guild 77 (level 1, room for 50) with the
+    /// player (level 7), online, and role 10002 (level 9), offline; the panel on its info tab.
+    /// </summary>
+    static GuildPanel OpenGuild(GameServer server)
+    {
+        Singleton<GuildProxy>.instance.Clear();
+        server.SetReply<RLSGetRoleGuildInfoReq>(new RLSGetRoleGuildInfoResp
+        {
+            guildInfo = new GuildInfo { guildID = 77, guildName = "Moonlight", guildLevel = 1, memContain = 50, masterID = 10001 },
+            memberInfo = Member(10001, 7, OnlineState.USER_ONLINE),
+        });
+        server.SetReply<RLSGetGuildMemberInfoListReq>(new RLSGetGuildMemberInfoListResp
+        {
+            memberInfoList = { Member(10001, 7, OnlineState.USER_ONLINE), Member(10002, 9, OnlineState.OFFLINE) },
+        });
+        Singleton<GuildProxy>.instance.PendingShowGuildPanel();
+        EngineStandIn.Run(0.5f);
+        GuildPanel panel = UIManager.instance.GetPanelComp<GuildPanel>(UIPath.GuildPanel);
+        panel.m_InfoTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        return panel;
+    }
+
+    /// <summary>
+    /// Opens the donation window from the facility tab, the bag holding five of item 5274.
+    /// </summary>
+    static DonatePanel OpenDonation(GameServer server)
+    {
+        server.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 5274, nQuantity = 5 } } });
+        CoroutineProvider.instance.StartCoroutine(ItemProxy.instance.Req_GetItemList());
+        GuildPanel guild = OpenGuild(server);
+        guild.m_FacilityTab.SendMessage("OnClick");
+        guild.facilitypage.m_DonateButton.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        return UIManager.instance.GetPanelComp<DonatePanel>(UIPath.DonatePanel);
+    }
+
+    static string[] Texts(Component panel, string labelName)
+    {
+        return panel.GetComponentsInChildren<UILabel>().Where(l => l.name == labelName).Select(l => l.text).ToArray();
+    }
+
+    [Fact]
+    public void GuildPanelOpensWithTheRolesGuildAndItsMembers()
+    {
+        GameServer server = GameBoot.Start();
+
+        GuildPanel panel = OpenGuild(server);
+
+        Assert.Equal(10001, server.Last<RLSGetRoleGuildInfoReq>().roleid);
+        Assert.Equal(77u, server.Last<RLSGetGuildMemberInfoListReq>().guildID);
+        Assert.Equal("Moonlight", panel.infoPage.m_NameLabel.text);
+        Assert.Equal("2/50", panel.infoPage.m_MemberLabel.text);
+        Assert.Equal("1", panel.infoPage.m_OnlineLabel.text);
+        Assert.Equal(new[] { "Player" }, Texts(panel.infoPage.m_MemberList, "name"));
+        Assert.Equal(new[] { "7" }, Texts(panel.infoPage.m_MemberList, "level"));
+        panel.m_MemberTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        Assert.Equal(new[] { "7", "9" }, Texts(panel.memberList.m_MemberList, "level").OrderBy(n => n));
+    }
+
+    [Fact]
+    public void MemberUpdatesFromTheServerChangeTheOpenGuildPanel()
+    {
+        GameServer server = GameBoot.Start();
+        GuildPanel panel = OpenGuild(server);
+
+        server.Push(new RLSGuildMemberUpdatedNoti { newInfo = Member(10003, 12, OnlineState.USER_ONLINE) });
+        EngineStandIn.Run(0.1f);
+        Assert.Equal("3/50", panel.infoPage.m_MemberLabel.text);
+        Assert.Equal("2", panel.infoPage.m_OnlineLabel.text);
+        Assert.Equal(new[] { "12", "7" }, Texts(panel.infoPage.m_MemberList, "level").OrderBy(n => n));
+
+        server.Push(new RLSGuildMemberUpdatedNoti { oldInfo = Member(10003, 12, OnlineState.USER_ONLINE) });
+        EngineStandIn.Run(0.1f);
+        Assert.Equal("2/50", panel.infoPage.m_MemberLabel.text);
+        Assert.Equal(new[] { "7" }, Texts(panel.infoPage.m_MemberList, "level"));
+    }
+
+    [Fact]
+    public void KickedOutClosesTheGuildAndSaysWhoDidIt()
+    {
+        GameServer server = GameBoot.Start();
+        OpenGuild(server);
+
+        server.Push(new RLSBeKickedOutNoti { kickerName = "Boss" });
+        EngineStandIn.Run(0.1f);
+
+        Assert.Null(UIManager.instance.GetPanel(UIPath.GuildPanel));
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == "Boss removed you from the guild.");
+        Assert.Null(Singleton<GuildProxy>.instance.myGuildInfo);
+        Assert.Empty(Singleton<GuildProxy>.instance.members);
+    }
+
+    [Fact]
+    public void DisbandClosesTheDonationWindowAndForgetsTheGuild()
+    {
+        GameServer server = GameBoot.Start();
+        OpenDonation(server);
+        Assert.True(UIManager.instance.IsPanelActive(UIPath.DonatePanel));
+
+        server.Push(new RLSDisbandGuildNoti());
+        EngineStandIn.Run(0.1f);
+
+        Assert.Null(UIManager.instance.GetPanel(UIPath.DonatePanel));
+        Assert.Null(Singleton<GuildProxy>.instance.myGuildInfo);
+        Assert.Equal(0, Singleton<GuildProxy>.instance.GetTodayMaxDayLimit());
+    }
+
+    [Fact]
+    public void DonatingSendsTheChosenItems()
+    {
+        GameServer server = GameBoot.Start();
+        DonatePanel panel = OpenDonation(server);
+        Transform row = panel.m_DonateList.transform.Find("0");
+        Assert.Equal("5", row.Find("count").GetComponent<UILabel>().text);
+        Assert.Equal("0/200", panel.m_BarLabel.text);
+
+        row.Find("add").gameObject.SendMessage("OnClick");
+        row.Find("add").gameObject.SendMessage("OnClick");
+        Assert.Equal("20", panel.m_Cur.text);
+        panel.m_Conform.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSDonateReq sent = server.Last<RLSDonateReq>();
+        Assert.Equal(GuildDoanteType.EDonateType_Normal, sent.Type);
+        ItemBase item = Assert.Single(sent.donateItemList);
+        Assert.Equal(5274, item.nItemID);
+        Assert.Equal(2u, item.nQuantity);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.DonatePanel));
+    }
+
+    [Fact]
+    public void DonationStopsAtTheDailyLimit()
+    {
+        GameServer server = GameBoot.Start();
+        DonatePanel panel = OpenDonation(server);
+        Singleton<GuildProxy>.instance.m_MemberInfo.todayWealth = 185;
+        GameObject add = panel.m_DonateList.transform.Find("0/add").gameObject;
+
+        add.SendMessage("OnClick");
+        add.SendMessage("OnClick");
+        add.SendMessage("OnClick");
+        panel.m_Conform.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(2u, Assert.Single(server.Last<RLSDonateReq>().donateItemList).nQuantity);
+    }
+
+    [Fact]
+    public void RankPanelShowsTheTopOfTheServersBoards()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RASGetRankReq>(new RASGetRankResp
+        {
+            mode = 1,
+            openRank = { RankType.RankTypeLevel },
+            rankInfoList = { new RankInfoUnit { rankType = RankType.RankTypeLevel, currRank = 1, roleInfo = new RankRoleUnit { entityID = 20001 } } },
+        });
+        server.SetReply<RLSGetRoleGeneralInfoReq>(new RLSGetRoleGeneralInfoResp
+        {
+            arrRoleGeneralInfo = { new RoleGeneralInfo { stRolePublicInfo = new RolePublicInfo { nRoleID = 20001, szRoleName = "Star" } } },
+        });
+
+        RankProxy.ShowRankPanel();
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(1, server.Last<RASGetRankReq>().mode);
+        Transform slots = UIManager.instance.GetPanel(UIPath.RankPanel).transform.Find("RankAll/Contianer");
+        Assert.Equal("Star", slots.Find("Item_1/info/RoleName").GetComponent<UILabel>().text);
+        Assert.Equal("LevelRank", slots.Find("Item_1/RankName").GetComponent<UILabel>().text);
+        Assert.Equal("AllConsumeRank", slots.Find("Item_2/RankName").GetComponent<UILabel>().text);
+        Assert.False(slots.Find("Item_2/info").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ArenaListsRivalsInRankOrder()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBGetRoleInfoReq>(new PDBGetRoleInfoResp { arrRolePublicInfo = { new RolePublicInfo { nRoleID = 20002, szRoleName = "Rose", nLevel = 9 } } });
+        server.SetReply<SGSArenaReq>(new SGSArenaResp
+        {
+            personalInfo = new ArenaPersonalInfo(),
+            rankInfos =
+            {
+                new ArenaRankerInfo { rank = 5, roleID = 10001, playerType = ArenaPlayerType.ArenaPlayerType_User },
+                new ArenaRankerInfo { rank = 2, roleID = 20002, playerType = ArenaPlayerType.ArenaPlayerType_User, ifCouldChallenge = 1 },
+            },
+        });
+
+        UIManager.instance.AddPanelAsync(UIPath.ArenaPanel);
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(ArenaOptType.ArenaOptType_Rank, server.Last<SGSArenaReq>().opt);
+        ArenaPanel panel = UIManager.instance.GetPanelComp<ArenaPanel>(UIPath.ArenaPanel);
+        Transform rival = panel.wrap.transform.Find("0");
+        Assert.Equal("Rose", rival.Find("RoleNameLabel").GetComponent<UILabel>().text);
+        Assert.Equal("rank2", rival.Find("RankSprite").GetComponent<UISprite>().spriteName);
+        Assert.True(rival.Find("StartBtn").gameObject.activeSelf);
+        Transform mine = panel.wrap.transform.Find("1");
+        Assert.Equal("5", mine.Find("RankLabel").GetComponent<UILabel>().text);
+        Assert.False(mine.Find("StartBtn").gameObject.activeSelf);
+        Assert.Equal("5", panel.transform.Find("MyRankLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void CelebrityVoteIsSentForTheEntrant()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<ACSVoteStarsReq>(new ACSVoteStarsResp
+        {
+            actInfos = { new VoteActInfo { index = 1, type = VoteActType.VoteActType_picture, voteStartTime = 1, voteEndTime = int.MaxValue, disappearTime = int.MaxValue } },
+            likes = 8,
+        });
+        CelebrityProxy proxy = Singleton<CelebrityProxy>.instance;
+        proxy.ShowCelebrityPanel();
+        EngineStandIn.Run(0.2f);
+        proxy.ShowCelebrityMngPanel(1);
+        EngineStandIn.Run(0.2f);
+        proxy.m_playerProfileArr = new List<VotePlayerProfile> { new VotePlayerProfile { roleID = 20002, likes = 7 } };
+
+        proxy.GetEnmVoteActOptGmVoteReq(proxy.ActIndex, 20002);
+        EngineStandIn.Run(0.2f);
+        ShareCelebrity share = UIManager.instance.GetPanelComp<ShareCelebrity>(UIPath.shareCelebrity);
+        share.m_VoteButton.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        ACSVoteStarsReq sent = server.Last<ACSVoteStarsReq>();
+        Assert.Equal(VoteActOpt.EnmVoteActOpt_GmVote, sent.opt);
+        Assert.Equal(20002, sent.aimRoleID);
+        Assert.Equal(1, sent.index);
+        Assert.Equal(8, proxy.m_playerProfileArr[0].likes);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.shareCelebrity));
+    }
+}

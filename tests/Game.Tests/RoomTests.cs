@@ -1,0 +1,231 @@
+using System.Linq;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+public class RoomTests
+{
+    /// <summary>
+    /// A room as the server describes it: the host and the players in their order.
+    /// </summary>
+    static RoomDetailInfo Room(int index, RoomType type, long host, params long[] players)
+    {
+        RoomDetailInfo room = new RoomDetailInfo
+        {
+            stRoomGeneralInfo = new RoomGeneralInfo { nRoomIndex = index, nRoomID = index, roomType = type, nHostID = host, szRoomName = "Room " + index },
+        };
+        foreach (long id in players)
+        {
+            room.arrPlayerPublicInfo.Add(new RolePublicInfo { nRoleID = id, szRoleName = id == 10001 ? "Player" : "Guest" + id });
+            room.arrPlayerRoomDetailInfo.Add(new RoleRoomDetailInfo { stRoleRoomGeneralInfo = new RoleRoomGeneralInfo { nRoleID = id, bIsHost = id == host } });
+            room.arrRoleGuildInfo.Add(new RoleGuildInfo());
+            room.arrRoleLoverInfo.Add(new RoleLoverInfo());
+        }
+        return room;
+    }
+
+    static GameServer BootInRoom()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<COSJoinRoomReq>(new COSJoinRoomResp { stRoomDetailInfo = Room(7, RoomType.Dance, 20002, 20002, 10001) });
+        WaitingRoomManager.instance.JoinRoom(7, JoinMeans.JOINMEANS_LIST);
+        EngineStandIn.Run(0.5f);
+        return server;
+    }
+
+    [Fact]
+    public void JoiningARoomMovesToWaitingRoomWithItsPlayers()
+    {
+        GameServer server = BootInRoom();
+
+        Assert.Equal(7, server.Last<COSJoinRoomReq>().nRoomIndex);
+        Assert.Equal(GameState.WaitingRoom, GameManager.instance.state);
+        RoomInfo room = WaitingRoomManager.instance.roomInfo;
+        Assert.Equal("Room 7", room.nRoomName);
+        Assert.Equal(new long[] { 20002, 10001 }, room.nRoomPlayers.Select(p => p.RoleId));
+        Assert.Equal("Guest20002", room.GetRoleRoomDetailByRoleId(20002).player.Nick);
+        Assert.True(room.GetRoleRoomDetailByRoleId(20002).isHost);
+    }
+
+    [Fact]
+    public void RefusedJoinStaysOnTheWorldMapAndSaysWhy()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<COSJoinRoomReq>(new COSJoinRoomResp { nErrorCode = 5 });
+
+        WaitingRoomManager.instance.JoinRoom(7, JoinMeans.JOINMEANS_LIST);
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(GameState.WorldMap, GameManager.instance.state);
+        Assert.Null(WaitingRoomManager.instance.roomInfo);
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == NetworkManager.instance.GetErrorMessage(5));
+    }
+
+    [Fact]
+    public void CreatingAWeddingRoomMovesToWaitingRoomWithTheCouple()
+    {
+        GameServer server = GameBoot.Start();
+        RoomDetailInfo wedding = Room(3, RoomType.Wedding, 10001, 10001, 20002);
+        wedding.stRoomGeneralInfo.nLoverID = 20002;
+        wedding.stRoomGeneralInfo.szHostName = "Player";
+        server.SetReply<COSCreateRoomReq>(new COSCreateRoomResp { stRoomDetailInfo = wedding });
+        UIManager.instance.AddPanelAsync(UIPath.CreateWeddingRoomPanel);
+        EngineStandIn.Run(0.1f);
+
+        UIManager.instance.GetPanelComp<CreateWeddingRoomPanel>(UIPath.CreateWeddingRoomPanel).CreateRoomBtnHandler();
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(RoomType.Wedding, server.Last<COSCreateRoomReq>().roomtype);
+        Assert.Equal(GameState.WaitingRoom, GameManager.instance.state);
+        WeddingRoomInfo room = Assert.IsType<WeddingRoomInfo>(WaitingRoomManager.instance.roomInfo);
+        Assert.True(room.IsCouple(10001) && room.IsCouple(20002));
+        Assert.True(WaitingRoomManager.instance.IsInWeddingRoom());
+        Assert.Equal(new long[] { 10001, 20002 }, room.nRoomPlayers.Select(p => p.RoleId));
+    }
+
+    [Fact]
+    public void AnotherPlayerJoiningIsAddedToTheRoom()
+    {
+        GameServer server = BootInRoom();
+
+        server.Push(new COSJoinRoomNoti
+        {
+            stRolePublicInfo = new RolePublicInfo { nRoleID = 30003, szRoleName = "Newcomer" },
+            stRoleRoomDetailInfo = new RoleRoomDetailInfo { stRoleRoomGeneralInfo = new RoleRoomGeneralInfo { nRoleID = 30003 } },
+        });
+        EngineStandIn.Run(0.1f);
+
+        RoomInfo room = WaitingRoomManager.instance.roomInfo;
+        Assert.Equal(new long[] { 20002, 10001, 30003 }, room.nRoomPlayers.Select(p => p.RoleId));
+        Assert.Equal("Newcomer", room.GetRoleRoomDetailByRoleId(30003).player.Nick);
+    }
+
+    [Fact]
+    public void RenamedRoomShowsItsNewNameOnThePanel()
+    {
+        GameServer server = BootInRoom();
+        UIManager.instance.AddPanelAsync(UIPath.WaitingRoomPanel);
+        EngineStandIn.Run(0.1f);
+
+        server.Push(new GASSetRoomBaseInfoNoti { szRoomName = "Dance night" });
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal("Dance night", WaitingRoomManager.instance.roomInfo.nRoomName);
+        Assert.Equal("Dance night", UIManager.instance.GetPanelComp<WaitingRoomPanel>(UIPath.WaitingRoomPanel).RoomNameLabel.text);
+    }
+
+    [Fact]
+    public void LeavingTheRoomGoesBackToTheWorldMap()
+    {
+        GameServer server = BootInRoom();
+        UIManager.instance.AddPanelAsync(UIPath.WaitingRoomPanel);
+        EngineStandIn.Run(0.1f);
+
+        UIManager.instance.GetPanelComp<WaitingRoomPanel>(UIPath.WaitingRoomPanel).Close();
+        EngineStandIn.Run(0.1f);
+        Assert.Equal(10001, server.Last<COSExitRoomReq>().nRoleID);
+        server.Push(new COSExitRoomNoti { nRoleID = 10001, reason = ExitRoomReason.enmExitRoomReason_ExitBySelf });
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(GameState.WorldMap, GameManager.instance.state);
+        Assert.Null(WaitingRoomManager.instance.roomInfo);
+    }
+
+    static GardenPanel OpenGarden(GameServer server, params PotInfo[] pots)
+    {
+        RLSGardenInfoResp garden = new RLSGardenInfoResp();
+        garden.arrPotInfo.AddRange(pots);
+        server.SetReply<RLSGardenInfoReq>(garden);
+        Singleton<GardenProxy>.instance.m_Watering.Clear();
+        Singleton<GardenProxy>.instance.m_Reaping.Clear();
+        Singleton<GardenProxy>.instance.ShowGardenPanel();
+        EngineStandIn.Run(0.5f);
+        return UIManager.instance.GetPanelComp<GardenPanel>(UIPath.GardenPanel);
+    }
+
+    [Fact]
+    public void GardenOpensWithThePotsTheServerSends()
+    {
+        GameServer server = GameBoot.Start();
+
+        GardenPanel panel = OpenGarden(server, new PotInfo { id = 0 }, new PotInfo { id = 1 });
+
+        Assert.Equal(10001, server.Last<RLSGardenInfoReq>().nRoleID);
+        Assert.Equal(PotItem.State.Owned, panel.m_Pots[1].state);
+        Assert.Equal("flowerpot_1", panel.m_Pots[1].m_Pot.spriteName);
+        Assert.Equal(PotItem.State.ToBuy, panel.m_Pots[2].state);
+        Assert.True(panel.m_Pots[2].m_AddTip.activeSelf);
+    }
+
+    [Fact]
+    public void TappingWaterOnAThirstyPotSendsTheWaterRequest()
+    {
+        GameServer server = GameBoot.Start();
+        int now = TimeManager.instance.GetServerSeconds();
+        GardenPanel panel = OpenGarden(server, new PotInfo { id = 0 }, new PotInfo { id = 1, seedId = 101, shortageNum = 1, ripeTimestamp = (uint)now + 3600 });
+
+        panel.m_Pots[1].gameObject.SendMessage("OnClick");
+        Assert.True(panel.m_OpRoot.activeSelf);
+        panel.m_WaterBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSGardenWaterReq water = server.Last<RLSGardenWaterReq>();
+        Assert.Equal(1u, water.nPotID);
+        Assert.Equal(10001, water.nRoleID);
+        Assert.True(panel.m_Pots[1].m_WaterEffect.activeSelf);
+        Assert.Empty(Singleton<GardenProxy>.instance.m_Watering);
+    }
+
+    [Fact]
+    public void PotStillCoolingDownIsNotWatered()
+    {
+        GameServer server = GameBoot.Start();
+        int now = TimeManager.instance.GetServerSeconds();
+        GardenPanel panel = OpenGarden(server, new PotInfo { id = 0, seedId = 101, waterCountdownTime = 600, ripeTimestamp = (uint)now + 3600 });
+
+        panel.m_Pots[0].gameObject.SendMessage("OnClick");
+        panel.m_WaterBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Null(server.Last<RLSGardenWaterReq>());
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == StringTableReader.instance.GetItem("non_watering"));
+    }
+
+    [Fact]
+    public void TappingHarvestOnARipePotSendsTheReapRequest()
+    {
+        GameServer server = GameBoot.Start();
+        int now = TimeManager.instance.GetServerSeconds();
+        GardenPanel panel = OpenGarden(server, new PotInfo { id = 0, seedId = 101, fruitId = 184, ripeTimestamp = (uint)now - 60 });
+
+        panel.m_Pots[0].gameObject.SendMessage("OnClick");
+        panel.m_GatherBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSGardenReapReq reap = server.Last<RLSGardenReapReq>();
+        Assert.Equal(0u, reap.nPotID);
+        Assert.Equal(10001, reap.nRoleID);
+        Assert.True(panel.m_Pots[0].m_Fruit.gameObject.activeSelf);
+        Assert.Empty(Singleton<GardenProxy>.instance.m_Reaping);
+    }
+
+    [Fact]
+    public void WeddingEventInfoLoadsAndOpensItsMenu()
+    {
+        GameServer server = GameBoot.Start();
+        int now = TimeManager.instance.GetServerSeconds();
+        server.SetReply<RLSGetWeddingActInfoReq>(new RLSGetWeddingActInfoResp { totalFreeTimes = 3, startTime = now - 3600, endTime = now + 3600 });
+        MarryActProxy proxy = Singleton<MarryActProxy>.instance;
+
+        proxy.Req_GetWeddingActInfo();
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(3, proxy.m_totalFreeTimes);
+        Assert.True(proxy.MarryIsOpen());
+        Assert.NotNull(server.Last<RLSGetWeddingActExchangeInfoReq>());
+        Assert.True(WorldMapManager.instance.HasMenu(WorldMapManager.MenuType.MarryActivity));
+        Assert.Equal(1, Singleton<RedpointProxy>.instance.GetPointInfo((int)RedPointModlue.MarryActLotteryLabel));
+    }
+}
