@@ -92,8 +92,13 @@ namespace UnityEngine
                     if (ft.IsArray)
                     {
                         var et = ft.GetElementType();
-                        if (!Fillable(et)) continue;
                         var arr = f.GetValue(c) as Array;
+                        // As Unity does, a serialized array is never null.
+                        if (!Fillable(et))
+                        {
+                            if (arr == null) f.SetValue(c, Array.CreateInstance(et, 0));
+                            continue;
+                        }
                         if (arr == null || arr.Length == 0)
                         {
                             arr = Array.CreateInstance(et, ListCount);
@@ -108,12 +113,20 @@ namespace UnityEngine
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                     {
                         var et = ft.GetGenericArguments()[0];
-                        if (!Fillable(et)) continue;
                         var list = f.GetValue(c) as IList;
+                        if (!Fillable(et))
+                        {
+                            if (list == null) f.SetValue(c, Activator.CreateInstance(ft));
+                            continue;
+                        }
                         if (list != null && list.Count > 0) continue;
                         if (list == null) list = (IList)Activator.CreateInstance(ft);
                         for (int i = 0; i < ListCount; i++) list.Add(MakeFor(go, f.Name + i, et, level));
                         f.SetValue(c, list);
+                    }
+                    else if (ft == typeof(string))
+                    {
+                        if (f.GetValue(c) == null) f.SetValue(c, string.Empty);
                     }
                     else if (Fillable(ft))
                     {

@@ -1,0 +1,254 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using RALSAVO;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+public class SocialTests
+{
+    static string[] Texts(Component root)
+    {
+        return root.GetComponentsInChildren<UILabel>(true).Select(label => label.text).ToArray();
+    }
+
+    static bool MessageShown(string key)
+    {
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        return shown != null && Texts(shown).Contains(StringTableReader.instance.GetItem(key));
+    }
+
+    /// <summary>
+    /// The text of the rich text's labels, nested paragraphs and columns included.
+    /// </summary>
+    static IEnumerable<string> Words(RichTextFormat.TextContentInfo content)
+    {
+        foreach (RichTextFormat.TextLineInfo line in content.lines)
+        {
+            foreach (RichTextFormat.TextSymbolInfo symbol in line.symbols)
+            {
+                if (symbol is RichTextFormat.LabelSymbolInfo)
+                {
+                    yield return ((RichTextFormat.LabelSymbolInfo)symbol).info;
+                }
+                else if (symbol is RichTextFormat.TextContentInfo)
+                {
+                    foreach (string word in Words((RichTextFormat.TextContentInfo)symbol))
+                    {
+                        yield return word;
+                    }
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Opens the search panel and searches the id; the server finds the one role.
+    /// </summary>
+    static SearchFriend SearchFor(GameServer server, string key, long roleId, string name)
+    {
+        RLSSearchRoleResp found = new RLSSearchRoleResp();
+        found.arrRolePublicInfo.Add(new RolePublicInfo { nRoleID = roleId, szRoleName = name, gender = 2, nLevel = 12 });
+        server.SetReply<RLSSearchRoleReq>(found);
+        UIManager.instance.AddPanelAsync(UIPath.SearchFriendPanel);
+        EngineStandIn.Run(0.1f);
+        SearchFriend panel = UIManager.instance.GetPanelComp<SearchFriend>(UIPath.SearchFriendPanel);
+        panel.input.value = key;
+        panel.SearchBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        return panel;
+    }
+
+    static PDBSendRedBagNoti Announce(RedBagSend bag, long senderId, string message)
+    {
+        RedBagDetail detail = new RedBagDetail { stRedBagSend = bag, stSenderInfo = new RolePublicInfo { nRoleID = senderId }, szMessage = message };
+        return new PDBSendRedBagNoti { stRedBagDetail = detail };
+    }
+
+    [Fact]
+    public void SearchingAnIdShowsTheRolesTheServerFound()
+    {
+        GameServer server = GameBoot.Start();
+
+        SearchFriend panel = SearchFor(server, "20002", 20002, "Ann");
+
+        Assert.Equal("20002", server.Last<RLSSearchRoleReq>().szKey);
+        Assert.Contains("Ann", Texts(panel.list));
+        Assert.Contains("LV.12", Texts(panel.list));
+    }
+
+    [Fact]
+    public void AddingAFoundRoleMakesItAFriend()
+    {
+        GameServer server = GameBoot.Start();
+        SearchFriend panel = SearchFor(server, "20003", 20003, "Bob");
+
+        panel.list.GetComponentsInChildren<UIButton>().First(button => button.name == "AddBtn").SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(20003, server.Last<RLSAddFriendReq>().addeeID);
+        Assert.True(FriendManager.instance.isFriend(20003));
+        Assert.Equal("Bob", FriendManager.instance.GetFriendNickName(20003));
+        Assert.True(MessageShown("add_friend_success"));
+    }
+
+    [Fact]
+    public void ChatLineReachesTheServerAndTheChatList()
+    {
+        GameServer server = GameBoot.Start();
+        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
+        EngineStandIn.Run(1f);
+        FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+        // What the real prefab holds and a blank placeholder lacks: the text's width in its
+        // 758-wide view, and the words its custom-symbol data looks for.
+        panel.richText.width = 758;
+        panel.richText.GetComponentInChildren<RichTextCustomData>(true).AllCustomNames = new[] { "heartface" };
+
+        panel.chatInput.textInput.value = "hello all";
+        panel.chatInput.sendMessageBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        CHSCenterMultiCastChatReq sent = server.Last<CHSCenterMultiCastChatReq>();
+        Assert.Equal("hello all", sent.content);
+        Assert.Equal(10001, sent.roleID);
+        Assert.Equal("hello all", ChatManager.instance.GetAllChats(1)[0].message);
+        Assert.Equal("", panel.chatInput.textInput.value);
+        Assert.Contains("hello all", Words(panel.richText.content));
+    }
+
+    [Fact]
+    public void RedPacketFilledInIsSentToTheServer()
+    {
+        GameServer server = GameBoot.Start();
+        RedPacketProxy.instance.ShowRedPacketPanel();
+        EngineStandIn.Run(0.1f);
+        RedPacketPanel panel = UIManager.instance.GetPanelComp<RedPacketPanel>(UIPath.RedPacketPanel);
+
+        panel.assetInput.value = "100";
+        panel.countInput.value = "5";
+        panel.messageInput.value = "good luck";
+        panel.sendBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        PDBSendRedBagReq sent = server.Last<PDBSendRedBagReq>();
+        Assert.Equal(10001, sent.nRoleID);
+        Assert.Equal(RedBagType.REDBAGTYPE_SYSTEM, sent.bagType);
+        Assert.Equal(100, sent.nAsset);
+        Assert.Equal(5, sent.nCount);
+        Assert.Equal("good luck", sent.szMessage);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.RedPacketPanel));
+        Assert.True(MessageShown("redpacket_success"));
+    }
+
+    [Fact]
+    public void AnnouncedRedPacketIsCaughtAndShowsTheShare()
+    {
+        GameServer server = GameBoot.Start();
+        RedBagSend bag = new RedBagSend { nBagID = 77, nAssetTotal = 100, nCountTotal = 5, nCountCatch = 1 };
+        server.Push(Announce(bag, 20004, "for you"));
+        EngineStandIn.Run(0.1f);
+        OpenPacketPanel open = UIManager.instance.GetPanelComp<OpenPacketPanel>(UIPath.OpenPacketPanel);
+        Assert.Equal("for you", open.messageLabel.text);
+
+        PDBCatchRedBagResp caught = new PDBCatchRedBagResp { stRedBagInfo = Announce(bag, 20004, "for you").stRedBagDetail };
+        caught.stRedBagInfo.arrBagCatcher.Add(new RedBagCatcher { roleInfo = new RolePublicInfo { nRoleID = 10001 }, nAsset = 30 });
+        server.SetReply<PDBCatchRedBagReq>(caught);
+        open.openBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(77, server.Last<PDBCatchRedBagReq>().nBagID);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.OpenPacketPanel));
+        CheckLuckyPacketPanel lucky = UIManager.instance.GetPanelComp<CheckLuckyPacketPanel>(UIPath.CheckLuckyPacketPanel);
+        Assert.Equal("30", lucky.myAssetLabel.text);
+        Assert.Equal("for you", lucky.messageLabel.text);
+        Assert.Equal("30/100", lucky.assetLabel.text);
+    }
+
+    [Fact]
+    public void RoleInfoPanelShowsTheRoleAndItsLover()
+    {
+        GameServer server = GameBoot.Start();
+        PDBGetRoleInfoResp role = new PDBGetRoleInfoResp();
+        role.arrRolePublicInfo.Add(new RolePublicInfo { nRoleID = 20005, szRoleName = "Dan", gender = 1, nLevel = 30 });
+        role.arrRolePrivateInfo.Add(new RolePrivateInfo());
+        server.SetReply<PDBGetRoleInfoReq>(role);
+        LoverInfo lover = new LoverInfo { loverID = 20006, loverFrindship = new FriendInfo { friendID = 20006, friendName = "Eve" } };
+        server.SetReply<RLSGetLoverInfoReq>(new RLSGetLoverInfoResp { loverInfo = lover });
+
+        RoleManager.instance.ShowPlayerInfo(20005);
+        EngineStandIn.Run(1f);
+
+        RoleInfoPanel panel = UIManager.instance.GetPanelComp<RoleInfoPanel>(UIPath.RoleInfoPanel);
+        BaseRoleInfoPanel info = panel.GetComponentInChildren<BaseRoleInfoPanel>();
+        Assert.Equal("Dan", info.nameLabel.text);
+        Assert.Equal("20005", info.idLabel.text);
+        Assert.Equal("LV.30", info.levelLabel.text);
+        Assert.Equal(20005, server.Last<RLSGetLoverInfoReq>().roleID);
+        Assert.Equal("Eve", info.loverLabel.text);
+    }
+
+    [Fact]
+    public void ServerSwitchToTheAnchorRoomJoinsItsVoiceRoom()
+    {
+        GameServer server = GameBoot.Start();
+        // Voice is switched off in this release's module table; the engine starts on entering the
+        // world map while it is on.
+        Dictionary<string, bool> modules = (Dictionary<string, bool>)typeof(ModuleToggleReader)
+            .GetField("m_Modules", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModuleToggleReader.instance);
+        modules["GVoice"] = true;
+        try
+        {
+            GameManager.instance.SetState(GameState.WorldMap);
+            COSGetAnchorResp anchors = new COSGetAnchorResp { bOnWork = true };
+            anchors.arrAnchorID.Add(10001);
+            server.SetReply<COSGetAnchorReq>(anchors);
+
+            server.Push(new COSSwitchVoiceNoti { voice = VoiceRoomType.Anchor });
+            EngineStandIn.Run(0.5f);
+
+            GVoiceManager voice = GVoiceManager.instance;
+            Assert.Equal(10001, server.Last<COSGetAnchorReq>().nRoleID);
+            Assert.True(voice.JoinedVoiceRoom());
+            Assert.Equal(VoiceRoomType.Anchor, voice.curVoiceType);
+            Assert.True(voice.IsAnchor());
+            Assert.True(voice.AnchorWorking());
+            voice.Clear();
+            EngineStandIn.Run(0.5f);
+        }
+        finally
+        {
+            modules.Remove("GVoice");
+        }
+    }
+
+    [Fact]
+    public void SearchForTextThatIsNoIdAsksNothing()
+    {
+        GameServer server = GameBoot.Start();
+
+        SearchFor(server, "Ann", 20002, "Ann");
+
+        Assert.DoesNotContain(server.received, req => req is RLSSearchRoleReq);
+        Assert.True(MessageShown("input_right_userid"));
+    }
+
+    [Fact]
+    public void RedPacketCaughtTooLateSaysItIsOver()
+    {
+        GameServer server = GameBoot.Start();
+        RedBagSend bag = new RedBagSend { nBagID = 78, nAssetTotal = 10, nCountTotal = 1, nCountCatch = 1 };
+        server.Push(Announce(bag, 20004, "quick"));
+        EngineStandIn.Run(0.1f);
+        PDBCatchRedBagResp gone = new PDBCatchRedBagResp { stRedBagInfo = Announce(bag, 20004, "quick").stRedBagDetail };
+        gone.stRedBagInfo.arrBagCatcher.Add(new RedBagCatcher { roleInfo = new RolePublicInfo { nRoleID = 20007 }, nAsset = 10 });
+        server.SetReply<PDBCatchRedBagReq>(gone);
+
+        UIManager.instance.GetPanelComp<OpenPacketPanel>(UIPath.OpenPacketPanel).openBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        CheckLuckyPacketPanel lucky = UIManager.instance.GetPanelComp<CheckLuckyPacketPanel>(UIPath.CheckLuckyPacketPanel);
+        Assert.Equal("0", lucky.myAssetLabel.text);
+        Assert.Equal(StringTableReader.instance.GetItem("redpacket_bagover"), lucky.messageLabel.text);
+    }
+}
