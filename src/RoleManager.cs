@@ -267,11 +267,15 @@ public class RoleManager : SingletonMonoBehaviour<RoleManager>
     }
 
     /// <summary>
-    /// Moves the new player guide to the stage; with save the server keeps it.
+    /// Moves the new player guide on to the stage (a guide passed is not taken back); with save
+    /// the server keeps it.
     /// </summary>
     public void SetGuidePoint(GuideStage stage, bool save = false)
     {
-        myPrivateInfo.guideStage = stage;
+        if (stage > myPrivateInfo.guideStage)
+        {
+            myPrivateInfo.guideStage = stage;
+        }
         if (save)
         {
             SaveGuide();

@@ -28,7 +28,7 @@ public static class PlayerHost
     {
         PDBGetRoleInfoResp role = new PDBGetRoleInfoResp();
         role.arrRolePublicInfo.Add(new RolePublicInfo { nRoleID = 10001, szRoleName = "Player", gender = 1, nLevel = 1 });
-        role.arrRolePrivateInfo.Add(new RolePrivateInfo { nZoneID = 1, nChannelID = 1 });
+        role.arrRolePrivateInfo.Add(new RolePrivateInfo { nZoneID = 1, nChannelID = 1, nStamina = 100 });
         role.arrAvatarInfo.Add(new AvatarInfo());
         role.arrRoleSkillInfo.Add(new RoleSkillInfo());
         server.SetReply<PDBGetRoleInfoReq>(role);

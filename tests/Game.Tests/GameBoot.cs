@@ -14,9 +14,19 @@ static class GameBoot
     public static GameServer Start()
     {
         EngineStandIn.Reset();
-        // A new process would make each Singleton anew.
+        // A new process would make each Singleton anew and have no static callbacks set.
         foreach (Type type in typeof(GameManager).Assembly.GetTypes())
         {
+            if (!type.ContainsGenericParameters)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static))
+                {
+                    if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsLiteral && !field.IsInitOnly)
+                    {
+                        field.SetValue(null, null);
+                    }
+                }
+            }
             if (type.IsGenericType || type.BaseType == null || !type.BaseType.IsGenericType || type.BaseType.GetGenericTypeDefinition() != typeof(Singleton<>))
             {
                 continue;

@@ -1,0 +1,267 @@
+using System.Collections.Generic;
+using System.Linq;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+    /// <summary>
+    /// Loads the role's completed levels from the server, as the login does, so a test starts
+    /// from these rather than from what an earlier test left in the proxy.
+    /// </summary>
+    static void LoadCompletedLevels(GameServer server, params TaskInfo[] done)
+    {
+        server.SetReply<TSKGetCompleteTaskReq>(new TSKGetCompleteTaskResp { arrTaskList = done.ToList() });
+        CoroutineProvider.instance.StartCoroutine(MissionProxy.instance.Req_GetCompleteTask());
+        EngineStandIn.Run(0.2f);
+    }
+
+    /// <summary>
+    /// Loads the role's record again, as the login does, with the private part given.
+    /// </summary>
+    static void LoadRoleRecord(GameServer server, RolePrivateInfo record)
+    {
+        PDBGetRoleInfoResp role = new PDBGetRoleInfoResp();
+        role.arrRolePublicInfo.Add(new RolePublicInfo { nRoleID = 10001, szRoleName = "Player", gender = 1, nLevel = 1 });
+        role.arrRolePrivateInfo.Add(record);
+        role.arrAvatarInfo.Add(new AvatarInfo());
+        role.arrRoleSkillInfo.Add(new RoleSkillInfo());
+        server.SetReply<PDBGetRoleInfoReq>(role);
+        CoroutineProvider.instance.StartCoroutine(RoleManager.instance.LoadMyRole());
+        EngineStandIn.Run(0.2f);
+    }
+
+    static StageItem StageRow(MissionLobbyPanel lobby, int stageId)
+    {
+        return lobby.m_StageList.GetComponentsInChildren<StageItem>(true)
+            .FirstOrDefault(row => row.gameObject.activeSelf && (UserData.Get(row.icon.gameObject).obj as int?) == stageId);
+    }
+
+    [Fact]
+    public void LobbyListsTheStagesAndATappedStageOpensItsMissionPanel()
+    {
+        GameServer server = GameBoot.Start();
+        LoadCompletedLevels(server, new TaskInfo { taskID = 10100001, taskStar = 3, state = 1 });
+
+        MissionProxy.instance.ShowMissionLobbyPanel();
+        EngineStandIn.Run(0.2f);
+        MissionLobbyPanel lobby = UIManager.instance.GetPanelComp<MissionLobbyPanel>(UIPath.MissionLobbyPanel);
+        StageItem first = StageRow(lobby, 1);
+        StageItem second = StageRow(lobby, 2);
+        Assert.Equal("Kiki Street", first.namex.text);
+        Assert.Equal("3/9", first.starValue.text);
+        Assert.False(first.locked.gameObject.activeSelf);
+        Assert.True(second.locked.gameObject.activeSelf);
+
+        first.icon.SendMessage("OnClick");
+        EngineStandIn.Run(0.5f);
+
+        MissionPanel panel = UIManager.instance.GetPanelComp<MissionPanel>(UIPath.MissionPanel);
+        Assert.Equal("3", panel.m_TotalStar.text);
+        Assert.False(panel.m_Right.activeSelf);
+    }
+
+    [Fact]
+    public void WonLevelNotificationCompletesItAndUpdatesTheOpenStage()
+    {
+        GameServer server = GameBoot.Start();
+        LoadCompletedLevels(server, new TaskInfo { taskID = 10100001, taskStar = 3, state = 1 });
+        MissionProxy.instance.ShowStage(1);
+        EngineStandIn.Run(0.5f);
+        int changes = 0;
+        MissionProxy.instance.Action_TaskChange = () => changes++;
+
+        server.Push(new TSKCompleteTaskNoti { nTaskID = 10100002, nTaskStar = 2, MissionResult = 0 });
+        EngineStandIn.Run(0.5f);
+
+        Assert.True(MissionProxy.instance.IsLevelCompleted(10100002));
+        Assert.True(MissionProxy.instance.IsLevelEnable(10100003));
+        Assert.Equal("5", UIManager.instance.GetPanelComp<MissionPanel>(UIPath.MissionPanel).m_TotalStar.text);
+        Assert.Equal(1, changes);
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == "finish_mission:Dance two songs");
+    }
+
+    [Fact]
+    public void LaterRunsNeverTakeBackALevelsResult()
+    {
+        GameServer server = GameBoot.Start();
+        LoadCompletedLevels(server, new TaskInfo { taskID = 10100001, taskStar = 3, state = 1 });
+        MissionProxy.instance.ShowStage(1);
+        EngineStandIn.Run(0.5f);
+
+        server.Push(new TSKCompleteTaskNoti { nTaskID = 10100002, nTaskStar = 2, MissionResult = 1 });
+        server.Push(new TSKCompleteTaskNoti { nTaskID = 10100001, nTaskStar = 1, MissionResult = 0 });
+        EngineStandIn.Run(0.5f);
+
+        Assert.False(MissionProxy.instance.IsLevelCompleted(10100002));
+        Assert.False(MissionProxy.instance.IsLevelEnable(10100003));
+        Assert.Equal("3", UIManager.instance.GetPanelComp<MissionPanel>(UIPath.MissionPanel).m_TotalStar.text);
+    }
+
+    [Fact]
+    public void ChallengingALevelReceivesItAndBeginsItsMission()
+    {
+        GameServer server = GameBoot.Start();
+        LoadCompletedLevels(server);
+        LoadRoleRecord(server, new RolePrivateInfo { nStamina = 100, guideStage = GuideStage.GS_NEW_ONGIFT_EXPERENCE });
+        MissionProxy.instance.ShowStage(1);
+        EngineStandIn.Run(0.5f);
+        MissionLevel stage = UIManager.instance.GetPanelComp<MissionPanel>(UIPath.MissionPanel).m_ContentRoot.GetComponentInChildren<MissionLevel>();
+        stage.m_Levels[0].SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        MissionChallengePanel challenge = UIManager.instance.GetPanelComp<MissionChallengePanel>(UIPath.MissionChallengePanel);
+        Assert.Equal("First Steps", challenge.m_Name.text);
+        Assert.Equal("5/5", challenge.m_TodayFinish.text);
+
+        challenge.m_Challenge.SendMessage("OnClick");
+        EngineStandIn.Run(0.5f);
+
+        Assert.Equal(10100001, server.Last<TSKReceiveTaskReq>().nTaskID);
+        Assert.Equal(10100001, MissionProxy.instance.curLevel);
+        Assert.True(MissionCreator.instance.HasMission());
+        Assert.False(UIManager.instance.IsPanelActive(UIPath.MissionChallengePanel));
+    }
+
+    [Fact]
+    public void PokedexCollectionShowsTheFavouritesTheServerKeeps()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBGetFavourReq>(new PDBGetFavourResp { arrItemID = new List<int> { 183, 184 } });
+
+        PokedexMainProxy.instance.showPokedexMainPanel();
+        EngineStandIn.Run(0.2f);
+        PokedexMainPanel main = UIManager.instance.GetPanelComp<PokedexMainPanel>(UIPath.PokedexMianPanel);
+        main.m_PokedGrid.transform.Find("1").SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        PokedexPanel clothes = UIManager.instance.GetPanelComp<PokedexPanel>(UIPath.PokedexPanel);
+        clothes.m_rootRightView.transform.Find("3").SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        Assert.Equal(10001, server.Last<PDBGetFavourReq>().nRoleID);
+        PokedexCollectBox box = UIManager.instance.GetPanelComp<PokedexCollectBox>(UIPath.PokedexCollectBox);
+        string[] shown = box.m_wrapEx_left.GetComponentsInChildren<PokedexCollectItem>()
+            .Where(item => item.gameObject.activeSelf).Select(item => item.m_label.text).ToArray();
+        Assert.Equal(new[] { "经验", "金币" }, shown);
+    }
+
+    static ACSGetSpecialActInfoResp OpenDraws()
+    {
+        ACSGetSpecialActInfoResp resp = new ACSGetSpecialActInfoResp();
+        foreach (SpecialActType type in new[] { SpecialActType.SpecialAct_Raffle_Coin, SpecialActType.SpecialAct_Raffle_Coin10,
+            SpecialActType.SpecialAct_Raffle_Special, SpecialActType.SpecialAct_Raffle_Special10,
+            SpecialActType.SpecialAct_Raffle_Good1, SpecialActType.SpecialAct_Raffle_Good10 })
+        {
+            resp.arrSpecialActInfo.Add(new SpecialActInfo { actType = type, ifOpen = 1, itemsToUse = 10 });
+        }
+        return resp;
+    }
+
+    /// <summary>
+    /// Loads the activities with the six draws open, as the login does, and opens the lucky draw.
+    /// </summary>
+    static LuckyDrawMng OpenLuckyDraw(GameServer server)
+    {
+        server.SetReply<ACSGetSpecialActInfoReq>(OpenDraws());
+        CoroutineProvider.instance.StartCoroutine(ActProxy.instance.GetSpecialActInfoReq());
+        EngineStandIn.Run(0.2f);
+        LuckyDrawMngProxy.instance.General();
+        EngineStandIn.Run(0.2f);
+        return UIManager.instance.GetPanelComp<LuckyDrawMng>(UIPath.LuckyDrawMng_prefabName)
+            ?? UIManager.instance.GetPanelComp<LuckyDrawMng>(UIPath.LuckyDrawHighMng);
+    }
+
+    [Fact]
+    public void LuckyDrawSendsItsDrawAndShowsThePrizes()
+    {
+        GameServer server = GameBoot.Start();
+        SpecialActInfo drawn = new SpecialActInfo { actType = SpecialActType.SpecialAct_Raffle_Coin };
+        drawn.itemsToGet.Add(new ItemBase { nItemID = 184, nQuantity = 500 });
+        server.SetReply<ACSSpecialActionReq>(new ACSSpecialActionResp { stSpecialActInfo = drawn });
+        LuckyDrawMng draw = OpenLuckyDraw(server);
+
+        draw.m_CoinOne.SendMessage("OnClick");
+        EngineStandIn.Run(5f);
+
+        Assert.Equal(SpecialActType.SpecialAct_Raffle_Coin, server.Last<ACSSpecialActionReq>().nActType);
+        RewardView prizes = UIManager.instance.GetPanelComp<RewardView>(UIPath.RewardView_prefabName);
+        Assert.Contains(prizes.m_Grid.GetComponentsInChildren<UILabel>(), label => label.text == "金币");
+    }
+
+    /// <summary>
+    /// Opens the flying chess board, the server answering a roll with one path of four points.
+    /// </summary>
+    static FlayStepGamePanel OpenBoard(GameServer server)
+    {
+        KPath path = new KPath();
+        for (int x = 0; x < 4; x++)
+        {
+            path.points.Add(new KPoint { x = x, y = 0 });
+        }
+        ACSKiKiOperateResp rolled = new ACSKiKiOperateResp();
+        rolled.paths.Add(path);
+        server.SetReply<ACSKiKiOperateReq>(rolled);
+        FlayStepGameProxy.instance.ShowPanel();
+        EngineStandIn.Run(0.2f);
+        FlayStepGamePanel board = UIManager.instance.GetPanelComp<FlayStepGamePanel>(UIPath.FlayStepGamePanel);
+        // The real board's dice carries a clip per face; the placeholder's has none.
+        board.m_Animation.AddClip(Resources.Load<AnimationClip>("Anim/TSZ3"), "TSZ3");
+        return board;
+    }
+
+    [Fact]
+    public void FlyingChessRollSendsTheDiceAndMovesAlongTheOnlyPath()
+    {
+        GameServer server = GameBoot.Start();
+        FlayStepGamePanel board = OpenBoard(server);
+
+        board.m_Rand.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        Assert.Equal(KiKiOperate.KIKI_OPT_ROLL, server.Last<ACSKiKiOperateReq>().opt);
+        server.SetReply<ACSKiKiOperateReq>(new ACSKiKiOperateResp());
+        EngineStandIn.Run(5f);
+
+        ACSKiKiOperateReq move = server.Last<ACSKiKiOperateReq>();
+        Assert.Equal(KiKiOperate.KIKI_OPT_MOVE, move.opt);
+        Assert.Equal(3, move.moveToPoint.x);
+    }
+
+    [Fact]
+    public void NoSecondRollWhileTheMascotIsMoving()
+    {
+        GameServer server = GameBoot.Start();
+        FlayStepGamePanel board = OpenBoard(server);
+
+        board.m_Rand.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        board.m_Rand.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Single(server.received.OfType<ACSKiKiOperateReq>());
+        Assert.True(FlayStepGameProxy.instance.m_KKIsMoveing);
+    }
+
+    [Fact]
+    public void BeatOffsetCalibratedFromTheSettingsIsSavedAndShown()
+    {
+        GameBoot.Start();
+        Util.SetString("SetKeyPointOff", "0.1");
+
+        GameSetProxy.instance.ShowNewGameSetPanel();
+        EngineStandIn.Run(0.2f);
+        GameSetNewPanel settings = UIManager.instance.GetPanelComp<GameSetNewPanel>(UIPath.GameSetNewPanel);
+        Assert.Equal("+0.10Second", settings.m_lblTime.text);
+        settings.m_BeatPointSet.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        SetKeyPointPanel calibration = UIManager.instance.GetPanelComp<SetKeyPointPanel>(UIPath.SetKeyPointPanel);
+        calibration.m_Minus.SendMessage("OnClick");
+        calibration.m_Minus.SendMessage("OnClick");
+        calibration.m_Exit.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        Assert.Equal(0.08f, GameSetProxy.instance.GetKeyOffPoint(), 3);
+        Assert.Equal("+0.08Second", settings.m_lblTime.text);
+        Assert.False(UIManager.instance.IsPanelActive(UIPath.SetKeyPointPanel));
+    }
+}
