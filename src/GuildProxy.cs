@@ -2125,7 +2125,7 @@ public class GuildProxy : Singleton<GuildProxy>
 			req.roleid = roleId == 0 ? SingletonMonoBehaviour<RoleManager>.instance.RoleId : roleId;
 			var net = new WaitForResp<SDO.RLSGetRoleGuildInfoReq, SDO.RLSGetRoleGuildInfoResp>(req, true);
 			yield return CoroutineProvider.instance.StartCoroutine(net);
-			if (!net.error.HasValue)
+			if (net.resp != null)
 			{
 				Resp_GetRoleGuildInfo(net.resp, req.roleid);
                 yield return 1;

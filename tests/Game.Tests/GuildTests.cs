@@ -86,6 +86,20 @@ public class GuildTests
     }
 
     [Fact]
+    public void WithoutAGuildTheJoinPanelOpens()
+    {
+        GameServer server = GameBoot.Start();
+        Singleton<GuildProxy>.instance.Clear();
+        server.SetReply<RLSGetRoleGuildInfoReq>(new RLSGetRoleGuildInfoResp { nErrorCode = 9 });
+
+        Singleton<GuildProxy>.instance.PendingShowGuildPanel();
+        EngineStandIn.Run(0.5f);
+
+        Assert.True(UIManager.instance.IsPanelActive(UIPath.JoinGuildPanel));
+        Assert.False(UIManager.instance.IsPanelActive(UIPath.GuildPanel));
+    }
+
+    [Fact]
     public void MemberUpdatesFromTheServerChangeTheOpenGuildPanel()
     {
         GameServer server = GameBoot.Start();

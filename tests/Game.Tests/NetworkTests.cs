@@ -22,7 +22,7 @@ public class NetworkTests
     }
 
     [Fact]
-    public void ErrorCodeInReplyReachesTheCallerAndIsShown()
+    public void ErrorCodeInReplyReachesErrorAndIsShown()
     {
         GameServer server = GameBoot.Start();
         server.SetReply<GASExitGameReq>(new GASExitGameResp { nErrorCode = 5 });
@@ -31,7 +31,7 @@ public class NetworkTests
         EngineStandIn.Run(0.1f);
 
         Assert.False(net.MoveNext());
-        Assert.Null(net.error);
+        Assert.Equal(RespErrorType.ErrorCode, net.error);
         Assert.Equal(5, net.resp.nErrorCode);
         MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
         Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == NetworkManager.instance.GetErrorMessage(5));
