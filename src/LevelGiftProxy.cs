@@ -1,14 +1,11 @@
-using System.Collections.Generic;
-using SDO;
-using UnityEngine;
-
 /// <summary>
 /// The level gift pages (ActMode.ACT_MODE_LEVEL, on LevelGift): prizes for the role levels
 /// reached. LevelGift's claim and share buttons are handled by ActProxy.
 /// </summary>
 public class LevelGiftProxy : Singleton<LevelGiftProxy>
 {
-    readonly HashSet<ActivityAllInfokey> m_Registered = new HashSet<ActivityAllInfokey>();
+    readonly ActPages m_Pages = new ActPages(ActMode.ACT_MODE_LEVEL, UIPath.LevelGift_prefabNameActive, (pages, key) =>
+        pages.ShowPage<LevelGift>(key, false, (view, infos, frame, vos, vo) => view.initview(infos, frame, vo.Mainttl, vo.SubTypeDesc)));
 
     /// <summary>
     /// Registers the page of each activity of ActMode.ACT_MODE_LEVEL with the proxy of the panel
@@ -16,116 +13,6 @@ public class LevelGiftProxy : Singleton<LevelGiftProxy>
     /// </summary>
     public void RegisterEvent()
     {
-        foreach (KeyValuePair<ActivityAllInfokey, List<ActivityAllInfo>> kv in Singleton<ActProxy>.instance.GetActivityAllInfo())
-        {
-            if (kv.Value.Count == 0 || kv.Value[0].act == null || !IsMine(kv.Key, kv.Value[0].act))
-            {
-                continue;
-            }
-            UpdateRedPoint(kv.Key);
-            if (!m_Registered.Add(kv.Key))
-            {
-                continue;
-            }
-            ActPageInfo page = new ActPageInfo();
-            page.eType = kv.Key;
-            page.path = PagePath(kv.Value[0].act);
-            page.ShowPanel = ShowPanel;
-            page.UpdateInfo = UpdatePanel;
-            if (kv.Value[0].act.TypePage == (uint)ActPageType.CUSTOM)
-            {
-                Singleton<ActOpenProxy>.instance.RegisterPage(page);
-            }
-            else if (kv.Value[0].act.TypePage == (uint)ActPageType.RECHANGEPAGE)
-            {
-                Singleton<ActRechangeProxy>.instance.RegisterPage(page);
-            }
-            else
-            {
-                Singleton<ActProxy>.instance.RegisterPage(page);
-            }
-        }
-    }
-
-    string PagePath(ActVo act)
-    {
-        return UIPath.LevelGift_prefabNameActive;
-    }
-
-    bool IsMine(ActivityAllInfokey key, ActVo act)
-    {
-        return act.Mode == (uint)ActMode.ACT_MODE_LEVEL;
-    }
-
-    /// <summary>
-    /// The page's object under the panel that lists it; null while that panel or page is not open.
-    /// </summary>
-    Transform FindPage(ActivityAllInfokey key)
-    {
-        List<ActivityAllInfo> list = Singleton<ActProxy>.instance.GetListActivityAllInfo(key, true);
-        if (list == null || list.Count == 0)
-        {
-            return null;
-        }
-        if (list[0].act.TypePage == (uint)ActPageType.CUSTOM)
-        {
-            return Singleton<ActOpenProxy>.instance.GetPanelComp(PagePath(list[0].act));
-        }
-        if (list[0].act.TypePage == (uint)ActPageType.RECHANGEPAGE)
-        {
-            return Singleton<ActRechangeProxy>.instance.GetPanelComp(PagePath(list[0].act));
-        }
-        return Singleton<ActProxy>.instance.GetPanelComp(PagePath(list[0].act));
-    }
-
-    void UpdateRedPoint(ActivityAllInfokey key)
-    {
-        List<ActivityAllInfo> list = Singleton<ActProxy>.instance.GetListActivityAllInfo(key, true);
-        if (list == null || list.Count == 0)
-        {
-            return;
-        }
-        int count = 0;
-        foreach (ActivityAllInfo info in list)
-        {
-            if (info.ActInfo.State == ActivityState.ActivityState_CanReceive && info.Frameinfo.Open == 1)
-            {
-                count++;
-            }
-        }
-        Singleton<RedpointProxy>.instance.SetPointInfo(key.type + (int)key.bigtype * 100, count, (int)list[0].act.TypePage);
-    }
-
-    void ShowPanel(ActivityAllInfokey key)
-    {
-        Transform page = FindPage(key);
-        if (page == null)
-        {
-            return;
-        }
-        LevelGift view = page.GetComponent<LevelGift>();
-        if (view == null)
-        {
-            return;
-        }
-        List<ActivityInfo> infos = Singleton<ActProxy>.instance.GetItemList(key.bigtype, key.type, true);
-        ActivityFrameInfo frame = Singleton<ActProxy>.instance.GetActivityFrameInfo(key);
-        List<ActVo> vos = Singleton<ActConfigTable>.instance.GetItemList((uint)key.bigtype, (uint)key.type);
-        ActVo vo = vos.Count > 0 ? vos[0] : null;
-        if (vo == null)
-        {
-            return;
-        }
-        view.initview(infos, frame, vo.Mainttl, vo.SubTypeDesc);
-    }
-
-    void UpdatePanel(ActivityAllInfokey key)
-    {
-        if (!m_Registered.Contains(key))
-        {
-            return;
-        }
-        UpdateRedPoint(key);
-        ShowPanel(key);
+        m_Pages.RegisterEvent();
     }
 }

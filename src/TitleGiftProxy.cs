@@ -1,7 +1,3 @@
-using System.Collections.Generic;
-using SDO;
-using UnityEngine;
-
 /// <summary>
 /// The title gift pages (ActMode.ACT_MODE_TITLE, on TitleGift): titles given for top-up totals,
 /// claimed here. It also keeps the keys of the double events now open (double experience, gifts
@@ -9,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class TitleGiftProxy : Singleton<TitleGiftProxy>
 {
-    readonly HashSet<ActivityAllInfokey> m_Registered = new HashSet<ActivityAllInfokey>();
-
     /// <summary>
     /// The open double experience event's page (types 30 to 39).
     /// </summary>
@@ -24,133 +18,24 @@ public class TitleGiftProxy : Singleton<TitleGiftProxy>
     /// </summary>
     public ActivityAllInfokey DoubelIndex21 = new ActivityAllInfokey(ActBigtype.None, 0);
 
+    readonly ActPages m_Pages = new ActPages(ActMode.ACT_MODE_TITLE, UIPath.TitleGiftActive, (pages, key) =>
+        pages.ShowPage<TitleGift>(key, false, (view, infos, frame, vos, vo) =>
+        {
+            view.initview(infos, frame, vo.Mainttl, vo.SubTypeDesc);
+            if (vo.PrizeList != null && vo.PrizeList.Count > 0)
+            {
+                view.SetTitle((uint)vo.PrizeList[0].nItemID);
+            }
+        }));
+
     /// <summary>
     /// Registers the page of each activity of ActMode.ACT_MODE_TITLE with the proxy of the panel
     /// that lists it, and sets each page's red point to its claimable entries.
     /// </summary>
     public void RegisterEvent()
     {
-        TitleGift.Action_Reveive -= Receive;
-        TitleGift.Action_Reveive += Receive;
-        foreach (KeyValuePair<ActivityAllInfokey, List<ActivityAllInfo>> kv in Singleton<ActProxy>.instance.GetActivityAllInfo())
-        {
-            if (kv.Value.Count == 0 || kv.Value[0].act == null || !IsMine(kv.Key, kv.Value[0].act))
-            {
-                continue;
-            }
-            UpdateRedPoint(kv.Key);
-            if (!m_Registered.Add(kv.Key))
-            {
-                continue;
-            }
-            ActPageInfo page = new ActPageInfo();
-            page.eType = kv.Key;
-            page.path = PagePath(kv.Value[0].act);
-            page.ShowPanel = ShowPanel;
-            page.UpdateInfo = UpdatePanel;
-            if (kv.Value[0].act.TypePage == (uint)ActPageType.CUSTOM)
-            {
-                Singleton<ActOpenProxy>.instance.RegisterPage(page);
-            }
-            else if (kv.Value[0].act.TypePage == (uint)ActPageType.RECHANGEPAGE)
-            {
-                Singleton<ActRechangeProxy>.instance.RegisterPage(page);
-            }
-            else
-            {
-                Singleton<ActProxy>.instance.RegisterPage(page);
-            }
-        }
-    }
-
-    string PagePath(ActVo act)
-    {
-        return UIPath.TitleGiftActive;
-    }
-
-    bool IsMine(ActivityAllInfokey key, ActVo act)
-    {
-        return act.Mode == (uint)ActMode.ACT_MODE_TITLE;
-    }
-
-    /// <summary>
-    /// The page's object under the panel that lists it; null while that panel or page is not open.
-    /// </summary>
-    Transform FindPage(ActivityAllInfokey key)
-    {
-        List<ActivityAllInfo> list = Singleton<ActProxy>.instance.GetListActivityAllInfo(key, true);
-        if (list == null || list.Count == 0)
-        {
-            return null;
-        }
-        if (list[0].act.TypePage == (uint)ActPageType.CUSTOM)
-        {
-            return Singleton<ActOpenProxy>.instance.GetPanelComp(PagePath(list[0].act));
-        }
-        if (list[0].act.TypePage == (uint)ActPageType.RECHANGEPAGE)
-        {
-            return Singleton<ActRechangeProxy>.instance.GetPanelComp(PagePath(list[0].act));
-        }
-        return Singleton<ActProxy>.instance.GetPanelComp(PagePath(list[0].act));
-    }
-
-    void UpdateRedPoint(ActivityAllInfokey key)
-    {
-        List<ActivityAllInfo> list = Singleton<ActProxy>.instance.GetListActivityAllInfo(key, true);
-        if (list == null || list.Count == 0)
-        {
-            return;
-        }
-        int count = 0;
-        foreach (ActivityAllInfo info in list)
-        {
-            if (info.ActInfo.State == ActivityState.ActivityState_CanReceive && info.Frameinfo.Open == 1)
-            {
-                count++;
-            }
-        }
-        Singleton<RedpointProxy>.instance.SetPointInfo(key.type + (int)key.bigtype * 100, count, (int)list[0].act.TypePage);
-    }
-
-    void ShowPanel(ActivityAllInfokey key)
-    {
-        Transform page = FindPage(key);
-        if (page == null)
-        {
-            return;
-        }
-        TitleGift view = page.GetComponent<TitleGift>();
-        if (view == null)
-        {
-            return;
-        }
-        List<ActivityInfo> infos = Singleton<ActProxy>.instance.GetItemList(key.bigtype, key.type, true);
-        ActivityFrameInfo frame = Singleton<ActProxy>.instance.GetActivityFrameInfo(key);
-        List<ActVo> vos = Singleton<ActConfigTable>.instance.GetItemList((uint)key.bigtype, (uint)key.type);
-        ActVo vo = vos.Count > 0 ? vos[0] : null;
-        if (vo == null)
-        {
-            return;
-        }
-        view.initview(infos, frame, vo.Mainttl, vo.SubTypeDesc);
-        if (vo.PrizeList != null && vo.PrizeList.Count > 0)
-        {
-            view.SetTitle((uint)vo.PrizeList[0].nItemID);
-        }
-    }
-
-    void UpdatePanel(ActivityAllInfokey key)
-    {
-        if (!m_Registered.Contains(key))
-        {
-            return;
-        }
-        UpdateRedPoint(key);
-        ShowPanel(key);
-    }
-
-    void Receive(int id)
-    {
-        SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(Singleton<ActProxy>.instance.GetPrizeInfoReq(id));
+        TitleGift.Action_Reveive -= ActPages.ClaimPrize;
+        TitleGift.Action_Reveive += ActPages.ClaimPrize;
+        m_Pages.RegisterEvent();
     }
 }

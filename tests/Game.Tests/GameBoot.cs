@@ -27,11 +27,14 @@ static class GameBoot
                     }
                 }
             }
-            if (type.IsGenericType || type.BaseType == null || !type.BaseType.IsGenericType || type.BaseType.GetGenericTypeDefinition() != typeof(Singleton<>))
+            for (Type baseType = type.BaseType; baseType != null && !type.ContainsGenericParameters; baseType = baseType.BaseType)
             {
-                continue;
+                if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                {
+                    baseType.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    break;
+                }
             }
-            type.BaseType.GetField("s_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
         GameServer server = new GameServer();
         PlayerHost.StartGame(server);
