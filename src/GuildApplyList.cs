@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +7,7 @@ using UnityEngine;
 /// refresh the list, turn every applicant down and set how players may join. The proxy fills each
 /// row when the list asks for it (the position, and the position the row showed before or -1).
 /// </summary>
-public class GuildApplyList : MonoBehaviour
+public class GuildApplyList : WrapListPage
 {
     public static event Action<int> Action_PassApply;
     public static event Action Action_Refresh;
@@ -26,22 +25,8 @@ public class GuildApplyList : MonoBehaviour
     public GameObject m_RejectAllButton;
     public GameObject m_GuildSetButton;
 
-    private bool m_Inited;
-    private Dictionary<int, GameObject> m_IndexRows = new Dictionary<int, GameObject>();
-    private Dictionary<GameObject, int> m_RowIndexes = new Dictionary<GameObject, int>();
-
-    void Awake()
+    protected override void OnInit()
     {
-        Init();
-    }
-
-    void Init()
-    {
-        if (m_Inited)
-        {
-            return;
-        }
-        m_Inited = true;
         m_ApplyList.onInitializeItem = OnApplyItem;
         UIEventListener.Get(m_RefreshButton).onClick = delegate(GameObject go)
         {
@@ -83,7 +68,7 @@ public class GuildApplyList : MonoBehaviour
     public void SetApplyItem(int index, long roleId, string level, string time, string id, string tag)
     {
         GameObject row;
-        if (!m_IndexRows.TryGetValue(index, out row))
+        if (!TryGetRow(index, out row))
         {
             return;
         }
@@ -100,32 +85,24 @@ public class GuildApplyList : MonoBehaviour
 
     void OnApplyItem(GameObject go, int realIndex, int rowIndex)
     {
-        int prevIndex;
-        GameObject prevRow;
-        if (!m_RowIndexes.TryGetValue(go, out prevIndex))
+        int prevIndex = BindRow(go, realIndex);
+        if (prevIndex == -1)
         {
-            prevIndex = -1;
             UIEventListener.Get(go).onClick = delegate(GameObject row)
             {
                 if (Action_SelectApply != null)
                 {
-                    Action_SelectApply(m_RowIndexes[row], row.transform.position);
+                    Action_SelectApply(RowIndex(row), row.transform.position);
                 }
             };
             UIEventListener.Get(go.transform.Find("pass").gameObject).onClick = delegate(GameObject button)
             {
                 if (Action_PassApply != null)
                 {
-                    Action_PassApply(m_RowIndexes[go]);
+                    Action_PassApply(RowIndex(go));
                 }
             };
         }
-        else if (m_IndexRows.TryGetValue(prevIndex, out prevRow) && prevRow == go)
-        {
-            m_IndexRows.Remove(prevIndex);
-        }
-        m_RowIndexes[go] = realIndex;
-        m_IndexRows[realIndex] = go;
         if (Action_ShowApplyItem != null)
         {
             Action_ShowApplyItem(realIndex, prevIndex);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +7,7 @@ using UnityEngine;
 /// showed before or -1); reaching the bottom or the top of the list is reported with true when a
 /// scroll brought it there, so that the proxy loads older events.
 /// </summary>
-public class GuildEventList : MonoBehaviour
+public class GuildEventList : WrapListPage
 {
     public static event Action<int, int> Action_ShowEventItem;
     public static event Action<bool> Action_EventBottom;
@@ -19,22 +18,8 @@ public class GuildEventList : MonoBehaviour
     /// </summary>
     public UIWrapContentEx m_EventList;
 
-    private bool m_Inited;
-    private Dictionary<int, GameObject> m_IndexRows = new Dictionary<int, GameObject>();
-    private Dictionary<GameObject, int> m_RowIndexes = new Dictionary<GameObject, int>();
-
-    void Awake()
+    protected override void OnInit()
     {
-        Init();
-    }
-
-    void Init()
-    {
-        if (m_Inited)
-        {
-            return;
-        }
-        m_Inited = true;
         m_EventList.onInitializeItem = OnEventItem;
         m_EventList.onListOnBottom = delegate(bool byScroll)
         {
@@ -65,7 +50,7 @@ public class GuildEventList : MonoBehaviour
     public void SetEventItem(int index, string time, string desc)
     {
         GameObject row;
-        if (!m_IndexRows.TryGetValue(index, out row))
+        if (!TryGetRow(index, out row))
         {
             return;
         }
@@ -75,18 +60,7 @@ public class GuildEventList : MonoBehaviour
 
     void OnEventItem(GameObject go, int realIndex, int rowIndex)
     {
-        int prevIndex;
-        GameObject prevRow;
-        if (!m_RowIndexes.TryGetValue(go, out prevIndex))
-        {
-            prevIndex = -1;
-        }
-        else if (m_IndexRows.TryGetValue(prevIndex, out prevRow) && prevRow == go)
-        {
-            m_IndexRows.Remove(prevIndex);
-        }
-        m_RowIndexes[go] = realIndex;
-        m_IndexRows[realIndex] = go;
+        int prevIndex = BindRow(go, realIndex);
         if (Action_ShowEventItem != null)
         {
             Action_ShowEventItem(realIndex, prevIndex);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,7 +8,7 @@ using UnityEngine;
 /// the list asks for it through Action_ShowMemberItem (the row's position, and the position it
 /// showed before or -1).
 /// </summary>
-public class GuildInfoPage : MonoBehaviour
+public class GuildInfoPage : WrapListPage
 {
     public static event Action<int, int> Action_ShowMemberItem;
     public static event Action<MemberSortType, int> Action_SortTitle;
@@ -54,22 +53,8 @@ public class GuildInfoPage : MonoBehaviour
     public GameObject m_WealthTitle;
     public UISprite m_SortArrow;
 
-    private bool m_Inited;
-    private Dictionary<int, GameObject> m_IndexRows = new Dictionary<int, GameObject>();
-    private Dictionary<GameObject, int> m_RowIndexes = new Dictionary<GameObject, int>();
-
-    void Awake()
+    protected override void OnInit()
     {
-        Init();
-    }
-
-    void Init()
-    {
-        if (m_Inited)
-        {
-            return;
-        }
-        m_Inited = true;
         m_MemberList.onInitializeItem = OnMemberItem;
         UIEventListener.Get(m_EditDeclButton).onClick = delegate(GameObject go)
         {
@@ -143,7 +128,7 @@ public class GuildInfoPage : MonoBehaviour
     public void SetMemberItem(int index, long roleId, string level, string post, string wealth, Color color)
     {
         GameObject row;
-        if (!m_IndexRows.TryGetValue(index, out row))
+        if (!TryGetRow(index, out row))
         {
             return;
         }
@@ -173,18 +158,7 @@ public class GuildInfoPage : MonoBehaviour
 
     void OnMemberItem(GameObject go, int realIndex, int rowIndex)
     {
-        int prevIndex;
-        GameObject prevRow;
-        if (!m_RowIndexes.TryGetValue(go, out prevIndex))
-        {
-            prevIndex = -1;
-        }
-        else if (m_IndexRows.TryGetValue(prevIndex, out prevRow) && prevRow == go)
-        {
-            m_IndexRows.Remove(prevIndex);
-        }
-        m_RowIndexes[go] = realIndex;
-        m_IndexRows[realIndex] = go;
+        int prevIndex = BindRow(go, realIndex);
         if (Action_ShowMemberItem != null)
         {
             Action_ShowMemberItem(realIndex, prevIndex);

@@ -10,7 +10,7 @@ using UnityEngine;
 /// asks for it through Action_ShowMemberItem. Tapping another member's row opens the member menu
 /// and reports the row through Action_SelectMember, for the proxy to fill the menu.
 /// </summary>
-public class GuildMemberList : MonoBehaviour
+public class GuildMemberList : WrapListPage
 {
     public static event Action Action_Leave;
     public static event Action Action_Disband;
@@ -46,26 +46,13 @@ public class GuildMemberList : MonoBehaviour
     public GameObject m_OffLineTitle;
     public UISprite m_SortArrow;
 
-    private bool m_Inited;
-    private Dictionary<int, GameObject> m_IndexRows = new Dictionary<int, GameObject>();
-    private Dictionary<GameObject, int> m_RowIndexes = new Dictionary<GameObject, int>();
     /// <summary>
     /// The role each shown position holds, so that a tap on the player's own row opens no menu.
     /// </summary>
     private Dictionary<int, long> m_RoleIds = new Dictionary<int, long>();
 
-    void Awake()
+    protected override void OnInit()
     {
-        Init();
-    }
-
-    void Init()
-    {
-        if (m_Inited)
-        {
-            return;
-        }
-        m_Inited = true;
         m_MemberList.onInitializeItem = OnMemberItem;
         UIEventListener.Get(m_LeaveButton).onClick = delegate(GameObject go)
         {
@@ -162,7 +149,7 @@ public class GuildMemberList : MonoBehaviour
     public void SetMemberItem(int index, long roleId, string level, string post, string week, string now, string history, string login, string logoff, Color color)
     {
         GameObject row;
-        if (!m_IndexRows.TryGetValue(index, out row))
+        if (!TryGetRow(index, out row))
         {
             return;
         }
@@ -210,19 +197,11 @@ public class GuildMemberList : MonoBehaviour
 
     void OnMemberItem(GameObject go, int realIndex, int rowIndex)
     {
-        int prevIndex;
-        GameObject prevRow;
-        if (!m_RowIndexes.TryGetValue(go, out prevIndex))
+        int prevIndex = BindRow(go, realIndex);
+        if (prevIndex == -1)
         {
-            prevIndex = -1;
             UIEventListener.Get(go).onClick = OnClickMember;
         }
-        else if (m_IndexRows.TryGetValue(prevIndex, out prevRow) && prevRow == go)
-        {
-            m_IndexRows.Remove(prevIndex);
-        }
-        m_RowIndexes[go] = realIndex;
-        m_IndexRows[realIndex] = go;
         m_RoleIds.Remove(realIndex);
         if (Action_ShowMemberItem != null)
         {
@@ -237,7 +216,7 @@ public class GuildMemberList : MonoBehaviour
     void OnClickMember(GameObject row)
     {
         int index;
-        if (!m_RowIndexes.TryGetValue(row, out index))
+        if (!TryGetIndex(row, out index))
         {
             return;
         }

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.IO;
 using gcloud_voice;
-using UnityEngine;
 
 /// <summary>
 /// Plays a chat voice message by its file ID, yielded from a coroutine of GVoiceManager: it
@@ -10,45 +9,25 @@ using UnityEngine;
 /// fails is told to the player; a callback that never comes means a newer playback took this
 /// one's place, and this one ends quietly.
 /// </summary>
-public class PlayVoiceMessageTask : IEnumerator
+public class PlayVoiceMessageTask : VoiceMessageTask
 {
-    /// <summary>How long to wait for the key: the 10 seconds the manager gives the engine, and some.</summary>
-    const float Timeout = 15f;
     /// <summary>How long to wait for the download: the 60 seconds the manager gives the engine, and some.</summary>
     const float DownloadTimeout = 65f;
     /// <summary>How much longer than the message's own length to wait for the end of its playback.</summary>
     const float PlaySlack = 5f;
 
     string m_FileId;
-    bool m_KeyAnswered;
-    bool m_KeyApplied;
     bool m_Downloaded;
     bool m_DownloadOk;
     string m_FilePath;
     bool m_Played;
-    IEnumerator m_Routine;
 
     public PlayVoiceMessageTask(string fileId)
     {
         m_FileId = fileId;
-        m_Routine = Run();
     }
 
-    public object Current
-    {
-        get { return m_Routine.Current; }
-    }
-
-    public bool MoveNext()
-    {
-        return m_Routine.MoveNext();
-    }
-
-    public void Reset()
-    {
-    }
-
-    IEnumerator Run()
+    protected override IEnumerator Run()
     {
         if (string.IsNullOrEmpty(m_FileId))
         {
@@ -56,29 +35,10 @@ public class PlayVoiceMessageTask : IEnumerator
         }
 
         GVoiceManager voice = SingletonBehaviour<GVoiceManager>.instance;
-        if (!voice.SwitchMode(GCloudVoiceMode.Messages))
+        yield return Prepare(voice, GCloudVoiceMode.Messages);
+        if (!Ready)
         {
-            Fail();
             yield break;
-        }
-
-        if (!voice.appledKey)
-        {
-            voice.ApplyMessageKey(OnKeyApplied);
-            float keyDeadline = Time.realtimeSinceStartup + Timeout;
-            while (!m_KeyAnswered && Time.realtimeSinceStartup < keyDeadline)
-            {
-                yield return null;
-            }
-            if (!m_KeyAnswered)
-            {
-                yield break;
-            }
-            if (!m_KeyApplied)
-            {
-                Fail();
-                yield break;
-            }
         }
 
         // A message already downloaded plays from the cache, which GVoiceManager.Clear empties.
@@ -90,11 +50,7 @@ public class PlayVoiceMessageTask : IEnumerator
                 Fail();
                 yield break;
             }
-            float downloadDeadline = Time.realtimeSinceStartup + DownloadTimeout;
-            while (!m_Downloaded && Time.realtimeSinceStartup < downloadDeadline)
-            {
-                yield return null;
-            }
+            yield return WaitFor(() => m_Downloaded, DownloadTimeout);
             if (!m_Downloaded)
             {
                 yield break;
@@ -118,22 +74,7 @@ public class PlayVoiceMessageTask : IEnumerator
         SingletonBehaviour<AudioManager>.instance.ReduceBGVolume(0f);
         SingletonBehaviour<AudioManager>.instance.ReduceSEVolume(0f);
 
-        float playDeadline = Time.realtimeSinceStartup + seconds[0] + PlaySlack;
-        while (!m_Played && Time.realtimeSinceStartup < playDeadline)
-        {
-            yield return null;
-        }
-    }
-
-    void Fail()
-    {
-        Singleton<MessageBoxManager>.instance.ShowStringTableMessage("voice_message_error_try_again");
-    }
-
-    void OnKeyApplied(bool ok)
-    {
-        m_KeyAnswered = true;
-        m_KeyApplied = ok;
+        yield return WaitFor(() => m_Played, seconds[0] + PlaySlack);
     }
 
     void OnDownloaded(bool ok, string fileId, string filePath)

@@ -11,18 +11,14 @@ using UnityEngine;
 /// silenced while recording. A step that fails ends the task with a message to the player; a
 /// callback that never comes means the manager dropped this task, which then ends quietly.
 /// </summary>
-public class RecordAndSend_VoiceMessageTask : IEnumerator
+public class RecordAndSend_VoiceMessageTask : VoiceMessageTask
 {
     /// <summary>A voice message is at most this long; a recording never stopped ends here, unsent.</summary>
     const float MaxRecordSeconds = 60f;
-    /// <summary>How long to wait for the key or the text: the 10 seconds the manager gives the engine, and some.</summary>
-    const float Timeout = 15f;
     /// <summary>How long to wait for the upload: the 60 seconds the manager gives the engine, and some.</summary>
     const float UploadTimeout = 65f;
     const string RecordFileName = "record.dat";
 
-    bool m_KeyAnswered;
-    bool m_KeyApplied;
     bool m_Stopped;
     bool m_Recorded;
     ChatType m_ChatType;
@@ -32,55 +28,16 @@ public class RecordAndSend_VoiceMessageTask : IEnumerator
     string m_FileId;
     bool m_Translated;
     string m_Text = string.Empty;
-    IEnumerator m_Routine;
 
-    public RecordAndSend_VoiceMessageTask()
-    {
-        m_Routine = Run();
-    }
-
-    public object Current
-    {
-        get { return m_Routine.Current; }
-    }
-
-    public bool MoveNext()
-    {
-        return m_Routine.MoveNext();
-    }
-
-    public void Reset()
-    {
-    }
-
-    IEnumerator Run()
+    protected override IEnumerator Run()
     {
         GVoiceManager voice = SingletonBehaviour<GVoiceManager>.instance;
 
         // Translation mode records messages and can turn them into text.
-        if (!voice.SwitchMode(GCloudVoiceMode.Translation))
+        yield return Prepare(voice, GCloudVoiceMode.Translation);
+        if (!Ready)
         {
-            Fail();
             yield break;
-        }
-
-        if (!voice.appledKey)
-        {
-            voice.ApplyMessageKey(OnKeyApplied);
-            float keyDeadline = Time.realtimeSinceStartup + Timeout;
-            while (!m_KeyAnswered && Time.realtimeSinceStartup < keyDeadline)
-            {
-                yield return null;
-            }
-            if (!m_KeyAnswered)
-            {
-                yield break;
-            }
-            if (!m_KeyApplied)
-            {
-                Fail();
-                yield break;
-            }
         }
 
         string path = voice.GetVoiceFilePath() + RecordFileName;
@@ -93,11 +50,7 @@ public class RecordAndSend_VoiceMessageTask : IEnumerator
         SingletonBehaviour<AudioManager>.instance.ReduceSEVolume(0f);
         SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.MicroPhoneRecordTipPanel);
 
-        float recordDeadline = Time.realtimeSinceStartup + MaxRecordSeconds;
-        while (!m_Stopped && Time.realtimeSinceStartup < recordDeadline)
-        {
-            yield return null;
-        }
+        yield return WaitFor(() => m_Stopped, MaxRecordSeconds);
         if (!m_Stopped)
         {
             // Past the limit with no StopRecord, there is no channel to send to: stop it unsent
@@ -122,11 +75,7 @@ public class RecordAndSend_VoiceMessageTask : IEnumerator
             Fail();
             yield break;
         }
-        float uploadDeadline = Time.realtimeSinceStartup + UploadTimeout;
-        while (!m_Uploaded && Time.realtimeSinceStartup < uploadDeadline)
-        {
-            yield return null;
-        }
+        yield return WaitFor(() => m_Uploaded, UploadTimeout);
         if (!m_Uploaded)
         {
             yield break;
@@ -140,25 +89,10 @@ public class RecordAndSend_VoiceMessageTask : IEnumerator
         // The message goes without text when it cannot be turned into text.
         if (voice.TranslateRecord(OnTranslated, m_FileId))
         {
-            float textDeadline = Time.realtimeSinceStartup + Timeout;
-            while (!m_Translated && Time.realtimeSinceStartup < textDeadline)
-            {
-                yield return null;
-            }
+            yield return WaitFor(() => m_Translated, Timeout);
         }
 
         SingletonMonoBehaviour<ChatManager>.instance.SendRecordMessageToServer(m_FileId, recordTime, m_Text, m_ChatType, m_RoleId);
-    }
-
-    void Fail()
-    {
-        Singleton<MessageBoxManager>.instance.ShowStringTableMessage("voice_message_error_try_again");
-    }
-
-    void OnKeyApplied(bool ok)
-    {
-        m_KeyAnswered = true;
-        m_KeyApplied = ok;
     }
 
     void OnRecordStopped(bool ok, ChatType chatType, long roleId)
