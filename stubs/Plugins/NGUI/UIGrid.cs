@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+public class UIGrid : UIWidgetContainer
 {
     public enum Arrangement
     {
@@ -11,45 +11,12 @@ public class UIGrid : MonoBehaviour
         Vertical,
     }
 
-    public enum Sorting
-    {
-        None,
-        Alphabetic,
-    }
-
-    public delegate void OnReposition();
-
     /// <summary>Horizontal fills rows first, Vertical fills columns first.</summary>
     public Arrangement arrangement = Arrangement.Horizontal;
-    public Sorting sorting = Sorting.None;
     /// <summary>Cells per row (or column); 0 puts every child on one line.</summary>
     public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    /// <summary>Inactive children take no cell.</summary>
-    public bool hideInactive = true;
-    public OnReposition onReposition;
-
-    bool mReposition;
-
-    /// <summary>Setting it true repositions the grid in the next frame.</summary>
-    public bool repositionNow
-    {
-        set
-        {
-            if (value)
-            {
-                mReposition = true;
-                enabled = true;
-            }
-        }
-    }
-
-    protected virtual void Start()
-    {
-        Reposition();
-        enabled = false;
-    }
 
     protected virtual void Update()
     {
@@ -57,23 +24,8 @@ public class UIGrid : MonoBehaviour
         enabled = false;
     }
 
-    /// <summary>The children that take a cell, in order.</summary>
-    List<Transform> GetChildList()
-    {
-        Transform t = transform;
-        List<Transform> list = new List<Transform>();
-        for (int i = 0; i < t.childCount; ++i)
-        {
-            Transform child = t.GetChild(i);
-            if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-        }
-        if (sorting == Sorting.Alphabetic)
-            list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-        return list;
-    }
-
     /// <summary>Places the children cell by cell, then calls onReposition.</summary>
-    public void Reposition()
+    public override void Reposition()
     {
         mReposition = false;
         List<Transform> list = GetChildList();

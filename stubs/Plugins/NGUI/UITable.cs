@@ -3,45 +3,12 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UITable : MonoBehaviour
+public class UITable : UIWidgetContainer
 {
-    public enum Sorting
-    {
-        None,
-        Alphabetic,
-    }
-
-    public delegate void OnReposition();
-
     /// <summary>Children per row; 0 puts every child on one row.</summary>
     public int columns = 0;
-    public Sorting sorting = Sorting.None;
     /// <summary>Space around each cell: padding.x left and right, padding.y above and below.</summary>
     public Vector2 padding = Vector2.zero;
-    /// <summary>Inactive children take no cell.</summary>
-    public bool hideInactive = true;
-    public OnReposition onReposition;
-
-    bool mReposition;
-
-    /// <summary>Setting it true repositions the table in the next frame.</summary>
-    public bool repositionNow
-    {
-        set
-        {
-            if (value)
-            {
-                mReposition = true;
-                enabled = true;
-            }
-        }
-    }
-
-    protected virtual void Start()
-    {
-        Reposition();
-        enabled = false;
-    }
 
     protected virtual void LateUpdate()
     {
@@ -49,27 +16,12 @@ public class UITable : MonoBehaviour
         enabled = false;
     }
 
-    /// <summary>The children that take a cell, in order.</summary>
-    List<Transform> GetChildList()
-    {
-        Transform t = transform;
-        List<Transform> list = new List<Transform>();
-        for (int i = 0; i < t.childCount; ++i)
-        {
-            Transform child = t.GetChild(i);
-            if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-        }
-        if (sorting == Sorting.Alphabetic)
-            list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-        return list;
-    }
-
     /// <summary>
     /// Places the children: each column is as wide as its widest child, each row as high as its
     /// highest child, and each child's top-left corner sits at its cell's top-left corner, inside
     /// the padding. Then calls onReposition.
     /// </summary>
-    public void Reposition()
+    public override void Reposition()
     {
         mReposition = false;
         List<Transform> list = GetChildList();
