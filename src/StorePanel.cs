@@ -8,7 +8,7 @@ using UnityEngine;
 /// trying the goods on. Every tap goes out through the static callbacks, which StoreProxy
 /// assigns; the setters show what it hands back.
 /// </summary>
-public class StorePanel : ItemListPanel
+public class StorePanel : GoodsListPanel
 {
     public static Action<Hashtable> Action_ClickedGoods;
     public static Action<Hashtable> Action_Cart;
@@ -37,7 +37,6 @@ public class StorePanel : ItemListPanel
     public int m_GoodsPoolCount = 12;
     public GameObject m_GoodsPrefab;
     public UIWrapContentEx m_GoodsList;
-    public WrapContentImpl<GoodsItem> m_Goods = new WrapContentImpl<GoodsItem>();
 
     public int m_FilterPoolCount = 8;
     public GameObject m_FilterPrefab;
@@ -219,34 +218,6 @@ public class StorePanel : ItemListPanel
         if (Action_Destroy != null)
         {
             Action_Destroy();
-        }
-    }
-
-    public override void ResetGoods(int count, bool rePos)
-    {
-        m_Goods.ResetContent(count, rePos);
-    }
-
-    public override void SetGoods(GoodsItemVO vo)
-    {
-        m_Goods.SetItem(vo.index, vo);
-    }
-
-    public override void SetSelectGoods(int index, bool select, bool addAble)
-    {
-        GoodsItem item = m_Goods.GetItem(index);
-        if (item != null)
-        {
-            item.SetSelect(select, addAble);
-        }
-    }
-
-    public override void SetTryOnGoods(int index, bool tryOn)
-    {
-        GoodsItem item = m_Goods.GetItem(index);
-        if (item != null)
-        {
-            item.SetTryOn(tryOn);
         }
     }
 

@@ -9,7 +9,7 @@ using SDO;
 /// through the static callbacks, which StoreLobbyProxy assigns; the setters show what it hands
 /// back.
 /// </summary>
-public class StoreSpecPanel : ItemListPanel
+public class StoreSpecPanel : GoodsListPanel
 {
     /// <summary>
     /// The bar on top of the store: its title and the role's currencies, the third being the one
@@ -65,7 +65,6 @@ public class StoreSpecPanel : ItemListPanel
     public int m_GoodsPoolCount = 12;
     public GameObject m_GoodsPrefab;
     public UIWrapContentEx m_GoodsList;
-    public WrapContentImpl<GoodsItem> m_Goods = new WrapContentImpl<GoodsItem>();
 
     public UIShow3D m_Show3D;
     public TopMenu m_TopMenu;
@@ -159,34 +158,6 @@ public class StoreSpecPanel : ItemListPanel
     {
         base.OnDestroy();
         Raise(Action_Destroy);
-    }
-
-    public override void ResetGoods(int count, bool rePos)
-    {
-        m_Goods.ResetContent(count, rePos);
-    }
-
-    public override void SetGoods(GoodsItemVO vo)
-    {
-        m_Goods.SetItem(vo.index, vo);
-    }
-
-    public override void SetSelectGoods(int index, bool select, bool addAble)
-    {
-        GoodsItem item = m_Goods.GetItem(index);
-        if (item != null)
-        {
-            item.SetSelect(select, addAble);
-        }
-    }
-
-    public override void SetTryOnGoods(int index, bool tryOn)
-    {
-        GoodsItem item = m_Goods.GetItem(index);
-        if (item != null)
-        {
-            item.SetTryOn(tryOn);
-        }
     }
 
     /// <summary>
