@@ -2125,7 +2125,7 @@ public class GuildProxy : Singleton<GuildProxy>
 			req.roleid = roleId == 0 ? SingletonMonoBehaviour<RoleManager>.instance.RoleId : roleId;
 			var net = new WaitForResp<SDO.RLSGetRoleGuildInfoReq, SDO.RLSGetRoleGuildInfoResp>(req, true);
 			yield return CoroutineProvider.instance.StartCoroutine(net);
-			if (net.resp != null)
+			if (!net.error.HasValue)
 			{
 				Resp_GetRoleGuildInfo(net.resp, req.roleid);
                 yield return 1;

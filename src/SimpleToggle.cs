@@ -4,9 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A group of buttons, the object's children in order, of which one is selected, as tabs are. A
-/// click on a button selects it (unless m_bSelectable is off or onPrevToggleEvent refuses) and a
-/// change of selection, by click or by ToggleButton, is reported to the Init callback with the
-/// selected button. The selected button shows selectedSprite and the others normalSprite, when set.
+/// click on a button selects it (unless m_bSelectable is off or onPrevToggleEvent refuses) and is
+/// reported to the Init callback with the selected button; ToggleButton selects without a report. The selected button shows selectedSprite and the others normalSprite, when set.
 /// </summary>
 public class SimpleToggle : MonoBehaviour
 {
@@ -44,7 +43,7 @@ public class SimpleToggle : MonoBehaviour
     public void ToggleButton(int index)
     {
         HookButtons();
-        Select(index);
+        Select(index, false);
     }
 
     public void SetButtonActive(int index, bool active)
@@ -88,10 +87,10 @@ public class SimpleToggle : MonoBehaviour
         {
             return;
         }
-        Select(index);
+        Select(index, true);
     }
 
-    void Select(int index)
+    void Select(int index, bool report)
     {
         if (index < 0 || index >= transform.childCount)
         {
@@ -118,7 +117,7 @@ public class SimpleToggle : MonoBehaviour
             }
         }
 
-        if (index >= 0 && mOnToggle != null)
+        if (report && index >= 0 && mOnToggle != null)
         {
             mOnToggle(transform.GetChild(index).gameObject);
         }

@@ -3,7 +3,8 @@ using System.Reflection;
 
 /// <summary>
 /// Sends a request when made, and, yielded from a coroutine, waits for its reply: resp holds the
-/// reply; error stays null for a good one. With showError an error code in the reply is shown.
+/// reply; error is set only when no reply can come (the game runs standalone). The reply's own
+/// error code is the caller's to read; with showError it is also shown.
 /// </summary>
 public class WaitForResp<Req, Resp> : IEnumerator where Resp : class
 {
@@ -31,13 +32,9 @@ public class WaitForResp<Req, Resp> : IEnumerator where Resp : class
         resp = (Resp)msg;
         FieldInfo field = typeof(Resp).GetField("nErrorCode");
         int errorCode = field == null ? 0 : System.Convert.ToInt32(field.GetValue(msg));
-        if (errorCode != (int)RespErrorType.RespOK)
+        if (errorCode != (int)RespErrorType.RespOK && showError)
         {
-            error = RespErrorType.ErrorCode;
-            if (showError)
-            {
-                Singleton<MessageBoxManager>.instance.ShowMessage(NetworkManager.instance.GetErrorMessage(errorCode));
-            }
+            Singleton<MessageBoxManager>.instance.ShowMessage(NetworkManager.instance.GetErrorMessage(errorCode));
         }
         m_Done = true;
     }

@@ -14,6 +14,7 @@ public class WrapContentImpl<T> where T : WrapItem
     public Action<WrapContentImpl<T>, int, int> Action_ShowItems;
 
     UIWrapContentEx mWrap;
+    Action<T> mOnCreate;
     readonly Dictionary<GameObject, T> mItems = new Dictionary<GameObject, T>();
     int mSelectIndex = -1;
 
@@ -43,7 +44,7 @@ public class WrapContentImpl<T> where T : WrapItem
 
     /// <summary>
     /// Makes poolCount rows from the prefab under the list (named by their place in the pool) and
-    /// runs InitX and then onCreate on each. With sortByMovement the list orders its pool by the
+    /// runs InitX and then onCreate on each (a row the list makes itself gets both when first bound). With sortByMovement the list orders its pool by the
     /// rows' place along it, else the pool keeps the order the rows were made in. A second call for
     /// the same list does nothing.
     /// </summary>
@@ -54,6 +55,7 @@ public class WrapContentImpl<T> where T : WrapItem
             return;
         }
         mWrap = wrap;
+        mOnCreate = onCreate;
 
         for (int i = 0; prefab != null && i < poolCount; ++i)
         {
@@ -134,6 +136,12 @@ public class WrapContentImpl<T> where T : WrapItem
                 return;
             }
             mItems[go] = item;
+            // A row the list made itself is set up when first met, as a pooled row is.
+            item.InitX();
+            if (mOnCreate != null)
+            {
+                mOnCreate(item);
+            }
         }
 
         int previous = item.index;

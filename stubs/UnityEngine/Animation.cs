@@ -438,6 +438,14 @@ namespace UnityEngine
             if (name == null) return null;
             foreach (var s in m_states)
                 if (s.m_name == name && !s.m_queuedCopy) return s;
+            // An Animation of a placeholder (missing art) has a blank clip for any name asked of it.
+            if (m_gameObject != null && m_gameObject.m_placeholder)
+            {
+                var clip = new AnimationClip { m_name = name, m_length = Resources.BlankClipLength, m_frameRate = 30f, legacy = true };
+                var state = new AnimationState(this, clip, name);
+                m_states.Add(state);
+                return state;
+            }
             return null;
         }
 

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: blank placeholder prefabs standing for missing art. Loading a prefab
 // that does not exist gives a GameObject carrying the script of that name, its object fields filled
-// with blank children; Find/GetComponent on a placeholder make what the real prefab would hold.
+// with blank children; Find/GetComponent/GetChild on a placeholder make what the real prefab would hold.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ namespace UnityEngine
         /// <summary>Children of a placeholder filled for an array or list field.</summary>
         internal const int ListCount = 3;
         /// <summary>Fields are filled on components made at levels below this.</summary>
-        internal const int MaxFillLevel = 2;
+        internal const int MaxFillLevel = 12;
 
         static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
 
@@ -32,10 +32,25 @@ namespace UnityEngine
             var name = LastSegment(path);
             go = GameObject.CreateDetached(name);
             go.m_placeholder = true;
-            var script = TypeIndex.FindMonoBehaviour(name);
+            var script = TypeIndex.FindMonoBehaviour(name) ?? TypeIndex.FindMonoBehaviour(UIPathEntry(path));
             if (script != null) Lifecycle.AddComponent(go, script, 0);
             s_prefabs[path] = go;
             return go;
+        }
+
+        /// <summary>The name of the game's UIPath entry that holds the path, or null: a prefab whose
+        /// name names no script carries the script its entry is named after.</summary>
+        static string UIPathEntry(string path)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var table = asm.GetType("UIPath");
+                if (table == null) continue;
+                foreach (var f in table.GetFields(BindingFlags.Public | BindingFlags.Static))
+                    if (f.FieldType == typeof(string) && string.Equals(f.GetValue(null) as string, path, StringComparison.OrdinalIgnoreCase))
+                        return f.Name;
+            }
+            return null;
         }
 
         internal static GameObject MakeChild(GameObject parent, string name)
@@ -79,10 +94,19 @@ namespace UnityEngine
             return Lifecycle.AddComponent(go, type, 1);
         }
 
-        /// <summary>Fills the empty object fields of a placeholder's component with blank children.</summary>
+        /// <summary>Fills the empty object fields of a placeholder's component with blank children,
+        /// whose components get theirs filled the same way (a type is not filled again inside itself).</summary>
         internal static void FillFields(Component c, int level)
         {
-            if (level >= MaxFillLevel) return;
+            if (level >= MaxFillLevel || !s_filling.Add(c.GetType())) return;
+            try { FillFieldsOf(c, level); }
+            finally { s_filling.Remove(c.GetType()); }
+        }
+
+        static readonly HashSet<Type> s_filling = new HashSet<Type>();
+
+        static void FillFieldsOf(Component c, int level)
+        {
             var go = c.m_gameObject;
             foreach (var f in Serialization.SerializedFields(c.GetType()))
             {
@@ -149,6 +173,14 @@ namespace UnityEngine
 
         static Object MakeFor(GameObject parent, string name, Type type, int level)
         {
+            // A wrap list sits in a scroll view inside a frame of its own, as NGUI's wrap content does.
+            if (type.Name == "UIWrapContentEx")
+            {
+                var scroll = MakeChild(MakeChild(parent, name + "Frame"), "Scroll View");
+                var scrollType = TypeIndex.FindComponentType("UIScrollView");
+                if (scrollType != null) Lifecycle.AddComponent(scroll, scrollType, level + 1);
+                parent = scroll;
+            }
             var child = MakeChild(parent, name);
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;

@@ -14,6 +14,7 @@ static class GameBoot
     public static GameServer Start()
     {
         EngineStandIn.Reset();
+        PlatformSdk.Reset();
         // A new process would make each Singleton anew and have no static callbacks set.
         foreach (Type type in typeof(GameManager).Assembly.GetTypes())
         {

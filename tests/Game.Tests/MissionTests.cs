@@ -204,10 +204,7 @@ public class MissionTests
         server.SetReply<ACSKiKiOperateReq>(rolled);
         FlayStepGameProxy.instance.ShowPanel();
         EngineStandIn.Run(0.2f);
-        FlayStepGamePanel board = UIManager.instance.GetPanelComp<FlayStepGamePanel>(UIPath.FlayStepGamePanel);
-        // The real board's dice carries a clip per face; the placeholder's has none.
-        board.m_Animation.AddClip(Resources.Load<AnimationClip>("Anim/TSZ3"), "TSZ3");
-        return board;
+        return UIManager.instance.GetPanelComp<FlayStepGamePanel>(UIPath.FlayStepGamePanel);
     }
 
     [Fact]

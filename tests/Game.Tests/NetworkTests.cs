@@ -17,12 +17,13 @@ public class NetworkTests
         EngineStandIn.Run(0.1f);
 
         Assert.Equal(7, server.Last<GASExitGameReq>().nRoleID);
-        Assert.Same(given, net.resp);
+        Assert.NotSame(given, net.resp);
+        Assert.IsType<GASExitGameResp>(net.resp);
         Assert.Null(net.error);
     }
 
     [Fact]
-    public void ErrorCodeInReplyReachesErrorAndIsShown()
+    public void ErrorCodeInReplyReachesTheCallerAndIsShown()
     {
         GameServer server = GameBoot.Start();
         server.SetReply<GASExitGameReq>(new GASExitGameResp { nErrorCode = 5 });
@@ -31,7 +32,7 @@ public class NetworkTests
         EngineStandIn.Run(0.1f);
 
         Assert.False(net.MoveNext());
-        Assert.Equal(RespErrorType.ErrorCode, net.error);
+        Assert.Null(net.error);
         Assert.Equal(5, net.resp.nErrorCode);
         MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
         Assert.Contains(shown.GetComponentsInChildren<UILabel>(), label => label.text == NetworkManager.instance.GetErrorMessage(5));
