@@ -313,6 +313,7 @@ public class BagPanel : ItemListPanel
 
     void HookTab(UIToggle tab, BagGroupType type)
     {
+        tab.group = GetInstanceID();
         EventDelegate.Add(tab.onChange, delegate()
         {
             if (!m_SelectingTab && UIToggle.current.value && Action_GroupTypeChanged != null)

@@ -37,7 +37,7 @@ public class PlayerPublicInfo
     public List<ItemBuffer> BufferList = new List<ItemBuffer>();
 
     /// <summary>
-    /// The role's dance attributes, as its match or its NPC row gives them.
+    /// The role's dance attributes, as its login, its match or its NPC row gives them.
     /// </summary>
     public RoleAttrInfo attrInfo;
 

@@ -116,8 +116,8 @@ public class RoleManager : SingletonMonoBehaviour<RoleManager>
     }
 
     /// <summary>
-    /// Loads the role that logged in: its public and private records, outfit and skills, then its
-    /// currencies.
+    /// Loads the role that logged in: its public and private records, outfit, skills and
+    /// attributes, then its currencies.
     /// </summary>
     public IEnumerator LoadMyRole()
     {
@@ -142,6 +142,10 @@ public class RoleManager : SingletonMonoBehaviour<RoleManager>
         if (resp.arrRoleSkillInfo.Count > 0 && resp.arrRoleSkillInfo[0] != null)
         {
             publicInfo.skillInfo = resp.arrRoleSkillInfo[0];
+        }
+        if (resp.arrRoleAttrInfo.Count > 0)
+        {
+            publicInfo.attrInfo = resp.arrRoleAttrInfo[0];
         }
         if (resp.arrRolePrivateInfo.Count > 0)
         {

@@ -276,6 +276,7 @@ namespace SDO
         public List<RolePublicInfo> arrRolePublicInfo = new List<RolePublicInfo>();
         public List<AvatarInfo> arrAvatarInfo = new List<AvatarInfo>();
         public List<RoleSkillInfo> arrRoleSkillInfo = new List<RoleSkillInfo>();
+        public List<RoleAttrInfo> arrRoleAttrInfo = new List<RoleAttrInfo>();
     }
 
     public class PDBGetRoleRankInfoReq

@@ -31,6 +31,7 @@ public static class PlayerHost
         role.arrRolePrivateInfo.Add(new RolePrivateInfo { nZoneID = 1, nChannelID = 1, nStamina = 100 });
         role.arrAvatarInfo.Add(new AvatarInfo());
         role.arrRoleSkillInfo.Add(new RoleSkillInfo());
+        role.arrRoleAttrInfo.Add(new RoleAttrInfo { nRoleID = 10001 });
         server.SetReply<PDBGetRoleInfoReq>(role);
 
         PDBGetRoleAssetResp assets = new PDBGetRoleAssetResp();

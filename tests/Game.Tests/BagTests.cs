@@ -1,4 +1,6 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using SDO;
 using UnityEngine;
 using Xunit;
@@ -38,10 +40,10 @@ public class BagTests
         return server;
     }
 
-    static void AddItemRow(uint id, string name, string kind, string selectBox)
+    static void AddItemRow(uint id, string name, string kind, string selectBox, GoodsUseMeans useMeans = GoodsUseMeans.EnmUseMeans_Count)
     {
-        Dictionary<string, int> columns = new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 }, { "Desc", 2 }, { "Kind", 3 }, { "selectBoxParamss", 4 } };
-        string[] cells = { id.ToString(), name, "About " + name, kind, selectBox };
+        Dictionary<string, int> columns = new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 }, { "Desc", 2 }, { "Kind", 3 }, { "selectBoxParamss", 4 }, { "useMeans", 5 } };
+        string[] cells = { id.ToString(), name, "About " + name, kind, selectBox, ((int)useMeans).ToString() };
         ItemReader.instance.datas[id] = new ItemData(new TableLoader.Row(columns, cells));
     }
 
@@ -172,5 +174,106 @@ public class BagTests
         Assert.Equal(5274, req.nOption1);
         Assert.Equal(2, req.nOption2);
         Assert.Null(UIManager.instance.GetPanel(UIPath.OpenBoxSelectPanel));
+    }
+
+    const uint Hair = 91003;
+    const uint Jacket = 91004;
+
+    /// <summary>
+    /// Opens the bag holding a hair (7101) and a jacket (7102) for good, the outfit still to be chosen.
+    /// </summary>
+    static GameServer OpenBagWithClothes()
+    {
+        GameServer server = OpenBag(Unit(Hair, 7101, int.MaxValue), Unit(Jacket, 7102, int.MaxValue));
+        AddItemRow(Hair, "Long Hair", "Hair", "", GoodsUseMeans.EnmUseMeans_Time);
+        AddItemRow(Jacket, "Red Jacket", "Jacket", "", GoodsUseMeans.EnmUseMeans_Time);
+        return server;
+    }
+
+    [Fact]
+    public void BagTabsAreOneGroupAndAFilterRowNarrowsTheList()
+    {
+        OpenBagWithClothes();
+        BagPanel bag = UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel);
+
+        foreach (UIToggle tab in new[] { bag.m_ClothTab, bag.m_BeautyTab, bag.m_ClipTab, bag.m_MaterialTab, bag.m_ClothTab })
+        {
+            Tap(tab);
+        }
+
+        Assert.Equal(BagGroupType.Cloth, ItemProxy.instance.selectGroup);
+        Assert.False(bag.m_MaterialTab.value);
+        Assert.Equal(2, ShownRows().Count);
+        ItemFilterItem hairFilter = System.Array.Find(bag.m_FilterList.GetComponentsInChildren<ItemFilterItem>(), f => f.label.text == "Hair");
+        Tap(hairFilter.root.transform);
+        Assert.Equal("Long Hair", Assert.Single(ShownRows()).namex.text);
+    }
+
+    [Fact]
+    public void TheAttributeSheetAddsTheGradedOutfitToTheRolesAttributes()
+    {
+        GameServer server = GameBoot.Start();
+        AvatarInfo graded = new AvatarInfo { nScore = 88 };
+        graded.arrAvatarItem.Add(new AvatarItem { bEnable = true, nItemInsID = 7102, stItemAttr = new AttrInfo { nMan = 7 } });
+        server.SetReply<PDBGradeAvatarReq>(new PDBGradeAvatarResp { stAvatarInfo = graded, stRoleSkillInfo = new RoleSkillInfo() });
+
+        ItemProxy.instance.PendingShowBagPanel();
+        EngineStandIn.Run(0.5f);
+
+        ItemQuickAttr sheet = UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel).m_QuickAttr;
+        Assert.Equal("grade:88", sheet.m_Score.text);
+        Assert.Equal("[FFFFFF]0[-][00FF00] +7[-]", sheet.m_AttrRoot.transform.FindChild("1/state").GetComponent<UILabel>().text);
+        Assert.Equal("[FFFFFF]0[-]", sheet.m_AttrRoot.transform.FindChild("2/state").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void TryingOnAJacketShowsSaveWhichSendsTheOutfit()
+    {
+        GameServer server = OpenBagWithClothes();
+        BagPanel bag = UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel);
+        Tap(bag.m_ClothTab);
+
+        Tap(ShownRows().Find(r => r.namex.text == "Red Jacket").root.transform);
+        Assert.True(bag.m_Save.activeSelf);
+        Tap(bag.m_Save.transform);
+
+        Assert.Contains(server.Last<PDBUpdateAvatarReq>().stAvatarInfo.arrAvatarItem, a => a.nItemInsID == 7102);
+    }
+
+    [Fact]
+    public void TappingTheSecondChoiceOfAPickOneBoxSendsIt()
+    {
+        GameServer server = OpenBag(Unit(Box, 7002, 1));
+        Tap(OpenTips(7002).m_Button_1);
+        OpenBoxSelectPanel chooser = UIManager.instance.GetPanelComp<OpenBoxSelectPanel>(UIPath.OpenBoxSelectPanel);
+
+        BoxItemSelect second = System.Array.Find(chooser.m_GoodsList.GetComponentsInChildren<BoxItemSelect>(), row => row.index == 1);
+        Tap(second.root.transform);
+        Tap(chooser.m_OK.transform);
+
+        PDBUseItemReq req = server.Last<PDBUseItemReq>();
+        Assert.Equal(5275, req.nOption1);
+        Assert.Equal(3, req.nOption2);
+    }
+
+    [Fact]
+    public void WearingATitleFromTheTitlePanelSendsItsItem()
+    {
+        const uint Title = 91005;
+        GameServer server = OpenBag(Unit(Title, 7201, 1));
+        AddItemRow(Title, "Star Dancer", "Title", "");
+        FieldInfo titles = typeof(TitleReader).GetField("m_Items", BindingFlags.NonPublic | BindingFlags.Instance);
+        ((IDictionary)titles.GetValue(TitleReader.instance))[Title] = new TitleReader.TInfo { itemId = Title, level = 1 };
+        AchievementProxy.instance.showAchievementPanel();
+        EngineStandIn.Run(0.1f);
+
+        Tap(UIManager.instance.GetPanelComp<AchievementPanel>(UIPath.AchievementPanel).m_designation.transform);
+        GameObject row = UIManager.instance.GetPanelComp<TitlePanel>(UIPath.TitlePanel).m_Grid.transform.Find("91005").gameObject;
+        Assert.Equal("Star Dancer", GameUtils.GetComponentInChildrenByName<UILabel>(row, "name").text);
+        Tap(GameUtils.FindGameObjectInChildrenByName(row, "wear").transform);
+
+        PDBUpdateTitleReq req = server.Last<PDBUpdateTitleReq>();
+        Assert.Equal(10001, req.nRoleID);
+        Assert.Equal(7201ul, req.nItemInsID);
     }
 }
