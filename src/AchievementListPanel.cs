@@ -46,9 +46,8 @@ public class AchievementListPanel : BaseDialogPanel
 
                     go.transform.localScale = new Vector3(1.2f, 1f, 1f);
 
-                    // Only a tab selected through setSelectItem gets its scale reset here. Tabs
-                    // selected by click keep the 1.2 width.
-                    if (isOpen)
+                    // The tab selected before, by setSelectItem or by click, gets its scale reset.
+                    if (m_lastBtn)
                     {
                         m_lastBtn.transform.localScale = new Vector3(1f, 1f, 1f);
                         isOpen = false;

@@ -382,9 +382,8 @@ public class AchievementProxy:Singleton<AchievementProxy> {
     }
     void Noti_AchievementInfo(object noti_)
     {
-        // Notifications are dropped while the lock check reports the feature as unlocked. This is
-        // the opposite of the check in AchievementInfoReq.
-        if (Singleton<NoticProxy>.instance.IsUnLockForLockIndex(LockIndex.chengjiu)) return;
+        // Notifications are dropped while the achievement feature is locked.
+        if (!Singleton<NoticProxy>.instance.IsUnLockForLockIndex(LockIndex.chengjiu)) return;
 
         // A payload of another type gives null here, and the null is stored or used without a
         // check.
