@@ -125,4 +125,22 @@ public class AchievementTests
         Assert.Equal(1, AchievementProxy.instance.m_achiData[new TAchieID(Dancer, 2)].prizelv);
         Assert.Null(UIManager.instance.GetPanel(UIPath.AchieveFinsh));
     }
+
+    [Fact]
+    public void TheOverviewShowsTheRolesAchievementPointsAndGraysCategoriesItHasNot()
+    {
+        // The table's levels are grouped when the proxy starts, before a test can add any, so the
+        // overview is tried with the shipped (empty) table.
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBGetRoleAssetReq>(new PDBGetRoleAssetResp { arrAsset = { 40 } });
+
+        CoroutineProvider.instance.StartCoroutine(AchievementProxy.instance.AchievementInfoReq(10001, false));
+        EngineStandIn.Run(0.2f);
+
+        AchievementPanel overview = UIManager.instance.GetPanelComp<AchievementPanel>(UIPath.AchievementPanel);
+        Assert.Equal(AssetType.ASSET_TYPE_ACHIEVEMENT, Assert.Single(server.Last<PDBGetRoleAssetReq>().arrAssetType));
+        Assert.Equal("40", overview.m_AchieveCoin.text);
+        Assert.True(UIGrayWidget.Get(overview.m_scrollviewBtn.transform.FindChild("TourBtn1").gameObject).Gray);
+        Assert.Equal("0/0", overview.m_bar_text.text);
+    }
 }
