@@ -61,8 +61,8 @@ public class AchievementListPanel : BaseDialogPanel
     }
 
     /// <summary>
-    /// Selects a tab from code without raising Action_achievement. It marks isOpen so the next
-    /// click restores this tab's scale.
+    /// Selects a tab from code without raising Action_achievement; the next click restores this
+    /// tab's scale.
     /// </summary>
     public void setSelectItem(AchievementType type)
     {
