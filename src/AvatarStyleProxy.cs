@@ -104,6 +104,7 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
 
             kPanel.m_StoreFilters.Action_ShowItems = ShowFilterItem;
             kPanel.m_Styles.Action_ShowItems = AvatarStyleShowItem;
+            Singleton<ItemProxy>.instance.ItemChangeHandler -= ItemChangeCallBack;
             Singleton<ItemProxy>.instance.ItemChangeHandler += ItemChangeCallBack;
 
             if (m_SourceChannel == SourceChannel.enmSourceChannel_Mission && m_TaskId == 10100003
@@ -613,7 +614,7 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
         || data1.useMeans == GoodsUseMeans.EnmUseMeans_WeekTimeProps
         || data1.useMeans == GoodsUseMeans.EnmUseMeans_MouthTimeProps)
         {
-            Singleton<ItemProxy>.instance.ShowItemInfo(iItemId, false);
+            Singleton<ItemProxy>.instance.ShowItemInfo(Singleton<ItemProxy>.instance.GetItemUnitByItemID((int)iItemId)?.nItemInsID ?? 0, false);
             return;
         }
 

@@ -151,7 +151,7 @@ public class ItemTipsProxy
 
 			// 刷新底部菜单
 			panel.SetPanelState(
-				TipsPanelState.One,
+				TipsPanelState.Button_1,
 				new List<System.Action>() { TipsPanelUse },
 				new List<string>() { StringTableReader.instance.GetItem("use_1") },
 				new List<bool>() { false, false, false }
@@ -238,7 +238,7 @@ public class ItemTipsProxy
 				}
 				else
 				{ // 只有一个购买按钮
-					panel.SetPanelState(TipsPanelState.One,
+					panel.SetPanelState(TipsPanelState.Button_1,
 						new List<System.Action>() { TipsPanelBuy },
 						new List<string>() { StringTableReader.instance.GetItem("buy_1") },
 						new List<bool>() { !bValid });
@@ -1150,7 +1150,7 @@ public class ItemTipsProxy
 								// The refine button is greyed while the upgrade unlock is not
 								// reached.
 								bool unLock = Singleton<NoticProxy>.instance.IsUnLockForLockIndex(LockIndex.Dressupgrade);
-								listBlu.Add(unLock);
+								listBlu.Add(!unLock);
 								break;
 							}
 						case ItemClick.Composition:
@@ -1239,7 +1239,7 @@ public class ItemTipsProxy
 			// 刷新底部菜单
 			if (m_Source == SourceItem.Transcation)
 			{
-				panel.SetPanelState(TipsPanelState.One, new List<System.Action>()
+				panel.SetPanelState(TipsPanelState.Button_1, new List<System.Action>()
 							{ TipsPanelTranscation, }, new List<string>()
 							{ StringTableReader.instance.GetItem("ok_1"), }, new List<bool>()
 							{ false, }, new List<string>(){ string.Empty, });
@@ -2798,7 +2798,7 @@ public class ItemTipsProxy
 				{
 					// This expression is true exactly when the new rank has reached maxRank. The
 					// forever reward panel then shows once.
-					bool maxRank = !(kMaxVersion == null || !(itemUnit.nRank < kMaxVersion.maxRank));
+					bool maxRank = !(kMaxVersion == null || itemUnit.nRank < kMaxVersion.maxRank);
 					if (maxRank)
 					{
 						ItemBase kBase = new ItemBase();

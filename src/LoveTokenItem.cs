@@ -10,8 +10,7 @@ public class LoveTokenItemVo : WrapVo
 }
 
 /// <summary>
-/// Table row of love token levels with two icons; needPoint is carried in the data but SetItem does
-/// not bind it.
+/// Table row of love token levels with two icons.
 /// </summary>
 public class LoveTokenItem : WrapItem 
 {
@@ -36,6 +35,7 @@ public class LoveTokenItem : WrapItem
 
         this.level.text = vo.level;
         this.icon1.spriteName = vo.icon1;
+        this.needPoint.text = vo.needPoint;
         this.needLevel.text = vo.needLevel;
 		this.icon2.spriteName = vo.icon2;
 	}

@@ -226,6 +226,7 @@ public class SelectItemsPanel : BaseDialogPanel
                     Singleton<MessageBoxManager>.instance.ShowStringTableMessage("not_enoughcount_buy");
                 }
                 selectItemData.SelectCount = count;
+                SelectData(selectItemData);
                 UpdataList(false);
             }
         }

@@ -1708,8 +1708,7 @@ public class StoreProxy : Singleton<StoreProxy>
     }
 
     /// <summary>
-    /// Shows a given result list instead of the table list. The try-on indexes here are assigned in
-    /// input order, before the Sort_Goods call below reorders m_ShowingList.
+    /// Shows a given result list instead of the table list, in Sort_Goods order.
     /// </summary>
     public void T_UpdateSearchList<T>(List<uint> searchResults, string panel, bool bRePos) where T : ItemListPanel
     {
@@ -1718,6 +1717,7 @@ public class StoreProxy : Singleton<StoreProxy>
         
         m_Select.iIndex = -1;
         m_ShowingList.Clear();
+        searchResults.Sort(Sort_Goods);
 
         int index = 0;
         for (int i = 0; i < searchResults.Count; i++ )
@@ -1733,7 +1733,6 @@ public class StoreProxy : Singleton<StoreProxy>
             m_ShowingList.Add(searchResults[i]);
             index++;
         }
-        m_ShowingList.Sort(Sort_Goods);
 
         comp.ResetGoods(m_ShowingList.Count, bRePos);
     }
@@ -3672,7 +3671,7 @@ public class StoreProxy : Singleton<StoreProxy>
             {
                 name = noti.stAskerPublicInfo.szRoleName;
             }
-            panel.SetInfo(name, m_curAskForNoti.szMsg, assetNeeds[AssetType.AssetMoney].ToString(), moneySprite);
+            panel.SetInfo(name, m_curAskForNoti.szMsg, (assetNeeds.ContainsKey(AssetType.AssetMoney) ? assetNeeds[AssetType.AssetMoney] : 0).ToString(), moneySprite);
         });
 
     }
@@ -4362,7 +4361,7 @@ public class StoreProxy : Singleton<StoreProxy>
             return;
         }
 
-        Singleton<MessageBoxManager>.instance.ShowConfirmBox(Singleton<StringTableReader>.instance.GetItem("confirm_use_paymoney", assetNeeds[AssetType.AssetMoney]), (MessageBoxManager.Result result) =>
+        Singleton<MessageBoxManager>.instance.ShowConfirmBox(Singleton<StringTableReader>.instance.GetItem("confirm_use_paymoney", assetNeeds.ContainsKey(AssetType.AssetMoney) ? assetNeeds[AssetType.AssetMoney] : 0), (MessageBoxManager.Result result) =>
         {
             if (result == MessageBoxManager.Result.OK)
             {
@@ -5010,7 +5009,7 @@ public class StoreProxy : Singleton<StoreProxy>
     IEnumerator Req_AnswerAskFor(bool agree)
     {
         PDBAnswerAskForReq req = new PDBAnswerAskForReq();
-        req.nAskerID = SingletonMonoBehaviour<RoleManager>.instance.RoleId;
+        req.nAskerID = m_curAskForNoti.stAskerPublicInfo.nRoleID;
         req.askForResult = agree ? Answer.EnmAnswer_YES : Answer.EnmAnswer_NO;
 
         WaitForResp<PDBAnswerAskForReq, PDBAnswerAskForResp> net = new WaitForResp<PDBAnswerAskForReq, PDBAnswerAskForResp>(req, true);
