@@ -512,7 +512,7 @@ public class ActProxy : Singleton<ActProxy>
 		if (_tempa < _tempb) {
 			return -1;
 		}
-		return 0;
+		return _tempa > _tempb ? 1 : 0;
 	}
 
 	/// <summary>

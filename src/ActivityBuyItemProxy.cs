@@ -21,6 +21,7 @@ public class ActivityBuyItemProxy : Singleton<ActivityBuyItemProxy>
     {
         // Each completed purchase fetches the goods again so the limits and counts shown stay
         // current.
+        ActivityModeItem.Action_ModeBuy -= buy;
         ActivityModeItem.Action_ModeBuy += buy;  //注册刷新界面
 
         foreach (var a_activityAll in Singleton<ActProxy>.instance.GetActivityAllInfo())//拿出所有活动
@@ -295,16 +296,14 @@ public class ActivityBuyItemProxy : Singleton<ActivityBuyItemProxy>
             // Integer division by 100: a price of 250 at discount 80 gives 200, and 199 at 50
             // gives 99.
             info.assetNeeds[SDO.AssetType.ASSET_MONEY] = bluemoney * Actinfo[index].nDiscountrate / 100;
-            // All three prices are written to the same ASSET_MONEY key, so only the game coin
-            // value is kept.
-            info.assetNeeds[SDO.AssetType.ASSET_MONEY] = redmoney * Actinfo[index].nDiscountrate / 100;
-            info.assetNeeds[SDO.AssetType.ASSET_MONEY] = gmoney * Actinfo[index].nDiscountrate / 100;
+            info.assetNeeds[SDO.AssetType.ASSET_SCORE] = redmoney * Actinfo[index].nDiscountrate / 100;
+            info.assetNeeds[SDO.AssetType.ASSET_GAMECOIN] = gmoney * Actinfo[index].nDiscountrate / 100;
         }
         else
         {
             info.assetNeeds[SDO.AssetType.ASSET_MONEY] = bluemoney;
-            info.assetNeeds[SDO.AssetType.ASSET_MONEY] = redmoney;
-            info.assetNeeds[SDO.AssetType.ASSET_MONEY] = gmoney;
+            info.assetNeeds[SDO.AssetType.ASSET_SCORE] = redmoney;
+            info.assetNeeds[SDO.AssetType.ASSET_GAMECOIN] = gmoney;
         }
 
 

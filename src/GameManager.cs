@@ -87,6 +87,8 @@ public class GameManager : SingletonBehaviour<GameManager>
         _ = SingletonMonoBehaviour<WaitingRoomManager>.instance;
         _ = SingletonMonoBehaviour<ChatManager>.instance;
         _ = SingletonMonoBehaviour<FriendManager>.instance;
+        StartCoroutine(Singleton<ActProxy>.instance.GetActivityInfoReq());
+        StartCoroutine(Singleton<ActProxy>.instance.GetSpecialActInfoReq());
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class LuckyDrawGiftProxy : SingletonMonoBehaviour<LuckyDrawGiftProxy>
         RewardView.Action_LuckyBuy += RandReChange;
         Singleton<ActProxy>.instance.activeUpdateRaff -= RandRaffleCallBack;
         Singleton<ActProxy>.instance.activeUpdateRaff += RandRaffleCallBack;
-        if (Singleton<ActProxy>.instance.m_SpecialInfo[SpecialActType.SpecialAct_Raffle_Coin] == null ||
+        if (!Singleton<ActProxy>.instance.m_SpecialInfo.ContainsKey(SpecialActType.SpecialAct_Raffle_Coin) ||
             Singleton<ActProxy>.instance.m_SpecialInfo[SpecialActType.SpecialAct_Raffle_Coin].ifOpen == 0)
         {
             //移除随机抽奖主城图标

@@ -15,6 +15,8 @@ public class OnePayproxy : Singleton<OnePayproxy>
 	
 	public void RegisterEvent()
     {
+		OnePayPanel.Action_Pay -= Pay;
+		OnePayPanel.Action_Pay += Pay;
 		ActivityAllInfokey actkey1 = new ActivityAllInfokey();
 		actkey1.type = 4;
 		actkey1.bigtype = ActBigtype.EActivityRechangeAct;
@@ -55,6 +57,18 @@ public class OnePayproxy : Singleton<OnePayproxy>
 			//更新入口按钮状态
 			SingletonMonoBehaviour<WorldMapManager>.instance.RemoveMenu(WorldMapManager.MenuType.OnePay);
 		}
+	}
+
+	//充值按钮：平台付款成功后才购买
+	void Pay()
+	{
+		SingletonMonoBehaviour<SDKManager>.instance.Pay(info[0].ActInfo.ID.ToString(), 1, (paid) =>
+		{
+			if (paid)
+			{
+				BuyItem(0);
+			}
+		});
 	}
 
 	//购买按钮请求

@@ -26,6 +26,8 @@ public class OpenGiftProxy : Singleton<OpenGiftProxy>
 
 	public void RegisterEvent()
 	{
+		OpenGift.Action_OpenBuyGift -= OpenReChange;
+		OpenGift.Action_OpenGiftRecrive -= ReceiveChange;
 		OpenGift.Action_OpenBuyGift += OpenReChange;
 		OpenGift.Action_OpenGiftRecrive += ReceiveChange;
 		ActivityAllInfokey actkey = new ActivityAllInfokey();

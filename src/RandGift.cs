@@ -91,6 +91,7 @@ public class RandGift : BaseDialogPanel
         }
         SetLight(target);
         m_Rolling = false;
+        Singleton<RandGiftProxy>.instance.RefreshPage();
     }
 
     void SetLight(int index)

@@ -4,7 +4,7 @@ using sdolib;
 
 /// <summary>
 /// The game's side of the platform SDK: signing in, the news the announcement shows, the social
-/// network and the clipboard.
+/// network, the clipboard and payment.
 /// </summary>
 public class SDKManager : SingletonMonoBehaviour<SDKManager>
 {
@@ -84,6 +84,14 @@ public class SDKManager : SingletonMonoBehaviour<SDKManager>
             Const.UserId = account.userId;
             DebugerLog.Log("SDKManager: signed in as " + account.userId);
         });
+    }
+
+    /// <summary>
+    /// Asks the platform to take a payment for the product; onResult gets true only when it was paid.
+    /// </summary>
+    public void Pay(string productId, int price, System.Action<bool> onResult)
+    {
+        PlatformSdk.Pay(productId, price, (errorCode) => onResult(errorCode == PlatformSdk.Ok));
     }
 
     public void copyToClipboard(string text)

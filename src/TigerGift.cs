@@ -91,6 +91,7 @@ public class TigerGift : BaseDialogPanel
         }
         m_Rolling = false;
         UIGrayWidget.Get(m_StartBtn).Gray = false;
+        Singleton<TigerGiftProxy>.instance.RefreshPage();
         if (Action_ReceiveTigerGift != null)
         {
             Action_ReceiveTigerGift(prizes);
