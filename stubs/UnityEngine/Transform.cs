@@ -104,9 +104,10 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            // A placeholder (missing art) holds the children its code asks for.
+            // A placeholder (missing art) holds the children its code asks for, each named by its
+            // place, as the rows of a list are.
             while (index >= m_children.Count && index >= 0 && m_gameObject.m_placeholder)
-                Placeholders.MakeChild(m_gameObject, "Child" + m_children.Count);
+                Placeholders.MakeChild(m_gameObject, m_children.Count.ToString());
             if (index < 0 || index >= m_children.Count)
                 throw new UnityException("Transform child out of bounds");
             return m_children[index];

@@ -11,7 +11,11 @@ using Xunit;
 /// </summary>
 static class GameBoot
 {
-    public static GameServer Start()
+    /// <summary>
+    /// Boots the game; data (if given) first gives the fresh tables and the server what the start
+    /// loads.
+    /// </summary>
+    public static GameServer Start(Action<GameServer> data = null)
     {
         EngineStandIn.Reset();
         PlatformSdk.Reset();
@@ -38,6 +42,10 @@ static class GameBoot
             }
         }
         GameServer server = new GameServer();
+        if (data != null)
+        {
+            data(server);
+        }
         PlayerHost.StartGame(server);
         EngineStandIn.Run(0.5f);
         return server;
