@@ -51,6 +51,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         }
         RegisterProxies();
         yield return StartCoroutine(WaitForSetState(GameState.WorldMap));
+        StartCoroutine(Singleton<GardenProxy>.instance.CaculateGardenCount());
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class GardenItem : WrapItem
 {
+    [System.NonSerialized]
     public GardenListPanel list;
 
     private UITexture m_Photo;

@@ -244,7 +244,7 @@ public class LeisureRoom3DProxy : BaseProxy<IRoom3DProxy>
         PlayerAI ai = GetMyAI();
         GASDoActionReq req = new GASDoActionReq();
         req.nRoleID = SingletonMonoBehaviour<RoleManager>.instance.RoleId;
-        req.actionID = ActionID.AID_HIDSITDOWN;
+        req.actionID = ActionID.AID_ENTER_OR_EXIT_AREA;
         req.arr32Params.Add(pickAreaGate.Id);
         req.arr32Params.Add(pickAreaGate.area.Id);
 

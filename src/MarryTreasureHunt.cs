@@ -114,13 +114,12 @@ public class MarryTreasureHunt : BaseDialogPanel
     }
 
     /// <summary>
-    /// Maps one refresh milestone to its claim state. A milestone is reached only when the refresh
-    /// count is strictly above its threshold, so a threshold of 10 needs 11 refreshes. Once
-    /// reached, it counts as claimed if its id is in the received list.
+    /// Maps one refresh milestone to its claim state. A milestone is reached once the refresh count
+    /// is at its threshold. Once reached, it counts as claimed if its id is in the received list.
     /// </summary>
     private ActivityState getActivityState(uint id, uint times)
     {
-        if (Singleton<MarryActProxy>.instance.m_hasRefreshTimes > times)
+        if (Singleton<MarryActProxy>.instance.m_hasRefreshTimes >= times)
         {
             foreach (var tmpId in Singleton<MarryActProxy>.instance.m_RecvevedRefreshPrizeID)
             {

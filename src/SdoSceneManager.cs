@@ -79,6 +79,7 @@ public class SdoSceneManager : SingletonMonoBehaviour<SdoSceneManager>
         int sceneId = m_GameSceneId;
         Add(m_GameScene, () =>
         {
+            m_GameScene.instance.AddComponent<AstarPath>();
             if (!GameSceneList.Contains(sceneId))
             {
                 GameSceneList.Add(sceneId);

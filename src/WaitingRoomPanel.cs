@@ -118,9 +118,7 @@ public class WaitingRoomPanel : BaseDialogPanel, IRoom3DProxy, IWaitingRoomProxy
             UITexture photoIcon = GameUtils.GetComponentInChildrenByName<UITexture>(go, "PhotoIcon");
             NGUIUtil.SetRolePhotoIcon(photoIcon, detail.player.RoleID);
             
-            // This handler is added with +=, so every time a row is re-rendered another copy is
-            // appended and a click can open the player info more than once.
-            UIEventListener.Get(photoIcon.gameObject).onClick += RoleClickHandler;
+            UIEventListener.Get(photoIcon.gameObject).onClick = RoleClickHandler;
             // The clicked row's detail travels on the photo object, so the handler reads whoever
             // was rendered into the row last.
             UserData.Get(photoIcon.gameObject).obj = detail;

@@ -249,9 +249,7 @@ public class WeddingCGControl : BaseModeControl
 
                 Player guestPlayer = SingletonMonoBehaviour<StageManager>.instance.CreatePlayer(guestInfo, true);
                 TakeOffNotNeedCloth(guestPlayer);
-                // Every guest is added with the groom's gender, not the guest's own, and this
-                // reads gameInfo.groom without the null check used above.
-                director.AddActor(guestSlot, guestPlayer.gameObject, gameInfo.groom.Gender);
+                director.AddActor(guestSlot, guestPlayer.gameObject, guestInfo.Gender);
             }
         }
 

@@ -232,7 +232,7 @@ public class WeddingHallPanel : BaseDialogPanel
         // Rooms in the Game state cannot be joined from the list.
         if (info.roomState == RoomState.Game)
         {
-        	Singleton<StringTableReader>.instance.GetItem(Singleton<StringTableReader>.instance.GetItem("JoinWeddingInGame"));
+        	Singleton<MessageBoxManager>.instance.ShowMessage(Singleton<StringTableReader>.instance.GetItem("JoinWeddingInGame"));
         	return;
         }
         

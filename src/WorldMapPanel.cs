@@ -8,6 +8,7 @@ using UnityEngine;
 public class WorldMapPanel : BaseDialogPanel
 {
     public GameObject m_MenuRoot;
+    public AddHandPanel m_AddHand;
 
     protected override void OnEnable()
     {
