@@ -90,6 +90,7 @@ public class WeddingTests
     {
         GameServer server = GameBoot.Start();
         MarryTreasureHunt hunt = OpenEvent(server, new RLSGetWeddingActInfoResp { totalFreeTimes = 1 }).m_TreasureHunt;
+        int infoRequests = server.received.OfType<RLSGetWeddingActInfoReq>().Count();
 
         hunt.m_refresh.SendMessage("OnClick");
         EngineStandIn.Run(0.5f);
@@ -98,7 +99,7 @@ public class WeddingTests
         Assert.Equal(WeddingActOpt.WAO_PRAY, pray.opt);
         Assert.NotEqual(WeddingActOpt.WEDDINGACT_OPT_REFRESH, pray.opt);
         Assert.False(UIManager.instance.IsPanelActive(UIPath.RewardGiftView));
-        Assert.Equal(2, server.received.OfType<RLSGetWeddingActInfoReq>().Count());
+        Assert.Equal(infoRequests + 1, server.received.OfType<RLSGetWeddingActInfoReq>().Count());
     }
 
     [Fact]
