@@ -67,7 +67,6 @@ public class NewProcess : BaseDialogPanel
 
     private void ExitPanel()
     {
-        // Destroys the panel registered under GuildPanel.
-        UIManager.instance.DestroyPanel(UIPath.GuildPanel, false, true);
+        UIManager.instance.DestroyPanel(UIPath.NewProcess, false, true);
     }
 }
