@@ -66,7 +66,6 @@ public class GameManager : SingletonBehaviour<GameManager>
         _ = Singleton<GardenEventProxy>.instance;
         _ = Singleton<StoreLobbyProxy>.instance;
         _ = Singleton<PokedexDetailProxy>.instance;
-        _ = Singleton<PokedexSuitProxy>.instance;
         Singleton<ActProxy>.instance.InitRegisterEvent();
         Singleton<ActOpenProxy>.instance.RegisterEvent();
         Singleton<ActRechangeProxy>.instance.RegisterEvent();

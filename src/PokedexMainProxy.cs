@@ -137,10 +137,6 @@ public class PokedexMainProxy : Singleton<PokedexMainProxy>
     {
         PDBAvatarGainUpdateNoti noti = (PDBAvatarGainUpdateNoti)_noti;
 
-        // This starts GetPokedexPrizeInfoReq here and again below on the same instance, so the
-        // prize request is sent twice per notification.
-        SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(GetPokedexPrizeInfoReq());
-
         SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(Singleton<PokedexProxy>.instance.Req_GetAvatarGainRes());
 
         SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(Singleton<PokedexMainProxy>.instance.GetPokedexPrizeInfoReq());

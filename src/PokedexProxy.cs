@@ -76,6 +76,7 @@ public class PokedexProxy : Singleton<PokedexProxy>
         PokedexItem.Action_detailHandler -= detailHandler;
         PokedexPanel.Action_SortBtn -= SortBtnHandler;
         PokedexPanel.Action_SearchBtn -= SeachBtnHandle;
+        PokedexPanel.Action_Reset -= ResetAvatar;
 
         PokedexItem.Action_selectItem += selectItem;
         PokedexItem.Action_detailHandler += detailHandler;
