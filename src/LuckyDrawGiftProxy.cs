@@ -266,7 +266,7 @@ public class LuckyDrawGiftProxy : SingletonMonoBehaviour<LuckyDrawGiftProxy>
                 high.Add(a);
             }
         }
-        return list;
+        return high;
     }
     private void SetOnClick()
     {

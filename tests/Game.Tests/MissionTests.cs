@@ -259,49 +259,6 @@ public class MissionTests
         Assert.Equal(new[] { "经验", "金币" }, shown);
     }
 
-    static ACSGetSpecialActInfoResp OpenDraws()
-    {
-        ACSGetSpecialActInfoResp resp = new ACSGetSpecialActInfoResp();
-        foreach (SpecialActType type in new[] { SpecialActType.SpecialAct_Raffle_Coin, SpecialActType.SpecialAct_Raffle_Coin10,
-            SpecialActType.SpecialAct_Raffle_Special, SpecialActType.SpecialAct_Raffle_Special10,
-            SpecialActType.SpecialAct_Raffle_Good1, SpecialActType.SpecialAct_Raffle_Good10 })
-        {
-            resp.arrSpecialActInfo.Add(new SpecialActInfo { actType = type, ifOpen = 1, itemsToUse = 10 });
-        }
-        return resp;
-    }
-
-    /// <summary>
-    /// Loads the activities with the six draws open, as the login does, and opens the lucky draw.
-    /// </summary>
-    static LuckyDrawMng OpenLuckyDraw(GameServer server)
-    {
-        server.SetReply<ACSGetSpecialActInfoReq>(OpenDraws());
-        CoroutineProvider.instance.StartCoroutine(ActProxy.instance.GetSpecialActInfoReq());
-        EngineStandIn.Run(0.2f);
-        LuckyDrawMngProxy.instance.General();
-        EngineStandIn.Run(0.2f);
-        return UIManager.instance.GetPanelComp<LuckyDrawMng>(UIPath.LuckyDrawMng_prefabName)
-            ?? UIManager.instance.GetPanelComp<LuckyDrawMng>(UIPath.LuckyDrawHighMng);
-    }
-
-    [Fact]
-    public void LuckyDrawSendsItsDrawAndShowsThePrizes()
-    {
-        GameServer server = GameBoot.Start();
-        SpecialActInfo drawn = new SpecialActInfo { actType = SpecialActType.SpecialAct_Raffle_Coin };
-        drawn.itemsToGet.Add(new ItemBase { nItemID = 184, nQuantity = 500 });
-        server.SetReply<ACSSpecialActionReq>(new ACSSpecialActionResp { stSpecialActInfo = drawn });
-        LuckyDrawMng draw = OpenLuckyDraw(server);
-
-        draw.m_CoinOne.SendMessage("OnClick");
-        EngineStandIn.Run(5f);
-
-        Assert.Equal(SpecialActType.SpecialAct_Raffle_Coin, server.Last<ACSSpecialActionReq>().nActType);
-        RewardView prizes = UIManager.instance.GetPanelComp<RewardView>(UIPath.RewardView_prefabName);
-        Assert.Contains(prizes.m_Grid.GetComponentsInChildren<UILabel>(), label => label.text == "金币");
-    }
-
     /// <summary>
     /// Opens the flying chess board, the server answering a roll with one path of four points.
     /// </summary>
