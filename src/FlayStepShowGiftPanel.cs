@@ -80,12 +80,10 @@ public class FlayStepShowGiftPanel : BaseDialogPanel
         {
             return;
         }
-        // Five row objects are cached but only keys 0 to 3 are reached via index % 4, so the fifth
-        // cached entry is never updated here.
-        if (m_GiftInfoUI.ContainsKey(index % 4))
+        if (m_GiftInfoUI.ContainsKey(index % 5))
         {
             // The row matching the index passed to InitInfo gets the highlight layer and sprite.
-            m_GiftInfoUI[index % 4].SetInfo(vo, m_index == (index + 1) ? true : false, index + 1);
+            m_GiftInfoUI[index % 5].SetInfo(vo, m_index == (index + 1) ? true : false, index + 1);
         }
     }
     public class GiftInfoUI

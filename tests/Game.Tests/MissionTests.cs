@@ -286,12 +286,51 @@ public class MissionTests
         board.m_Rand.SendMessage("OnClick");
         EngineStandIn.Run(0.1f);
         Assert.Equal(KiKiOperate.KIKI_OPT_ROLL, server.Last<ACSKiKiOperateReq>().opt);
+        Assert.True(board.m_Animation.IsPlaying("TSZ3"));
         server.SetReply<ACSKiKiOperateReq>(new ACSKiKiOperateResp());
         EngineStandIn.Run(5f);
 
         ACSKiKiOperateReq move = server.Last<ACSKiKiOperateReq>();
         Assert.Equal(KiKiOperate.KIKI_OPT_MOVE, move.opt);
         Assert.Equal(3, move.moveToPoint.x);
+        Assert.False(board.m_Animation.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ChangingTheMapAsksTheNextMapOnceConfirmed()
+    {
+        GameServer server = GameBoot.Start();
+        FlayStepGamePanel board = OpenBoard(server);
+
+        board.m_ChangeMap.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Null(server.Last<ACSKiKiOperateReq>());
+        UIManager.instance.GetPanelComp<MessageBoxPanel>(UIPath.MessageBox).m_OKButton.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        Assert.Equal(KiKiOperate.KIKI_OPT_EXIT_DUNGEON, server.Last<ACSKiKiOperateReq>().opt);
+        Assert.Equal(KiKiMapInfoType.KIKI_MAP_INFO_ALL, server.Last<ACSGetKiKiMapReq>().type);
+    }
+
+    [Fact]
+    public void TheFlyingChessGiftListShowsItsFiveRows()
+    {
+        GameServer server = GameBoot.Start();
+        for (int id = 1; id <= 5; id++)
+        {
+            FlayGameStepTable.instance.datagoods[id] = new FlayGameStepGoods
+            {
+                id = id, BigItem = new List<ItemBase> { new ItemBase { nItemID = 184, nQuantity = 1 } }, SmallItem = new List<ItemBase>(),
+            };
+        }
+        FlayStepGamePanel board = OpenBoard(server);
+
+        board.m_ShowGift.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        FlayStepShowGiftPanel gifts = UIManager.instance.GetPanelComp<FlayStepShowGiftPanel>(UIPath.FlayStepShowGiftPanel);
+        string[] shown = Enumerable.Range(0, 5).Select(i => gifts.m_activesList.transform.GetChild(i).Find("pro").GetComponent<UILabel>().text).ToArray();
+        Assert.Equal(new[] { "1", "2", "3", "4", "5" }, shown);
     }
 
     [Fact]
