@@ -110,6 +110,25 @@ public class LuckyDrawTests
     }
 
     [Fact]
+    public void ASingleSpecialDrawIsFreeOnlyOnceItsCooldownHasPassed()
+    {
+        GameServer server = GameBoot.Start();
+        ACSGetSpecialActInfoResp draws = OpenDraws();
+        draws.arrSpecialActInfo[2].nextCDTime = TimeManager.instance.GetServerSeconds() + 30;
+        LuckyDrawMng draw = OpenLuckyDraw(server, draws);
+        RoleManager.instance.myPlayerData.privateInfo.SetAssetValue(AssetType.Rose, 0);
+        draw.m_SpecialOne.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Null(server.Last<ACSSpecialActionReq>());
+
+        EngineStandIn.Run(31f);
+        draw.m_SpecialOne.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        Assert.Equal(SpecialActType.SpecialAct_Raffle_Special, server.Last<ACSSpecialActionReq>().nActType);
+    }
+
+    [Fact]
     public void TheGodRaffleShowsTheDaysPrizesAndDrawsInStarCash()
     {
         GameServer server = GameBoot.Start();
