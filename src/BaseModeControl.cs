@@ -143,6 +143,14 @@ public abstract class BaseModeControl : ObserverMonoBehaviour
     }
 
     /// <summary>
+    /// The card game's settlement: its panel opens with the notice.
+    /// </summary>
+    void GASChestResultNoti(SDO.GASChestResultNoti noti)
+    {
+        UIManager.instance.AddPanelAsync(UIPath.GameCardBalancPanel, new UIData<SDO.GASChestResultNoti>(noti));
+    }
+
+    /// <summary>
     /// Starts loading what the match needs; GamePlayManager waits for what it asks for.
     /// </summary>
     public abstract void LoadAssets();

@@ -288,12 +288,16 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
         m_ModeControl.LoadAssets();
         resources.EndRecord();
         List<string> pending = resources.GetRecords(true);
+        // Each asset counts once it has completed (its taker may remove it from the cache then).
+        Action<string> completed = name => pending.Remove(name);
+        resources.AssetDownloadComplete += completed;
         // At least one frame passes, so the room has queued or begun the state change first.
         do
         {
             yield return null;
         }
-        while (pending.Exists(name => !resources.IsLoaded(name)));
+        while (pending.Count > 0);
+        resources.AssetDownloadComplete -= completed;
 
         m_Loading = null;
         m_Loaded = true;
@@ -320,8 +324,15 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
         }
         m_Shown = true;
         m_ModeControl.ShowGame();
-        // A standalone match starts its flow itself; otherwise play starts as soon as it shows.
-        if (!m_ModeControl.flowRunning)
+        // A standalone match starts its flow itself; otherwise play starts once its panels, opened
+        // now, have started and listen.
+        StartCoroutine(StartGameFlow());
+    }
+
+    IEnumerator StartGameFlow()
+    {
+        yield return null;
+        if (m_ModeControl != null && !m_ModeControl.flowRunning)
         {
             m_ModeControl.StartGameFlow(0);
         }
