@@ -35,6 +35,14 @@ public class AmusementCenterManager : SingletonMonoBehaviour<AmusementCenterMana
     }
 
     /// <summary>
+    /// The window the match under way was started from; None when there is none.
+    /// </summary>
+    public AmusementType restore
+    {
+        get { return m_Restore; }
+    }
+
+    /// <summary>
     /// Records the window a match is being started from.
     /// </summary>
     public void SetRestore(AmusementType type)

@@ -55,7 +55,8 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
     public event Action<int> ComboChange;
 
     /// <summary>
-    /// The local player's score, as the client counts it in a standalone match.
+    /// The local player's score: its gain as each round's result comes, or as the client counts
+    /// it in a standalone match.
     /// </summary>
     public event Action<int> ScoreChange;
 
@@ -243,6 +244,17 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
     }
 
     /// <summary>
+    /// A round's result gives the local player's score gain.
+    /// </summary>
+    internal void OnScoreChange(int score)
+    {
+        if (ScoreChange != null)
+        {
+            ScoreChange(score);
+        }
+    }
+
+    /// <summary>
     /// The dance tells where the song's show time begins and ends.
     /// </summary>
     internal void OnShowTime(bool show)
@@ -324,6 +336,11 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
         }
         m_Shown = true;
         m_ModeControl.ShowGame();
+        // The arena's match shows the versus HUD too.
+        if (SingletonMonoBehaviour<AmusementCenterManager>.instance.restore == AmusementCenterManager.AmusementType.Arena)
+        {
+            SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.PKGamePlayPanel);
+        }
         // A standalone match starts its flow itself; otherwise play starts once its panels, opened
         // now, have started and listen.
         StartCoroutine(StartGameFlow());
@@ -413,6 +430,7 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
             UIManager ui = SingletonBehaviour<UIManager>.instance;
             ClosePanel(ui, m_ModeControl.UIName);
             ClosePanel(ui, m_ModeControl.ResultUIName);
+            ClosePanel(ui, UIPath.PKGamePlayPanel);
             if (m_PlayControl != null)
             {
                 ClosePanel(ui, m_PlayControl.UIName);

@@ -1059,6 +1059,7 @@ public class NormalModeControl : BaseModeControl
                 playerScore.rank = result.nRank;
                 if (playerScore.roleKey.roleId == RoleManager.instance.RoleId)
                 {
+                    GamePlayManager.instance.OnScoreChange(playerScore.score - mMyScore);
                     mMyScore = playerScore.score;
                 }
             }
