@@ -150,14 +150,12 @@ public class AStarMoveAI : AvatarCharacterControl {
 		if(mArea == area)
 			return;
 		
-		mArea = area;
-		ResetIdle();
-		// Right after assigning mArea, ExitArea(mArea) clears it again, so the area idle data
-		// never stays in effect.
 		if(mArea != null)
 		{
 			ExitArea(mArea);
 		}
+		mArea = area;
+		ResetIdle();
 	}
 
 	#region sitdown
@@ -329,7 +327,7 @@ public class AStarMoveAI : AvatarCharacterControl {
 
 		StopAutoMove();
 		StopMove();
-		mIsSeating = true;
+		mIsSeating |= seat.IsValidIndex(index);
 		EnterSeat(seat, index);
 	}
 

@@ -116,6 +116,7 @@ public class AnimationIdleControl : MonoBehaviour
     {
         this.mAnim = anim;
         this.animData.postfix = postfix;
+        CreateCharacterIdleControl();
     }
 
     protected AnimationClip GetClip(string animName)

@@ -59,6 +59,8 @@ public class EntityManager : SingletonBehaviour<EntityManager>
     {
         GameObject go = CreateEntityObject("Player", layer, parent);
         Player player = go.AddComponent<Player>();
+        // The body has its control from the start, as its prefab would, even under a hidden parent.
+        go.AddComponent<AvatarCharacterControl>();
         player.mGender = gender;
         // Awake runs now, with the gender known.
         go.SetActive(true);

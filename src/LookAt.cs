@@ -20,8 +20,7 @@ public class LookAt : MonoBehaviour
         targetPosition = new Vector3(target.position.x, ingnoreY ? bone.position.y : target.position.y, target.position.z);
         Vector3 lookDir = targetPosition + currentFocusOffset - transform.position;
         Quaternion targetRotation = Quaternion.LookRotation(lookDir);
-        // The blend starts from this object's rotation, not the bone's. At 60 fps the blend factor
-        // is about 0.17; it passes 1 below 10 fps.
-        bone.rotation = Quaternion.Lerp(transform.rotation, targetRotation, Time.deltaTime * cameraSmoothing);
+        // At 60 fps the blend factor is about 0.17; it passes 1 below 10 fps.
+        bone.rotation = Quaternion.Lerp(bone.rotation, targetRotation, Time.deltaTime * cameraSmoothing);
     }
 }

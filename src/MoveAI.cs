@@ -59,8 +59,7 @@ public class MoveAI : AvatarCharacterControl
     /// <param name="speed">Speed.</param>
 	public void MoveTo(Vector3 position, float speed = 1)
     {
-        // The speed rides in w; zero or negative becomes 0.03, though the walk loop below uses a
-        // fixed 0.9 units per second.
+        // The speed rides in w; zero or negative becomes 0.03.
         Vector4 d = new Vector4(position.x, position.y, position.z, speed);
         if (d.w <= 0)
             d.w = 0.03f;
@@ -105,8 +104,8 @@ public class MoveAI : AvatarCharacterControl
             while (true)
             {
                 // Stops once closer than one frame's step, e.g. 0.9 x 0.016 = 0.0144 units at 60
-                // fps, which avoids overshooting back and forth.
-                Vector3 walkLength = Vector3.forward * Time.smoothDeltaTime * 0.9f;
+                // fps for a speed of 0.9, which avoids overshooting back and forth.
+                Vector3 walkLength = Vector3.forward * Time.smoothDeltaTime * destPoss[0].w;
                 if (Vector3.Distance(this.transform.localPosition, destPos) < walkLength.magnitude)
                 {
                     break;

@@ -655,8 +655,7 @@ public class NormalModeControl : BaseModeControl
     }
 
     /// <summary>
-    /// Each parsed NPC is registered through AddPlayer. npcs is then set from l, which is never
-    /// filled, so a non-empty list leaves npcs as an empty array.
+    /// Each parsed NPC is registered through AddPlayer and becomes one of npcs.
     /// </summary>
     protected virtual void ParseNpcAttr(List<NPCAttrInfo> list)
     {
@@ -668,6 +667,7 @@ public class NormalModeControl : BaseModeControl
             {
                 PlayerPublicInfo i = ParseNpcAttr(attr);
                 AddPlayer(i);
+                l.Add(i);
             }
             npcs = l.ToArray();
         }

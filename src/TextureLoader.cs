@@ -75,7 +75,8 @@ public class TextureLoader : SingletonMonoBehaviour<TextureLoader>
             sdolib.DebugerLog.LogError(name + " :" + e.Message);
         }
 
-        return null;
+        // An icon not on this machine is missing art: a blank placeholder stands in for it.
+        return new Texture2D(8, 8);
     }
 
     public IEnumerator WaitForLoadIcon(string name, bool bConvert = true, bool immediate = false)
@@ -153,6 +154,11 @@ public class TextureLoader : SingletonMonoBehaviour<TextureLoader>
             {
                 sdolib.DebugerLog.LogError(url + " :" + www.error);
             }
+        }
+        if (t2d == null)
+        {
+            // An icon not on this machine is missing art: a blank placeholder stands in for it.
+            AddAssetToCache(name, new Texture2D(8, 8));
         }
 
         RemovePendingLoad(name);

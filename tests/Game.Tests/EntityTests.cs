@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -46,5 +47,124 @@ public class EntityTests
         EngineStandIn.Run(0.1f);
         Assert.False(player.InStone);
         Assert.All(player.EntityRoot.GetComponentsInChildren<Animation>(true), a => Assert.True(a.enabled));
+    }
+
+    /// <summary>
+    /// The body a transform card builds for a new female player, once the card has played and
+    /// the player has been told to walk.
+    /// </summary>
+    static Player WalkWithCard(BaseTransformCard card, string userData)
+    {
+        Player player = EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE);
+        EngineStandIn.Run(0.5f);
+        card.Init(player.gameObject, userData);
+        card.Play();
+        EngineStandIn.Run(0.5f);
+        player.GetComponent<AvatarCharacterControl>().Walk();
+        EngineStandIn.Run(0.5f);
+        return System.Array.Find(card.GetComponentsInChildren<Player>(true), p => p != player);
+    }
+
+    [Fact]
+    public void ChangeGenderCardBuildsTheOtherGenderWhichWalksWithThePlayer()
+    {
+        GameBoot.Start();
+        Player body = WalkWithCard(new GameObject("ChangeGenderCard").AddComponent<ChangeGenderCard>(), string.Empty);
+
+        Assert.Equal(GenderPolicy.MALE, body.mGender);
+        Assert.True(body.actorAnimation.IsPlaying(10));
+    }
+
+    [Fact]
+    public void CopyAvatarCardBuildsABodyOfTheCopiedItemsGenderWhichWalks()
+    {
+        GameBoot.Start();
+        Dictionary<string, int> columns = new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 }, { "Gender", 2 } };
+        ItemReader.instance.datas[9001] = new ItemData(new TableLoader.Row(columns, new[] { "9001", "Coat", GenderPolicy.MALE.ToString() }));
+        Player body = WalkWithCard(new GameObject("CopyAvatarCard").AddComponent<CopyAvatarCard>(), "9001");
+
+        Assert.Equal(GenderPolicy.MALE, body.mGender);
+        Assert.True(body.actorAnimation.IsPlaying(10));
+    }
+
+    /// <summary>
+    /// Boots with a new player walking by path finding, as a room's players do.
+    /// </summary>
+    static AStarMoveAI BootWithWalker()
+    {
+        GameBoot.Start();
+        AStarMoveAI ai = CharacterControl.Get<AStarMoveAI>(EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE).gameObject);
+        EngineStandIn.Run(0.5f);
+        return ai;
+    }
+
+    [Fact]
+    public void AnAreaGivesItsIdleUntilLeft()
+    {
+        Player player = BootWithWalker().GetComponent<Player>();
+        SceneArea area = new GameObject("Area").AddComponent<SceneArea>();
+        area.idleData = new ActorCharacterControl.IdleData { IdleAnimId = 70, WalkAnimId = 10, SpeIdleAnimIds = new int[0], FaceSpeIdleAnimIds = new int[0] };
+
+        area.Enter(player.transform);
+        EngineStandIn.Run(0.5f);
+        Assert.True(player.actorAnimation.IsPlaying(70));
+
+        area.Exit(player.transform);
+        EngineStandIn.Run(0.5f);
+        Assert.True(player.actorAnimation.IsPlaying(0));
+    }
+
+    [Fact]
+    public void SittingOnASeatIndexItLacksLeavesThePlayerStanding()
+    {
+        AStarMoveAI ai = BootWithWalker();
+        SeatData seat = new GameObject("Seat").AddComponent<SeatData>();
+
+        ai.doSit(seat, 5);
+
+        Assert.False(ai.isSeating);
+        Assert.Equal(SeatData.Invalid_ID, ai.SeatId);
+    }
+
+    [Fact]
+    public void AnNpcWalksAtTheSpeedItIsGiven()
+    {
+        GameBoot.Start();
+        MoveAI slow = CharacterControl.Get<MoveAI>(EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE).gameObject);
+        MoveAI fast = CharacterControl.Get<MoveAI>(EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE).gameObject);
+        EngineStandIn.Run(0.1f);
+
+        slow.MoveTo(new Vector3(0, 0, 10), 0.5f);
+        fast.MoveTo(new Vector3(0, 0, 10), 3f);
+        EngineStandIn.Run(1f);
+
+        Assert.InRange(slow.transform.localPosition.z, 0.4f, 0.6f);
+        Assert.InRange(fast.transform.localPosition.z, 2.7f, 3.3f);
+    }
+
+    [Fact]
+    public void LookAtTurnsTheBoneAllTheWayToTheTarget()
+    {
+        GameBoot.Start();
+        LookAt look = new GameObject("Head").AddComponent<LookAt>();
+        look.bone = new GameObject("Bone").transform;
+        look.bone.parent = look.transform;
+        look.target = new GameObject("Target").transform;
+        look.target.position = new Vector3(10, 0, 0);
+
+        EngineStandIn.Run(2f);
+
+        Assert.True(Vector3.Angle(look.bone.forward, Vector3.right) < 1f);
+    }
+
+    [Fact]
+    public void AnIconNotOnThisMachineIsABlankTexture()
+    {
+        GameBoot.Start();
+        CoroutineProvider.instance.StartCoroutine(TextureLoader.instance.WaitForLoadIcon("Icon/lucky/none"));
+        EngineStandIn.Run(0.1f);
+
+        Assert.NotNull(TextureLoader.instance.GetAssetFromCache("Icon/lucky/none"));
+        Assert.NotNull(TextureLoader.instance.LoadIconImmediate("Icon/lucky/none2"));
     }
 }
