@@ -183,8 +183,8 @@ public class ActionCardPanel : BaseDialogPanel
 
 
 
-		// Selecting Gift raises Action_TypeChanged during init, so listeners need to be attached
-		// before Awake.
+		// Gift is selected at init; Start tells it to the listeners, which need to be attached
+		// before then.
 		SelectTopType(RoomItemGroupType.Gift);
 
 	}
@@ -646,7 +646,7 @@ public class ActionCardPanel : BaseDialogPanel
 
 	{
 
-		
+		ActionCardPanel.Action_TypeChanged(RoomItemGroupType.Gift);
 
 	}
 

@@ -33,6 +33,7 @@ public class Room3DProxy : BaseProxy<IRoom3DProxy>
         base.Awake();
         RegistNet();
         gameObject.AddComponent<LoverTokenEffectProxy>();
+        gameObject.AddComponent<UseItemProxy>();
         WaitingRoomManager manager = SingletonMonoBehaviour<WaitingRoomManager>.instance;
         observer.Add<RoleRoomDetail>(manager.RoleRoomAddAction, AddRole);
         observer.Add<RoleRoomDetail>(manager.UpdateRoomRoleInfoAction, UpdateRole);

@@ -103,6 +103,22 @@ namespace SDO
     }
 
     /// <summary>
+    /// The local player uses an action card of its bag on a target role (0: none); the room
+    /// answers everyone with GASUseRoomItemNoti.
+    /// </summary>
+    public class GASUseRoomItemReq
+    {
+        public long nRoleID;
+        public long nTargetID;
+        public int nItemID;
+    }
+
+    public class GASUseRoomItemResp
+    {
+        public int nErrorCode;
+    }
+
+    /// <summary>
     /// A role of the room used an action card (an ActionCardReader item) on a target role, or on
     /// itself: the card's effect plays on the target, who stands still until it ends.
     /// </summary>
