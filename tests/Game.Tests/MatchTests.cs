@@ -177,4 +177,31 @@ public class MatchTests
         EngineStandIn.Run(0.1f);
         Assert.Null(UIManager.instance.GetPanel(UIPath.ActionCardPanel));
     }
+
+    [Fact]
+    public void AnotherPlayerWalksToThePointTheServerRelays()
+    {
+        GameServer server = BootInRoom();
+        UIManager.instance.AddPanelAsync(UIPath.WaitingRoomPanel);
+        EngineStandIn.Run(0.5f);
+        Player guest = StageManager.instance.GetPlayer(20002);
+        Vector3 start = guest.transform.position;
+
+        GASDoActionNoti walk = new GASDoActionNoti { nRoleID = 20002, actionID = ActionID.AID_DESTPOINT };
+        walk.arr32Params.AddRange(new[] { (int)(start.x * 1000), 0, (int)(start.z * 1000) + 2000 });
+        server.Push(walk);
+        EngineStandIn.Run(3f);
+
+        Assert.InRange(guest.transform.position.z - start.z, 1.7f, 2f);
+    }
+
+    [Fact]
+    public void TheMatchSetsItsSceneUp()
+    {
+        GameServer server = BootInRoom();
+        StartMatch(server);
+
+        Assert.NotNull(SdoSceneManager.instance.GetGameScene());
+        Assert.True(SdoSceneManager.instance.GetGameScene().activeSelf);
+    }
 }
