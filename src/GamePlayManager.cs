@@ -55,7 +55,8 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
     public event Action<int> ComboChange;
 
     /// <summary>
-    /// The local player's score, as the client counts it in a standalone match.
+    /// The local player's score: its gain as each round's result comes, or as the client counts
+    /// it in a standalone match.
     /// </summary>
     public event Action<int> ScoreChange;
 
@@ -243,6 +244,17 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
     }
 
     /// <summary>
+    /// A round's result gives the local player's score gain.
+    /// </summary>
+    internal void OnScoreChange(int score)
+    {
+        if (ScoreChange != null)
+        {
+            ScoreChange(score);
+        }
+    }
+
+    /// <summary>
     /// The dance tells where the song's show time begins and ends.
     /// </summary>
     internal void OnShowTime(bool show)
@@ -288,12 +300,16 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
         m_ModeControl.LoadAssets();
         resources.EndRecord();
         List<string> pending = resources.GetRecords(true);
+        // Each asset counts once it has completed (its taker may remove it from the cache then).
+        Action<string> completed = name => pending.Remove(name);
+        resources.AssetDownloadComplete += completed;
         // At least one frame passes, so the room has queued or begun the state change first.
         do
         {
             yield return null;
         }
-        while (pending.Exists(name => !resources.IsLoaded(name)));
+        while (pending.Count > 0);
+        resources.AssetDownloadComplete -= completed;
 
         m_Loading = null;
         m_Loaded = true;
@@ -320,8 +336,20 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
         }
         m_Shown = true;
         m_ModeControl.ShowGame();
-        // A standalone match starts its flow itself; otherwise play starts as soon as it shows.
-        if (!m_ModeControl.flowRunning)
+        // The arena's match shows the versus HUD too.
+        if (SingletonMonoBehaviour<AmusementCenterManager>.instance.restore == AmusementCenterManager.AmusementType.Arena)
+        {
+            SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.PKGamePlayPanel);
+        }
+        // A standalone match starts its flow itself; otherwise play starts once its panels, opened
+        // now, have started and listen.
+        StartCoroutine(StartGameFlow());
+    }
+
+    IEnumerator StartGameFlow()
+    {
+        yield return null;
+        if (m_ModeControl != null && !m_ModeControl.flowRunning)
         {
             m_ModeControl.StartGameFlow(0);
         }
@@ -402,6 +430,7 @@ public class GamePlayManager : SingletonMonoBehaviour<GamePlayManager>
             UIManager ui = SingletonBehaviour<UIManager>.instance;
             ClosePanel(ui, m_ModeControl.UIName);
             ClosePanel(ui, m_ModeControl.ResultUIName);
+            ClosePanel(ui, UIPath.PKGamePlayPanel);
             if (m_PlayControl != null)
             {
                 ClosePanel(ui, m_PlayControl.UIName);
