@@ -646,7 +646,10 @@ public class ActionCardPanel : BaseDialogPanel
 
 	{
 
-		ActionCardPanel.Action_TypeChanged(RoomItemGroupType.Gift);
+		if (ActionCardPanel.Action_TypeChanged != null)
+		{
+			ActionCardPanel.Action_TypeChanged(RoomItemGroupType.Gift);
+		}
 
 	}
 
