@@ -96,7 +96,7 @@ public class ChangeChannelPanel : BaseDialogPanel
 
     List<ChannelStatus> listChannelStatus = new List<ChannelStatus>();
     /// <summary>
-    /// Both toggle branches keep only song-realm channels, so switching tabs yields the same list.
+    /// The first tab keeps the normal realm's channels, the second the song realm's.
     /// </summary>
     void FilterRealmList()
     {
@@ -106,7 +106,7 @@ public class ChangeChannelPanel : BaseDialogPanel
         {
             if (toggleGroup.SelecedIndex == 0)
             {
-                if (state.realmType == RealmType.SongRoomType)
+                if (state.realmType == RealmType.NormalRoomType)
                 {
                     listChannelStatus.Add(state);
                 } 

@@ -1282,7 +1282,7 @@ public class FullScreenChatPanel : BaseDialogPanel
         }
 
         string chatContentColor = "78612F";
-        string encodedChatContent = string.Format("[t=color:{0}]{1}[/t]", chatContentColor, chatContent);
+        string encodedChatContent = chatContent;
 
         if (chat.isSelf)
         {

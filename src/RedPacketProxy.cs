@@ -171,7 +171,7 @@ public class RedPacketProxy : Singleton<RedPacketProxy>
         {
             m_Panel.Close();
         }
-        info.m_RoleId = (int)RoleManager.instance.RoleId;
+        info.m_RoleId = RoleManager.instance.RoleId;
         // Stopping the previous coroutine only drops handling of its response. A request already
         // sent is not cancelled.
         if (m_SendRedPacketCoroutine != null)
@@ -341,14 +341,12 @@ public class RedPacketProxy : Singleton<RedPacketProxy>
                 m_SendItemVos.Add(vo);
 
                 RedPacketInfo vo_ = new RedPacketInfo();
-                vo_.m_RoleId = (int)net.resp.nRoleID;
+                vo_.m_RoleId = net.resp.nRoleID;
                 vo_.m_BagId = net.resp.arrRedBagSend[i].nBagID;
                 vo_.m_RedBagType = net.resp.arrRedBagSend[i].bagType;
                 vo_.m_AssetType = net.resp.arrRedBagSend[i].assetType;
                 vo_.m_Asset = net.resp.arrRedBagSend[i].nAssetTotal;
-                // The resend count is taken from the number already caught (nCountCatch), not from
-                // nCountTotal.
-                vo_.m_count = net.resp.arrRedBagSend[i].nCountCatch;
+                vo_.m_count = net.resp.arrRedBagSend[i].nCountTotal;
                 vo_.m_Random = net.resp.arrRedBagSend[i].nRandom;
                 vo_.timestamp = net.resp.arrRedBagSend[i].nSendTime;
                 m_ReSendList.Add(vo_);

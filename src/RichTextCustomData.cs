@@ -202,9 +202,9 @@ public class RichTextCustomData : BaseTextRichSymbolData
                }
            );
             // Names are joined unescaped, so regex metacharacters in a name act as pattern syntax.
-            // An empty name list gives an empty pattern, which matches at every position.
+            // An empty name list gives an empty pattern, and the text is left as it is.
             customNameRegex = new Regex(string.Join("|", allCustomNames.ToArray()));
         }
-        return customNameRegex.Replace(str, (match) => { return string.Format("[custom={0}][/custom]", match.ToString()); });
+        return customNameRegex.ToString().Length == 0 ? str : customNameRegex.Replace(str, (match) => { return string.Format("[custom={0}][/custom]", match.ToString()); });
     }
 }

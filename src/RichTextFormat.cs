@@ -835,9 +835,7 @@ public static class RichTextFormat
 			if (mSymbols.IndexOf(sym) != -1)
 			{
 				mSymbols.Remove(sym);
-				// Removing a symbol uses the same formula as adding one, so the line width grows
-				// rather than shrinks.
-				width = sym.borderWidth + borderWidth + spaceX;
+				width = borderWidth - sym.borderWidth - spaceX;
 				height = Math.Max(borderHeight, sym.borderHeight + spaceY);
 				cached = false;
 			}
@@ -1615,10 +1613,7 @@ public static class RichTextFormat
 			}
 			// ih of zero gives an infinite or NaN ratio here, since float division does not throw.
 			float sRatio = (float)iw / (float)ih;
-			// The height is derived from the symbol's own width, iw, and not from h, so any size
-			// attribute and the w/h fallbacks above are overwritten. For example, iw=40, ih=20 and
-			// customSizeScale=1 give h=40 and w=80.
-			h = Mathf.RoundToInt(iw * customSizeScale);
+			h = Mathf.RoundToInt(h * customSizeScale);
 			w = Mathf.RoundToInt(h* sRatio);
 			if(w >= contentInfo.MaxContentWidth)
 			{
@@ -2086,6 +2081,12 @@ public static class RichTextFormat
 				NGUIText.fontSize = fontSize;
 				NGUIText.regionWidth = contentInfo.MaxContentWidth - line.width;
 				NGUIText.regionHeight = fontSize + labelTemp.spacingY;
+				if (string.IsNullOrEmpty(movedStr) && line.symbols.Length == 0)
+				{
+					// Nothing fits a fresh line: at least one character goes on it.
+					movedStr = str.Substring(0, 1);
+					needCollect = str.Length == 1;
+				}
 				if (!string.IsNullOrEmpty(movedStr))
 				{
 					NGUIText.dynamicFont = labelTemp.trueTypeFont;

@@ -896,6 +896,7 @@ public class UIRichTextAdvanced : UIWidget
 
     public void RemoveTextContentInfo(RichTextFormat.TextContentInfo content)
     {
+        RemoveTextContent(this.content, content);
     }
 
     void RemoveTextContent(RichTextFormat.TextContentInfo content, RichTextFormat.TextContentInfo subContent)
