@@ -5,7 +5,7 @@ using UnityEngine;
 /// The chat's input bar. In the text state the text input and the send button show, and the send
 /// button hands the typed text to onMessage. The record button switches to the voice state, where
 /// holding the talk button records: letting go hands the recording and its length in seconds to
-/// onRecord (a hold under a second is dropped). A greyed button does nothing.
+/// onRecord (a hold under a second stops the recording unsent). A greyed button does nothing.
 /// </summary>
 public class ChatUIInput : MonoBehaviour
 {
@@ -128,6 +128,7 @@ public class ChatUIInput : MonoBehaviour
         m_RecordStart = -1f;
         if (seconds < 1)
         {
+            SingletonBehaviour<GVoiceManager>.instance.CancelRecord();
             Singleton<MessageBoxManager>.instance.ShowStringTableMessage("record_too_short");
             return;
         }

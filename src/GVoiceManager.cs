@@ -44,6 +44,7 @@ public class GVoiceManager : SingletonBehaviour<GVoiceManager> {
     Coroutine m_JoinRoomCoroutine = null;          //加入房间Coroutine
     Coroutine m_RecordAndSendCortinue = null;      //录制并上传Coroutine
     Coroutine m_PlayVoiceCoroutine = null;
+    RecordAndSend_VoiceMessageTask m_RecordTask;
 
     public bool appledKey
     {
@@ -475,6 +476,23 @@ public class GVoiceManager : SingletonBehaviour<GVoiceManager> {
         }
 
         SingletonBehaviour<UIManager>.instance.DestroyPanel(UIPath.MicroPhoneRecordTipPanel, false, true);
+    }
+
+    /// <summary>
+    /// Stops a recording unsent (a hold too short to send): its task ends, the record tip panel
+    /// closes and the game's volume comes back.
+    /// </summary>
+    public void CancelRecord()
+    {
+        if (m_StopRecordCallback == null)
+        {
+            return;
+        }
+        m_Engine.StopRecording();
+        m_StopRecordCallback = null;
+        StopCoroutine(m_RecordTask);
+        StopRecord(ChatType.Current, 0);
+        CheckRealTimeRoom();
     }
 
     /// <summary>
@@ -945,8 +963,8 @@ public class GVoiceManager : SingletonBehaviour<GVoiceManager> {
 
     private IEnumerator DoRecordAndSend()
     {
-        var task = new RecordAndSend_VoiceMessageTask();
-        yield return StartCoroutine(task);
+        m_RecordTask = new RecordAndSend_VoiceMessageTask();
+        yield return StartCoroutine(m_RecordTask);
 
         // Recording and sending can leave the engine in message mode, so this restores RealTime
         // mode and the lowered game volume while a room is still joined.
