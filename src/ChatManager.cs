@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using SDO;
 using UnityEngine;
 
@@ -9,9 +10,12 @@ using UnityEngine;
 /// The chat: every line said or shown in this session (the latest MaxChats), the private
 /// conversations and their unread counts, the mailbox, the stamina friends gave, and the horn
 /// skins chosen. It sends the player's chats (text and voice) to the chat server and adds the
-/// game's own lines (system, guild, room). Private chats are also kept on the device, so older
-/// ones can be loaded back. Its events tell every chat added or removed and every change of the
-/// private conversations, the stamina gifts and the wedding comments.
+/// game's own lines (system, guild, room), and adds the chats of others the server sends. The
+/// mailbox and the stamina records come from the server at the start and by notification; reading
+/// a mail, taking its attachments and sending or collecting stamina are requests. Private chats
+/// are also kept on the device, so older ones can be loaded back. Its events tell every chat added
+/// or removed and every change of the private conversations, the mailbox, the stamina gifts and
+/// the wedding comments.
 /// </summary>
 public class ChatManager : SingletonMonoBehaviour<ChatManager>
 {
@@ -28,6 +32,7 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     const string HistoryKey = "PrivateChat";
     const string HornSkinKey = "HornSkin";
     const string RecordCodeFormat = "[record={0}*{1}]{2}";
+    static readonly Regex RecordCode = new Regex(@"^\[record=([^*\]]*)\*(\d+)\](.*)$", RegexOptions.Singleline);
 
     public List<Action<ChatVO>> OnGotNewMessageAction = new List<Action<ChatVO>>();
     public List<Action<ChatVO>> OnRemoveMessageAction = new List<Action<ChatVO>>();
@@ -35,6 +40,7 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     public List<Action> OnPrivateChatRoleUpdateAction = new List<Action>();
     public List<Action<SendStaminaRecordVO>> OnSendStaminaUpdateAciton = new List<Action<SendStaminaRecordVO>>();
     public List<Action<BarrageData>> OnBarrageAction = new List<Action<BarrageData>>();
+    public List<Action> OnMailChangeAction = new List<Action>();
 
     readonly List<ChatVO> m_Chats = new List<ChatVO>();
     readonly List<PrivateChatRoleVO> m_PrivateRoles = new List<PrivateChatRoleVO>();
@@ -43,6 +49,19 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     readonly HashSet<long> m_StaminaSentToday = new HashSet<long>();
     int m_StaminaDay = -1;
     string m_LastMessage = string.Empty;
+
+    /// <summary>
+    /// Listens for the chats, mails and stamina gifts the server sends, and loads the mailbox and
+    /// the stamina records.
+    /// </summary>
+    public void RegisterEvent()
+    {
+        SingletonBehaviour<NetworkManager>.instance.Register((ushort)MSGID_CHATSERVER.MSGID_CHS_CHAT_NOTI, Noti_Chat);
+        SingletonBehaviour<NetworkManager>.instance.Register((ushort)MSGID_CHATSERVER.MSGID_CHS_MAIL_NOTI, Noti_Mail);
+        SingletonBehaviour<NetworkManager>.instance.Register((ushort)MSGID_CHATSERVER.MSGID_CHS_STAMINARECORD_NOTI, Noti_StaminaRecord);
+        StartCoroutine(LoadMails());
+        StartCoroutine(LoadStaminaRecords());
+    }
 
     #region chats
 
@@ -112,6 +131,30 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     public void AddRoomMessage(string message, long roleId)
     {
         AddChat(NewChat(roleId, 0, ChatType.Current, message));
+    }
+
+    /// <summary>
+    /// Another role's chat: a voice message comes as its record code. The player's own are added
+    /// once the server took them.
+    /// </summary>
+    void Noti_Chat(object noti_)
+    {
+        CHSChatNoti noti = (CHSChatNoti)noti_;
+        if (noti.roleID == MyRoleId())
+        {
+            return;
+        }
+        Match record = RecordCode.Match(noti.content);
+        if (!record.Success)
+        {
+            AddChat(NewChat(noti.roleID, noti.destRoleID, noti.multiType, noti.content));
+            return;
+        }
+        RecordChatVO chat = new RecordChatVO();
+        FillChat(chat, noti.roleID, noti.destRoleID, noti.multiType, record.Groups[3].Value);
+        chat.fileId = record.Groups[1].Value;
+        chat.recordTime = int.Parse(record.Groups[2].Value);
+        AddChat(chat);
     }
 
     ChatVO NewChat(long roleId, long destId, ChatType type, string message)
@@ -492,21 +535,71 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
         return m_Mails.ToArray();
     }
 
-    /// <summary>
-    /// Opens the mail: it counts as read from now on.
-    /// </summary>
-    public IEnumerator LoadMailDetail(MailVO mail)
+    IEnumerator LoadMails()
     {
-        mail.readed = true;
-        yield return null;
+        WaitForResp<CHSGetMailListReq, CHSGetMailListResp> net = new WaitForResp<CHSGetMailListReq, CHSGetMailListResp>(new CHSGetMailListReq { roleID = MyRoleId() });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
+        }
+        m_Mails.Clear();
+        foreach (MailInfo info in net.resp.arrMailInfo)
+        {
+            m_Mails.Add(NewMail(info));
+        }
+        WeakAction.Execute(OnMailChangeAction);
+    }
+
+    void Noti_Mail(object noti_)
+    {
+        m_Mails.Insert(0, NewMail(((CHSMailNoti)noti_).stMailInfo));
+        WeakAction.Execute(OnMailChangeAction);
+    }
+
+    static MailVO NewMail(MailInfo info)
+    {
+        MailVO mail = new MailVO();
+        mail.title = info.szTitle;
+        mail.sendTime = info.szSendTime;
+        mail.readed = info.bRead;
+        mail.IsSystemBox = info.bSystem;
+        mail.IsPlayerBox = !info.bSystem;
+        mail.mailDetail.nMailID = info.nMailID;
+        return mail;
     }
 
     /// <summary>
-    /// Takes the mail's attachments: their count is told, and the mail keeps none after.
+    /// Opens the mail: its detail comes from the server, and it counts as read from now on.
+    /// </summary>
+    public IEnumerator LoadMailDetail(MailVO mail)
+    {
+        WaitForResp<CHSGetMailDetailReq, CHSGetMailDetailResp> net = new WaitForResp<CHSGetMailDetailReq, CHSGetMailDetailResp>(new CHSGetMailDetailReq { roleID = MyRoleId(), nMailID = mail.mailDetail.nMailID });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
+        }
+        if (net.resp.stMailDetail != null)
+        {
+            mail.mailDetail = net.resp.stMailDetail;
+        }
+        mail.readed = true;
+    }
+
+    /// <summary>
+    /// Takes the mail's attachments once the server gives them (the bag follows the server's item
+    /// notification): their count is told, and the mail keeps none after.
     /// </summary>
     public IEnumerator ReceiveMail(MailVO mail)
     {
         if (mail.mailDetail.bReceived || mail.mailDetail.arrItemBase.Count == 0)
+        {
+            yield break;
+        }
+        WaitForResp<CHSReceiveMailReq, CHSReceiveMailResp> net = new WaitForResp<CHSReceiveMailReq, CHSReceiveMailResp>(new CHSReceiveMailReq { roleID = MyRoleId(), nMailID = mail.mailDetail.nMailID });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
         {
             yield break;
         }
@@ -520,12 +613,47 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
         }
         mail.mailDetail.arrItemBase.Clear();
         Singleton<MessageBoxManager>.instance.ShowMessage(Singleton<StringTableReader>.instance.GetItem("mail_received", items.ToString().Trim()));
-        yield return null;
     }
 
     #endregion
 
     #region stamina
+
+    IEnumerator LoadStaminaRecords()
+    {
+        WaitForResp<CHSGetStaminaRecordReq, CHSGetStaminaRecordResp> net = new WaitForResp<CHSGetStaminaRecordReq, CHSGetStaminaRecordResp>(new CHSGetStaminaRecordReq { roleID = MyRoleId() });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
+        }
+        m_StaminaRecords.Clear();
+        foreach (StaminaRecord record in net.resp.arrStaminaRecord)
+        {
+            m_StaminaRecords.Add(NewStaminaRecord(record));
+        }
+        WeakAction.Execute(OnSendStaminaUpdateAciton, (SendStaminaRecordVO)null);
+    }
+
+    /// <summary>
+    /// A friend gave the player stamina.
+    /// </summary>
+    void Noti_StaminaRecord(object noti_)
+    {
+        SendStaminaRecordVO record = NewStaminaRecord(((CHSStaminaRecordNoti)noti_).stStaminaRecord);
+        m_StaminaRecords.Add(record);
+        WeakAction.Execute(OnSendStaminaUpdateAciton, record);
+    }
+
+    static SendStaminaRecordVO NewStaminaRecord(StaminaRecord record)
+    {
+        SendStaminaRecordVO vo = new SendStaminaRecordVO();
+        vo.roleId = record.nRoleID;
+        vo.Stamina = record.nStamina;
+        vo.got = record.bGot;
+        vo.rebated = record.bRebated;
+        return vo;
+    }
 
     public SendStaminaRecordVO[] GetAllSendStaminaRecords()
     {
@@ -568,7 +696,7 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     }
 
     /// <summary>
-    /// Gives stamina to the friend (once a day) and tells the change.
+    /// Gives stamina to the friend (once a day) once the server took it, and tells the change.
     /// </summary>
     public void SendStamina(long roleId)
     {
@@ -576,6 +704,17 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
         {
             Singleton<MessageBoxManager>.instance.ShowStringTableMessage("stamina_sent_today");
             return;
+        }
+        StartCoroutine(SendStaminaNet(roleId));
+    }
+
+    IEnumerator SendStaminaNet(long roleId)
+    {
+        WaitForResp<CHSSendStaminaReq, CHSSendStaminaResp> net = new WaitForResp<CHSSendStaminaReq, CHSSendStaminaResp>(new CHSSendStaminaReq { roleID = MyRoleId(), destRoleID = roleId });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
         }
         m_StaminaSentToday.Add(roleId);
         SendStaminaRecordVO record = m_StaminaRecords.Find(r => r.roleId == roleId);
@@ -587,7 +726,7 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
     }
 
     /// <summary>
-    /// Collects the stamina the friend gave and tells the change.
+    /// Collects the stamina the friend gave, once the server gave it, and tells the change.
     /// </summary>
     public void ReceiveStamina(long roleId)
     {
@@ -595,6 +734,17 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
         if (record == null)
         {
             return;
+        }
+        StartCoroutine(ReceiveStaminaNet(record));
+    }
+
+    IEnumerator ReceiveStaminaNet(SendStaminaRecordVO record)
+    {
+        WaitForResp<CHSReceiveStaminaReq, CHSReceiveStaminaResp> net = new WaitForResp<CHSReceiveStaminaReq, CHSReceiveStaminaResp>(new CHSReceiveStaminaReq { roleID = MyRoleId(), srcRoleID = record.roleId });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
         }
         record.got = true;
         WeakAction.Execute(OnSendStaminaUpdateAciton, record);
@@ -620,7 +770,7 @@ public class ChatManager : SingletonMonoBehaviour<ChatManager>
         {
             if (!record.got)
             {
-                ReceiveStamina(record.roleId);
+                StartCoroutine(ReceiveStaminaNet(record));
             }
         }
     }

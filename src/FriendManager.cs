@@ -66,6 +66,7 @@ public class FriendManager : SingletonMonoBehaviour<FriendManager>
 
     void Start()
     {
+        StartCoroutine(LoadRelations());
         if (!m_LoverLoaded)
         {
             StartCoroutine(LoadLover());
@@ -174,6 +175,39 @@ public class FriendManager : SingletonMonoBehaviour<FriendManager>
     }
 
     /// <summary>
+    /// Loads the role's friends and black list from the server and tells they are loaded.
+    /// </summary>
+    public IEnumerator LoadRelations()
+    {
+        WaitForResp<RLSGetRelationListReq, RLSGetRelationListResp> net = new WaitForResp<RLSGetRelationListReq, RLSGetRelationListResp>(new RLSGetRelationListReq()
+        {
+            roleID = SingletonMonoBehaviour<RoleManager>.instance.RoleId,
+        });
+        yield return StartCoroutine(net);
+        if (net.error != null || net.resp.nErrorCode != 0)
+        {
+            yield break;
+        }
+        foreach (FriendInfo info in net.resp.arrFriendInfo)
+        {
+            AddLoadedRelation(new FriendVO(), info);
+        }
+        foreach (FriendInfo info in net.resp.arrBlackListInfo)
+        {
+            AddLoadedRelation(new BlankListFriendVO(), info);
+        }
+        WeakAction.Execute(OnRelationLoadAction);
+    }
+
+    void AddLoadedRelation(RelationVO relation, FriendInfo info)
+    {
+        relation.RoleId = info.friendID;
+        relation.friendShip = info;
+        relation.level = info.level;
+        m_Relations[info.friendID] = relation;
+    }
+
+    /// <summary>
     /// Loads afresh the records (name, gender, level) of the relations of that kind from the
     /// server and tells each change.
     /// </summary>
@@ -277,7 +311,7 @@ public class FriendManager : SingletonMonoBehaviour<FriendManager>
         };
         if (info.data != null)
         {
-            friend.level = info.data.Level;
+            friend.level = friend.friendShip.level = info.data.Level;
         }
 
         RelationVO old = GetRelationVO(roleId);

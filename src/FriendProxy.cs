@@ -46,6 +46,8 @@ public class FriendProxy : BaseProxy<IFriendProxy>
             base.observer.Add<RelationVO>(SingletonMonoBehaviour<FriendManager>.instance.OnRemoveRelationAction, view.DeleteFriend);
         }
         base.observer.Add<ChatVO>(SingletonMonoBehaviour<ChatManager>.instance.OnGotNewMessageAction, GotNewMessageHandler);
+        base.observer.Add(SingletonMonoBehaviour<ChatManager>.instance.OnMailChangeAction, MailChangeHandler);
+        MailChangeHandler();
 
         // Initial fill: the KIKI NPC entry goes in first, then every known relation.
         AddFriendList();

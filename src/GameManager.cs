@@ -85,7 +85,7 @@ public class GameManager : SingletonBehaviour<GameManager>
         SingletonMonoBehaviour<PhysicalBuyProxy>.instance.RegisterEvent();
         SingletonBehaviour<GVoiceManager>.instance.RegisterEvent();
         _ = SingletonMonoBehaviour<WaitingRoomManager>.instance;
-        _ = SingletonMonoBehaviour<ChatManager>.instance;
+        SingletonMonoBehaviour<ChatManager>.instance.RegisterEvent();
         _ = SingletonMonoBehaviour<FriendManager>.instance;
     }
 

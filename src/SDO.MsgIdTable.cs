@@ -53,6 +53,7 @@ namespace SDO
             { typeof(RLSDisbandGuildNoti), (ushort)MSGID_RELATIONSERVER.MSGID_RLS_DISBANDGUILD_NOTI },
             { typeof(RLSGardenInfoNoti), (ushort)MSGID_RELATIONSERVER.RLSGARDENINFONOTI_ID },
             { typeof(RLSGetWeddingActInfoResp), (ushort)MSGID_RELATIONSERVER.GETWEDDINGACTINFO_RESP },
+            { typeof(RLSGetRelationListResp), (ushort)MSGID_RELATIONSERVER.MSGID_RLS_GETRELATIONLIST_RESP },
             { typeof(TSKCompleteTaskNoti), (ushort)MSGID_TASKSERVER.MSGID_TSK_COMPLETE_TASK_NOTI },
             { typeof(TSKGetPrizeResp), (ushort)MSGID_TASKSERVER.MSGID_TSK_GET_PRIZE_RESP },
             { typeof(TSKPlayerActionResp), (ushort)MSGID_TASKSERVER.MSGID_TSK_PLAYER_ACTION_RESP },
@@ -61,6 +62,15 @@ namespace SDO
             { typeof(ACSGetActivityInfoNoti), (ushort)MSGID_ACTIVITYSERVER.ACSGetActivityReaLoadInfoNoti },
             { typeof(COSSwitchVoiceNoti), (ushort)MSGID_CONTROLSERVER.NOTI_SWITCHVOICE },
             { typeof(COSAnchorWorkNoti), (ushort)MSGID_CONTROLSERVER.NOTI_ANCHOR_WORK },
+            { typeof(CHSChatNoti), (ushort)MSGID_CHATSERVER.MSGID_CHS_CHAT_NOTI },
+            { typeof(CHSGetMailListResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_GETMAILLIST_RESP },
+            { typeof(CHSMailNoti), (ushort)MSGID_CHATSERVER.MSGID_CHS_MAIL_NOTI },
+            { typeof(CHSGetMailDetailResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_GETMAILDETAIL_RESP },
+            { typeof(CHSReceiveMailResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_RECEIVEMAIL_RESP },
+            { typeof(CHSGetStaminaRecordResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_GETSTAMINARECORD_RESP },
+            { typeof(CHSStaminaRecordNoti), (ushort)MSGID_CHATSERVER.MSGID_CHS_STAMINARECORD_NOTI },
+            { typeof(CHSSendStaminaResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_SENDSTAMINA_RESP },
+            { typeof(CHSReceiveStaminaResp), (ushort)MSGID_CHATSERVER.MSGID_CHS_RECEIVESTAMINA_RESP },
         };
 
         public static bool TryGetId(Type type, out ushort id)

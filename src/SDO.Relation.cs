@@ -28,6 +28,7 @@ namespace SDO
         MSGID_RLS_DISBANDGUILD_NOTI = 2021,
         RLSGARDENINFONOTI_ID = 2022,
         GETWEDDINGACTINFO_RESP = 2023,
+        MSGID_RLS_GETRELATIONLIST_RESP = 2101,
     }
 
     public class RLSBeKickedOutNoti
@@ -293,6 +294,18 @@ namespace SDO
     {
         public int nErrorCode;
         public LoverInfo loverInfo;
+    }
+
+    public class RLSGetRelationListReq
+    {
+        public long roleID;
+    }
+
+    public class RLSGetRelationListResp
+    {
+        public int nErrorCode;
+        public List<FriendInfo> arrFriendInfo = new List<FriendInfo>();
+        public List<FriendInfo> arrBlackListInfo = new List<FriendInfo>();
     }
 
     public class RLSGetLoverRankInfoReq
