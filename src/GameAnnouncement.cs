@@ -72,6 +72,7 @@ public class GameAnnouncement : BaseDialogPanel {
     {
         base.Awake();
         InitWidgets();
+        ShowContent();
        
     }
 

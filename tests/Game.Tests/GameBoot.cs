@@ -7,11 +7,11 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as the Player does, on a fresh scene with fresh proxies, with a server
-/// stand-in of its own.
+/// stand-in of its own; setUp gives that server the data the start loads.
 /// </summary>
 static class GameBoot
 {
-    public static GameServer Start()
+    public static GameServer Start(Action<GameServer> setUp = null)
     {
         EngineStandIn.Reset();
         PlatformSdk.Reset();
@@ -38,6 +38,10 @@ static class GameBoot
             }
         }
         GameServer server = new GameServer();
+        if (setUp != null)
+        {
+            setUp(server);
+        }
         PlayerHost.StartGame(server);
         EngineStandIn.Run(0.5f);
         return server;

@@ -1,10 +1,10 @@
 // Stand-in for the mobile platform's SDK that the game signs in through: account sign-in, the
 // platform's news, its social network (friends and invites), the clipboard, payment, the photo
 // library and camera, and the device's location. It works on this machine alone: sign-in answers
-// with a local account, there is no news, the social network is not supported, the clipboard is
-// kept in memory, a payment comes back unpaid, the photo library is a local folder and there is no
-// camera, and there is no location fix. Each answer is given at once, through its callback.
-// GrantNextPayment, SetLocation and Reset are the host's (the tests'), not the SDK's.
+// with a local account, the news is what the host set (none at first), the social network is not
+// supported, the clipboard is kept in memory, a payment comes back unpaid, the photo library is a
+// local folder and there is no camera, and there is no location fix. Each answer is given at once, through its callback.
+// GrantNextPayment, SetNews, SetLocation and Reset are the host's (the tests'), not the SDK's.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,6 +40,7 @@ public static class PlatformSdk
 
     static string s_clipboard = string.Empty;
     static bool s_grantNextPayment;
+    static List<string> s_news = new List<string>();
     static readonly List<string> s_payments = new List<string>();
     static bool s_locationOn;
     static bool s_hasFix;
@@ -61,10 +62,16 @@ public static class PlatformSdk
     /// <summary>The page of the platform's news; empty: there is none.</summary>
     public static string NewsUrl { get { return string.Empty; } }
 
-    /// <summary>The platform's news as lines of text; none.</summary>
+    /// <summary>The platform's news as lines of text: those the host set.</summary>
     public static string[] GetNews()
     {
-        return new string[0];
+        return s_news.ToArray();
+    }
+
+    /// <summary>The host's (a test's): the news the platform serves from now on.</summary>
+    public static void SetNews(params string[] lines)
+    {
+        s_news = new List<string>(lines);
     }
     #endregion
 
@@ -205,6 +212,7 @@ public static class PlatformSdk
     {
         s_clipboard = string.Empty;
         s_grantNextPayment = false;
+        s_news = new List<string>();
         s_payments.Clear();
         s_locationOn = false;
         s_hasFix = false;
