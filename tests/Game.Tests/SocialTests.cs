@@ -8,7 +8,7 @@ using Xunit;
 
 public class SocialTests
 {
-    static string[] Texts(Component root)
+    internal static string[] Texts(Component root)
     {
         return root.GetComponentsInChildren<UILabel>(true).Select(label => label.text).ToArray();
     }
@@ -22,7 +22,7 @@ public class SocialTests
     /// <summary>
     /// The text of the rich text's labels, nested paragraphs and columns included.
     /// </summary>
-    static IEnumerable<string> Words(RichTextFormat.TextContentInfo content)
+    internal static IEnumerable<string> Words(RichTextFormat.TextContentInfo content)
     {
         foreach (RichTextFormat.TextLineInfo line in content.lines)
         {
@@ -41,6 +41,16 @@ public class SocialTests
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// Types the text into the chat input bar and taps send.
+    /// </summary>
+    internal static void Say(ChatUIInput input, string text)
+    {
+        input.textInput.value = text;
+        input.sendMessageBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
     }
 
     /// <summary>
@@ -100,21 +110,15 @@ public class SocialTests
         UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
         EngineStandIn.Run(1f);
         FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
-        // What the real prefab holds and a blank placeholder lacks: the text's width in its
-        // 758-wide view, and the words its custom-symbol data looks for.
-        panel.richText.width = 758;
-        panel.richText.GetComponentInChildren<RichTextCustomData>(true).AllCustomNames = new[] { "heartface" };
 
-        panel.chatInput.textInput.value = "hello all";
-        panel.chatInput.sendMessageBtn.SendMessage("OnClick");
-        EngineStandIn.Run(0.1f);
+        Say(panel.chatInput, "hello all");
 
         CHSCenterMultiCastChatReq sent = server.Last<CHSCenterMultiCastChatReq>();
         Assert.Equal("hello all", sent.content);
         Assert.Equal(10001, sent.roleID);
         Assert.Equal("hello all", ChatManager.instance.GetAllChats(1)[0].message);
         Assert.Equal("", panel.chatInput.textInput.value);
-        Assert.Contains("hello all", Words(panel.richText.content));
+        Assert.Contains("hello all", string.Concat(Words(panel.richText.content)));
     }
 
     [Fact]
@@ -192,34 +196,19 @@ public class SocialTests
     public void ServerSwitchToTheAnchorRoomJoinsItsVoiceRoom()
     {
         GameServer server = GameBoot.Start();
-        // Voice is switched off in this release's module table; the engine starts on entering the
-        // world map while it is on.
-        Dictionary<string, bool> modules = (Dictionary<string, bool>)typeof(ModuleToggleReader)
-            .GetField("m_Modules", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModuleToggleReader.instance);
-        modules["GVoice"] = true;
-        try
-        {
-            GameManager.instance.SetState(GameState.WorldMap);
-            COSGetAnchorResp anchors = new COSGetAnchorResp { bOnWork = true };
-            anchors.arrAnchorID.Add(10001);
-            server.SetReply<COSGetAnchorReq>(anchors);
+        COSGetAnchorResp anchors = new COSGetAnchorResp { bOnWork = true };
+        anchors.arrAnchorID.Add(10001);
+        server.SetReply<COSGetAnchorReq>(anchors);
 
-            server.Push(new COSSwitchVoiceNoti { voice = VoiceRoomType.Anchor });
-            EngineStandIn.Run(0.5f);
+        server.Push(new COSSwitchVoiceNoti { voice = VoiceRoomType.Anchor });
+        EngineStandIn.Run(0.5f);
 
-            GVoiceManager voice = GVoiceManager.instance;
-            Assert.Equal(10001, server.Last<COSGetAnchorReq>().nRoleID);
-            Assert.True(voice.JoinedVoiceRoom());
-            Assert.Equal(VoiceRoomType.Anchor, voice.curVoiceType);
-            Assert.True(voice.IsAnchor());
-            Assert.True(voice.AnchorWorking());
-            voice.Clear();
-            EngineStandIn.Run(0.5f);
-        }
-        finally
-        {
-            modules.Remove("GVoice");
-        }
+        GVoiceManager voice = GVoiceManager.instance;
+        Assert.Equal(10001, server.Last<COSGetAnchorReq>().nRoleID);
+        Assert.True(voice.JoinedVoiceRoom());
+        Assert.Equal(VoiceRoomType.Anchor, voice.curVoiceType);
+        Assert.True(voice.IsAnchor());
+        Assert.True(voice.AnchorWorking());
     }
 
     [Fact]
