@@ -75,7 +75,7 @@ public class ChatTests
         Assert.Equal(ChatType.Private, sent.multiType);
         Assert.Equal(new List<long> { 20010 }, sent.destRoleIDList);
         Assert.Equal("hi Fay", ChatManager.instance.GetPrivateChatList(20010).Single().message);
-        Assert.Contains("hi Fay", string.Concat(SocialTests.Words(panel.friendRichText.content)));
+        Assert.Contains("hi Fay", SocialTests.Words(panel.friendRichText.content));
     }
 
     [Fact]
@@ -94,7 +94,7 @@ public class ChatTests
         ChatVO[] chats = ChatManager.instance.GetAllChats(3);
         Assert.Equal(new[] { ChatType.Current, ChatType.Private, ChatType.Guild }, chats.Select(chat => chat.chatType));
         Assert.Equal("Fay", chats[0].roleName);
-        Assert.Contains("hello room", string.Concat(SocialTests.Words(panel.richText.content)));
+        Assert.Contains("hello room", SocialTests.Words(panel.richText.content));
         Assert.Equal(20010, ChatManager.instance.GetAllPrivateChatRoles().Single().roleId);
         RecordChatVO voice = (RecordChatVO)chats[2];
         Assert.Equal("file7", voice.fileId);
@@ -209,5 +209,26 @@ public class ChatTests
         Assert.Contains(Item("record_too_short"), SocialTests.Texts(UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel)));
         HoldToTalk(panel.input, 2f);
         Assert.Single(server.received, req => req is CHSCenterMultiCastChatReq);
+    }
+
+    [Fact]
+    public void ChatLinesPastTheLastKeptLeaveTheChatPanel()
+    {
+        GameServer server = StartWithFriend(20010, "Fay");
+        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
+        EngineStandIn.Run(1f);
+        FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+        server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.SmallSpeaker, content = "first words" });
+        EngineStandIn.Run(0.1f);
+        Assert.Contains("first words", SocialTests.Words(panel.richText.content));
+
+        for (int i = 0; i < ChatManager.MaxChats; i++)
+        {
+            server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.SmallSpeaker, content = "line " + i });
+        }
+        EngineStandIn.Run(0.1f);
+
+        Assert.DoesNotContain("first words", SocialTests.Words(panel.richText.content));
+        Assert.Contains("line 199", SocialTests.Words(panel.richText.content));
     }
 }
