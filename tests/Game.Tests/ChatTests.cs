@@ -82,9 +82,7 @@ public class ChatTests
     public void OthersChatsArriveOnTheirChannels()
     {
         GameServer server = StartWithFriend(20010, "Fay");
-        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
-        EngineStandIn.Run(1f);
-        FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+        FullScreenChatPanel panel = SocialTests.OpenChatPanel();
 
         server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.Current, content = "hello room" });
         server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.Private, destRoleID = 10001, content = "psst" });
@@ -215,9 +213,7 @@ public class ChatTests
     public void ChatLinesPastTheLastKeptLeaveTheChatPanel()
     {
         GameServer server = StartWithFriend(20010, "Fay");
-        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
-        EngineStandIn.Run(1f);
-        FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+        FullScreenChatPanel panel = SocialTests.OpenChatPanel();
         server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.SmallSpeaker, content = "first words" });
         EngineStandIn.Run(0.1f);
         Assert.Contains("first words", SocialTests.Words(panel.richText.content));

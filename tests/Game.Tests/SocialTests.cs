@@ -51,6 +51,13 @@ public class SocialTests
         return string.Concat(Labels(content).Select(label => label.info));
     }
 
+    internal static FullScreenChatPanel OpenChatPanel()
+    {
+        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
+        EngineStandIn.Run(1f);
+        return UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+    }
+
     /// <summary>
     /// Types the text into the chat input bar and taps send.
     /// </summary>
@@ -120,9 +127,7 @@ public class SocialTests
     public void ChatLineReachesTheServerAndTheChatList()
     {
         GameServer server = GameBoot.Start();
-        UIManager.instance.AddPanelAsync(UIPath.ChatPanel);
-        EngineStandIn.Run(1f);
-        FullScreenChatPanel panel = UIManager.instance.GetPanelComp<FullScreenChatPanel>(UIPath.ChatPanel);
+        FullScreenChatPanel panel = OpenChatPanel();
 
         Say(panel.chatInput, "hello all");
 
