@@ -7,15 +7,11 @@ using Xunit;
 
 /// <summary>
 /// Starts the game as the Player does, on a fresh scene with fresh proxies, with a server
-/// stand-in of its own.
+/// stand-in of its own; setUp gives that server the data the start loads.
 /// </summary>
 static class GameBoot
 {
-    /// <summary>
-    /// Boots the game; data (if given) first gives the fresh tables and the server what the start
-    /// loads.
-    /// </summary>
-    public static GameServer Start(Action<GameServer> data = null)
+    public static GameServer Start(Action<GameServer> setUp = null)
     {
         EngineStandIn.Reset();
         PlatformSdk.Reset();
@@ -42,9 +38,9 @@ static class GameBoot
             }
         }
         GameServer server = new GameServer();
-        if (data != null)
+        if (setUp != null)
         {
-            data(server);
+            setUp(server);
         }
         PlayerHost.StartGame(server);
         EngineStandIn.Run(0.5f);
