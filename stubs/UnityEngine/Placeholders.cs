@@ -91,7 +91,11 @@ namespace UnityEngine
         internal static Component MakeMissingComponent(GameObject go, Type type)
         {
             if (!Lifecycle.IsConcreteComponent(type)) return null;
-            return Lifecycle.AddComponent(go, type, 1);
+            var c = Lifecycle.AddComponent(go, type, 1);
+            // The real prefab holds it, so it comes before what the code added at run time and
+            // gets a message (a tap) first.
+            if (c != null && go.m_components.Remove(c)) go.m_components.Insert(1, c);
+            return c;
         }
 
         /// <summary>Fills the empty object fields of a placeholder's component with blank children,
