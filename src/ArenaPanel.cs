@@ -199,8 +199,7 @@ public class ArenaPanel : BaseDialogPanel
 
 	void PhotoClickHandler(GameObject go)
 	{
-		// Casts the row data to PKPlayerInfo, although the rows store ArenaRankerInfo.
-		var data = (SDO.PKPlayerInfo)UserData.Get(go).obj;
+		var data = (SDO.ArenaRankerInfo)UserData.Get(go).obj;
 		SingletonMonoBehaviour<RoleManager>.instance.ShowSimplePlayerInfo(data.roleID,SDO.SourceChannel.SourceChannel_PKRankList);
 		var tips = GameUtils.GetComponentInChildrenByName<Transform>(gameObject, "tipsPos");
 		SingletonBehaviour<UIManager>.instance.SetPanelPosition(UIPath.SimpleRoleInfoPanel, tips, false);
@@ -213,9 +212,6 @@ public class ArenaPanel : BaseDialogPanel
 	
 	void BuyBtnClickHandler()
 	{
-		// This increment happens before the purchase is confirmed; a successful response adds one
-		// more.
-		attackTime += 1;
 		Singleton<MessageBoxManager>.instance.ShowConfirmBox("购买体力？", (MessageBoxManager.Result result) => {
 			if (result == MessageBoxManager.Result.Confirm)
 				StartCoroutine(BuyPkTimeNet());

@@ -185,9 +185,9 @@ public class CelebrityMyInfoPanel : BaseDialogPanel
 	    Utility.Hide(m_fans);
         Utility.Hide(m_idol);
 		SetInfo();
-        // Four slot controllers are built from the first four children of Grid. The Grid must have
-        // at least four, or GetChild throws.
-        for (int i = 0; i < 4; i++)      
+        // Six slot controllers are built from the first six children of Grid, one per remainder
+        // of SetGoodsInfo's index % 6. The Grid must have at least six, or GetChild throws.
+        for (int i = 0; i < 6; i++)      
 		{
             GameObject temFans = scrollview.transform.Find("Grid").GetChild(i).gameObject;
 			GiftInfoUI temp = new GiftInfoUI();
@@ -332,11 +332,11 @@ public class CelebrityMyInfoPanel : BaseDialogPanel
              m_TabToggle.ToggleButton(1);
              Utility.Show(m_FansRoot);
              isFansShow = true;
-            StartCoroutine(Singleton<CelebrityProxy>.instance.GetEnmVoteActOptGetMyIdolsReq(Singleton<CelebrityProxy>.instance.ActIndex));
+            StartCoroutine(Singleton<CelebrityProxy>.instance.GetEnmVoteActOptGetMyFollowersReq(Singleton<CelebrityProxy>.instance.ActIndex));
          };
          UIEventListener.Get(m_idol).onClick += delegate(GameObject go)
          {
-             StartCoroutine(Singleton<CelebrityProxy>.instance.GetEnmVoteActOptGetMyFollowersReq(Singleton<CelebrityProxy>.instance.ActIndex));
+             StartCoroutine(Singleton<CelebrityProxy>.instance.GetEnmVoteActOptGetMyIdolsReq(Singleton<CelebrityProxy>.instance.ActIndex));
              m_TabToggle.ToggleButton(0);
              isFansShow = false;
              Utility.Show(m_FansRoot);

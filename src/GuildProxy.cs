@@ -830,16 +830,13 @@ public class GuildProxy : Singleton<GuildProxy>
 		{
 			return false;
 		}
+		isEdit = false;
 		if(SingletonMonoBehaviour<RoleManager>.instance.IsMe(m_MemberInfo.roleID))
 		{
 			foreach(SDO.PostInfo i in m_Posts)
 			{
 				if (i.postIndex == m_MemberInfo.postIndex)
 				{
-					// isEdit is a field and is only written when the current member is the local
-					// role and a post with its postIndex exists in m_Posts. Otherwise the value
-					// left by an earlier call is returned, so the answer can depend on call
-					// history.
 					isEdit = (i.postPower & (uint)type) != 0;
 				}
 			}
@@ -2593,8 +2590,7 @@ public class GuildProxy : Singleton<GuildProxy>
 	}
 	public void SetPhoto(SDO.GuildMedal pic)
 	{
-		// Skips the request when the chosen medal id matches the player's photoId.
-		if (SingletonMonoBehaviour<RoleManager>.instance.myPlayerData.publicInfo.photoId == pic.nMedalID)
+		if (m_MyGuildInfo.guildMedal == pic.nMedalID)
 		{
 			return;
 		}

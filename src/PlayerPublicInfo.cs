@@ -73,7 +73,7 @@ public class PlayerPublicInfo
     }
 
     /// <summary>
-    /// The head picture (a guild medal) the role shows.
+    /// The head picture the role shows.
     /// </summary>
     public int photoId
     {
