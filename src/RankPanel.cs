@@ -1191,7 +1191,6 @@ public class RankPanel : BaseDialogPanel, IRankProxy
                 return;
             }
             currUnit = unit = dic[currRankType];
-            lastRank = baseUnit.lastRank - currRank;
             if (baseUnit.lastRank != -1)
             {
                 lastRank = baseUnit.lastRank - currRank;
@@ -2403,10 +2402,8 @@ public class RankPanel : BaseDialogPanel, IRankProxy
         else
         {
             hideLoverPlayer();
-            // A non-couple row loads the role's avatar, but only when the entry also has an other
-            // side.
-            if (temp.unit.ohterInfo != null)
-                GetAvatarInfo((uint)temp.unit.roleInfo.gender, temp.unit.roleInfo.entityID, RankType.RankType_FighterScore, null, (int)temp.unit.ohterInfo.vipLevel);
+            if (temp.unit.roleInfo != null)
+                GetAvatarInfo((uint)temp.unit.roleInfo.gender, temp.unit.roleInfo.entityID, RankType.RankType_FighterScore, null, (int)temp.unit.roleInfo.vipLevel);
         }
     }
 

@@ -1,0 +1,134 @@
+using System.Collections.Generic;
+using System.Linq;
+using SDO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The rank boards: each board's rows, my rank and a tapped row.
+/// </summary>
+public class RankTests
+{
+    static RankInfoUnit Row(RankType type, int rank, int lastRank, long roleId, long otherId = 0)
+    {
+        return new RankInfoUnit
+        {
+            rankType = type, currRank = rank, lastRank = lastRank, showRankValue = 100 - rank,
+            roleInfo = new RankRoleUnit { entityID = roleId, vipLevel = 2 },
+            ohterInfo = otherId == 0 ? null : new RankRoleUnit { entityID = otherId },
+        };
+    }
+
+    /// <summary>
+    /// Opens the rank panel, the server ranking the player at 5 (no earlier rank) on the given board,
+    /// then taps the board's menu tab with the server holding the given rows.
+    /// </summary>
+    static RankPanel OpenBoard(GameServer server, int menuIndex, RankType type, params RankInfoUnit[] rows)
+    {
+        server.SetReply<RASGetRankReq>(new RASGetRankResp { mode = 2, rankInfoList = { Row(type, 5, -1, 10001) } });
+        RankProxy.ShowRankPanel();
+        EngineStandIn.Run(0.5f);
+        server.SetReply<RASGetRankReq>(new RASGetRankResp { mode = 0, rankType = type, rankInfoList = rows.ToList() });
+        server.SetReply<RLSGetRoleGeneralInfoReq>(new RLSGetRoleGeneralInfoResp
+        {
+            arrRoleGeneralInfo = { General(10001, "Player"), General(20001, "Star"), General(20002, "Rose") },
+        });
+        RankPanel panel = UIManager.instance.GetPanelComp<RankPanel>(UIPath.RankPanel);
+        panel.transform.Find("Menu/MenuScroll/MenuGrid/Tab_" + menuIndex).gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.5f);
+        return panel;
+    }
+
+    static RoleGeneralInfo General(long roleId, string name)
+    {
+        return new RoleGeneralInfo { stRolePublicInfo = new RolePublicInfo { nRoleID = roleId, szRoleName = name } };
+    }
+
+    static string Text(Transform t, string path)
+    {
+        return t.Find(path).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void LevelBoardListsTheRowsMyRankAndTheTappedRole()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBGetRoleRankInfoReq>(new PDBGetRoleRankInfoResp { arrRoleGeneralInfo = { General(10001, "Player") }, arrValue = { 33 } });
+        server.SetReply<PDBGetRoleInfoReq>(new PDBGetRoleInfoResp { arrRolePublicInfo = { new RolePublicInfo { nRoleID = 20001, szRoleName = "Star" }, new RolePublicInfo { nRoleID = 20002, szRoleName = "Rose" } } });
+
+        RankPanel panel = OpenBoard(server, 3, RankType.RankTypeLevel, Row(RankType.RankTypeLevel, 1, 1, 20001), Row(RankType.RankTypeLevel, 2, 4, 20002));
+
+        Assert.Equal(RankType.RankTypeLevel, server.Last<RASGetRankReq>().rankType);
+        Assert.True(panel.m_RankList.gameObject.activeInHierarchy);
+        Assert.Equal("99", Text(panel.m_RankList.transform.Find("0"), "RankValue"));
+        Assert.Equal("2", Text(panel.m_RankList.transform.Find("1"), "UpState/RankChangeNum"));
+        Transform mine = panel.transform.Find("RankView/Myrank");
+        Assert.Equal("5", Text(mine, "RankNum"));
+        Assert.Equal("33", Text(mine, "RankValue"));
+        Assert.True(mine.Find("balance").gameObject.activeSelf);
+        Assert.False(mine.Find("UpState").gameObject.activeSelf);
+
+        panel.m_RankList.transform.Find("1").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(20002, server.Last<PDBGetRoleInfoReq>().arrRoleID[0]);
+        Assert.Equal("no.2", panel.transform.Find("sproot/FineSp").GetComponent<UISprite>().spriteName);
+
+        mine.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(10001, server.Last<PDBGetRoleInfoReq>().arrRoleID[0]);
+    }
+
+    [Fact]
+    public void GuildBoardListsTheGuildsMyGuildAndTheTappedGuild()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetGuildRankInfoReq>(new RLSGetGuildRankInfoResp { arrGuildInfo = { new GuildInfo { guildID = 79, guildName = "Mine", guildLevel = 2 } }, arrValue = { 500 } });
+        server.SetReply<RLSGetGuildInfoListByIDReq>(new RLSGetGuildInfoListByIDResp
+        {
+            arrGuildInfo = { new GuildInfo { guildID = 77, guildName = "Moonlight", guildLevel = 4, memberNum = 9, memContain = 50 }, new GuildInfo { guildID = 78, guildName = "Sun", guildLevel = 3 } },
+        });
+
+        RankPanel panel = OpenBoard(server, 4, RankType.RankTypeGuild, Row(RankType.RankTypeGuild, 1, 1, 0, 77), Row(RankType.RankTypeGuild, 2, 2, 0, 78));
+
+        Assert.True(panel.m_GuildList.gameObject.activeInHierarchy);
+        Assert.False(panel.m_RankList.gameObject.activeInHierarchy);
+        Assert.Equal("Sun", Text(panel.m_GuildList.transform.Find("1"), "RoleName"));
+        Assert.Equal("LV.3", Text(panel.m_GuildList.transform.Find("1"), "guildLv"));
+        Transform mine = panel.transform.Find("RankView/MyGuidRank");
+        Assert.Equal("Mine", Text(mine, "RoleName"));
+        Assert.Equal("500", Text(mine, "RankValue"));
+
+        panel.m_GuildList.transform.Find("1").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(new[] { 78 }, server.Last<RLSGetGuildInfoListByIDReq>().arrGuildID);
+        Assert.Equal("Sun", Text(panel.transform, "guildInfo/guildName"));
+        Assert.Equal("78", Text(panel.transform, "guildInfo/guildId"));
+    }
+
+    [Fact]
+    public void LoverBoardListsTheCouplesMyCoupleAndTheTappedCouple()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetLoverRankInfoReq>(new RLSGetLoverRankInfoResp
+        {
+            arrLoverInfo = { new LoverInfo { roleID = 10001, loverID = 20003, loverLevel = 4, loverFrindship = new FriendInfo { friendName = "Lily" } } },
+            arrValue = { 9 },
+        });
+
+        RankPanel panel = OpenBoard(server, 6, RankType.RankTypeLover, Row(RankType.RankTypeLover, 1, 1, 10001, 20004), Row(RankType.RankTypeLover, 2, 2, 20001, 20002));
+
+        Assert.True(panel.m_LoverList.gameObject.activeInHierarchy);
+        Assert.False(panel.m_RankList.gameObject.activeInHierarchy);
+        RankPanelLoveItem row = panel.m_LoverList.transform.Find("1").GetComponent<RankPanelLoveItem>();
+        Assert.Equal(new[] { "Star", "Rose" }, new[] { row.upName.text, row.downName.text });
+        Transform mine = panel.transform.Find("RankView/MyLoverRank");
+        Assert.Equal("Lily", Text(mine, "upTable/upName"));
+        Assert.Equal("4", Text(mine, "RankValue"));
+        Assert.Equal("5", Text(mine, "RankNum"));
+
+        server.received.Clear();
+        panel.m_LoverList.transform.Find("1").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(new long[] { 20001, 20002 }, server.received.OfType<PDBGetRoleInfoReq>().Select(r => r.arrRoleID[0]));
+    }
+}
