@@ -90,13 +90,12 @@ public class RankTests
 
         RankPanel panel = OpenBoard(server, 4, RankType.RankTypeGuild, Row(RankType.RankTypeGuild, 1, 1, 0, 77), Row(RankType.RankTypeGuild, 2, 2, 0, 78));
 
-        Assert.True(panel.m_GuildList.gameObject.activeInHierarchy);
+        Transform sun = panel.m_GuildList.transform.Find("1");
+        Assert.Equal(new[] { "Sun", "LV.3" }, new[] { Text(sun, "RoleName"), Text(sun, "guildLv") });
+        Assert.True(sun.gameObject.activeInHierarchy);
         Assert.False(panel.m_RankList.gameObject.activeInHierarchy);
-        Assert.Equal("Sun", Text(panel.m_GuildList.transform.Find("1"), "RoleName"));
-        Assert.Equal("LV.3", Text(panel.m_GuildList.transform.Find("1"), "guildLv"));
         Transform mine = panel.transform.Find("RankView/MyGuidRank");
-        Assert.Equal("Mine", Text(mine, "RoleName"));
-        Assert.Equal("500", Text(mine, "RankValue"));
+        Assert.Equal(new[] { "Mine", "500" }, new[] { Text(mine, "RoleName"), Text(mine, "RankValue") });
 
         panel.m_GuildList.transform.Find("1").gameObject.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
