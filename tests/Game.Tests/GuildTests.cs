@@ -32,7 +32,7 @@ public class GuildTests
         Singleton<GuildProxy>.instance.Clear();
         server.SetReply<RLSGetRoleGuildInfoReq>(new RLSGetRoleGuildInfoResp
         {
-            guildInfo = new GuildInfo { guildID = 77, guildName = "Moonlight", guildLevel = 1, memContain = 50, masterID = 10001 },
+            guildInfo = new GuildInfo { guildID = 77, guildName = "Moonlight", guildLevel = 1, memContain = 50, masterID = 10001, guildMedal = 3 },
             memberInfo = Member(10001, 7, OnlineState.USER_ONLINE),
         });
         server.SetReply<RLSGetGuildMemberInfoListReq>(new RLSGetGuildMemberInfoListResp
@@ -64,6 +64,18 @@ public class GuildTests
     static string[] Texts(Component panel, string labelName)
     {
         return panel.GetComponentsInChildren<UILabel>().Where(l => l.name == labelName).Select(l => l.text).ToArray();
+    }
+
+    /// <summary>
+    /// Taps the member row of the given level on the member tab; the menu the tap opens.
+    /// </summary>
+    static MemberMenu TapMember(GuildPanel panel, string level)
+    {
+        panel.m_MemberTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        panel.memberList.m_MemberList.GetComponentsInChildren<UILabel>().First(l => l.name == "level" && l.text == level).transform.parent.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        return UIManager.instance.GetPanelComp<MemberMenu>(UIPath.MemberMenu);
     }
 
     [Fact]
@@ -186,6 +198,66 @@ public class GuildTests
         EngineStandIn.Run(0.1f);
 
         Assert.Equal(2u, Assert.Single(server.Last<RLSDonateReq>().donateItemList).nQuantity);
+    }
+
+    [Fact]
+    public void ALordWithTheAppointPowerExpelsAMember()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetPostListReq>(new RLSGetPostListResp { postInfoList = { new PostInfo { postIndex = GuildPostType.EGPT_GuildLord, postPower = (uint)GuildPowerType.EGP_Appoint } } });
+        GuildPanel panel = OpenGuild(server);
+
+        MemberMenu menu = TapMember(panel, "9");
+        Assert.Equal(new[] { "guildproxy_4", "guildproxy_5", "guildproxy_6", "guildproxy_9", "Dismissal" }, Texts(menu.m_Grid, "Label"));
+        menu.m_Grid.transform.Find("3").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSExitGuildReq sent = server.Last<RLSExitGuildReq>();
+        Assert.Equal(10002, sent.roleID);
+        Assert.Equal(ExitType.ET_GUILDLORDKICKOUT, sent.exitType);
+        Assert.Null(UIManager.instance.GetPanel(UIPath.MemberMenu));
+    }
+
+    [Fact]
+    public void PowersFollowMyNewPostNotAnEarlierCheck()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetPostListReq>(new RLSGetPostListResp { postInfoList = { new PostInfo { postIndex = GuildPostType.EGPT_GuildLord, postPower = (uint)(GuildPowerType.EGP_Appoint | GuildPowerType.EGP_SetPersonJob) } } });
+        GuildPanel panel = OpenGuild(server);
+        Assert.Contains("guildproxy_9", Texts(TapMember(panel, "9").m_Grid, "Label"));
+
+        GuildMemberInfo demoted = Member(10001, 7, OnlineState.USER_ONLINE);
+        demoted.postIndex = GuildPostType.EGPT_Member;
+        server.Push(new RLSGuildMemberUpdatedNoti { newInfo = demoted });
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(new[] { "guildproxy_4", "guildproxy_5", "guildproxy_6" }, Texts(TapMember(panel, "9").m_Grid, "Label"));
+        Assert.False(Singleton<GuildProxy>.instance.IsHavePower(GuildPowerType.EGP_Appoint, false));
+    }
+
+    [Fact]
+    public void ChoosingAMedalSendsOnlyANewOne()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetGuildMedalListReq>(new RLSGetGuildMedalListResp { arrGuildMedal = { new GuildMedal { nMedalID = 3 }, new GuildMedal { nMedalID = 5 } } });
+        server.SetReply<RLSSetGuildMedalReq>(new RLSSetGuildMedalResp { nNewMedalID = 5 });
+        server.SetReply<RLSGetPostListReq>(new RLSGetPostListResp { postInfoList = { new PostInfo { postIndex = GuildPostType.EGPT_GuildLord } } });
+        GuildPanel panel = OpenGuild(server);
+        panel.m_ManageTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        for (int i = 0; i < 2; i++)
+        {
+            panel.managepage.m_EditMedalButton.SendMessage("OnClick");
+            EngineStandIn.Run(0.2f);
+            SelectGuildEmblemPanel emblems = UIManager.instance.GetPanelComp<SelectGuildEmblemPanel>(UIPath.SelectGuildEmblemPanel);
+            Assert.True(emblems.m_Grid.transform.Find("0/selected").gameObject.activeSelf);
+            emblems.m_Grid.transform.Find(i.ToString()).gameObject.SendMessage("OnClick");
+            EngineStandIn.Run(0.2f);
+        }
+
+        Assert.Equal(5, Assert.Single(server.received.OfType<RLSSetGuildMedalReq>()).nMedalID);
+        Assert.Equal(5u, Singleton<GuildProxy>.instance.myGuildInfo.guildMedal);
     }
 
     [Fact]
