@@ -78,6 +78,17 @@ public class GuildTests
         return UIManager.instance.GetPanelComp<MemberMenu>(UIPath.MemberMenu);
     }
 
+    static RoleGeneralInfo Applicant(long roleId, int level)
+    {
+        return new RoleGeneralInfo { stRolePublicInfo = new RolePublicInfo { nRoleID = roleId, nLevel = level } };
+    }
+
+    static bool Shown(string text)
+    {
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        return shown != null && shown.GetComponentsInChildren<UILabel>().Any(label => label.text == text);
+    }
+
     [Fact]
     public void GuildPanelOpensWithTheRolesGuildAndItsMembers()
     {
@@ -233,6 +244,65 @@ public class GuildTests
 
         Assert.Equal(new[] { "guildproxy_4", "guildproxy_5", "guildproxy_6" }, Texts(TapMember(panel, "9").m_Grid, "Label"));
         Assert.False(Singleton<GuildProxy>.instance.IsHavePower(GuildPowerType.EGP_Appoint, false));
+    }
+
+    [Fact]
+    public void AnAcceptedApplicationLeavesTheServersNextList()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetApplyListReq>(new RLSGetApplyListResp { roleGenInfo = { Applicant(20005, 3), Applicant(20006, 4) }, applyTime = { 100, 200 } });
+        GuildPanel panel = OpenGuild(server);
+        panel.m_MemberTab.SendMessage("OnClick");
+        panel.memberPage.m_ApplyTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(new[] { "3", "4" }, Texts(panel.applyList.m_ApplyList, "level"));
+
+        server.SetReply<RLSHandleJoinReq>(new RLSHandleJoinResp { answerType = Answer.AN_AGREE, dealList = { 20005 }, errorCodeList = { 0 } });
+        server.SetReply<RLSGetApplyListReq>(new RLSGetApplyListResp { roleGenInfo = { Applicant(20006, 4) }, applyTime = { 200 } });
+        panel.applyList.m_ApplyList.transform.GetComponentsInChildren<UILabel>().First(l => l.name == "level" && l.text == "3").transform.parent.Find("pass").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+
+        RLSHandleJoinReq sent = server.Last<RLSHandleJoinReq>();
+        Assert.Equal(new long[] { 20005 }, sent.dealList);
+        Assert.Equal(Answer.AN_AGREE, sent.answerType);
+        Assert.Equal(77u, sent.guildID);
+        Assert.Equal(new[] { "4" }, Texts(panel.applyList.m_ApplyList, "level"));
+        Assert.Equal("20006", Singleton<GuildProxy>.instance.GetApplyInfo(0).stRolePublicInfo.nRoleID.ToString());
+    }
+
+    [Fact]
+    public void AcceptedIntoAGuildTheJoinPanelGivesWayToTheGuild()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetRoleGuildInfoReq>(new RLSGetRoleGuildInfoResp { nErrorCode = 9 });
+        Singleton<GuildProxy>.instance.PendingShowGuildPanel();
+        EngineStandIn.Run(0.5f);
+        Assert.True(UIManager.instance.IsPanelActive(UIPath.JoinGuildPanel));
+
+        server.SetReply<RLSGetRoleGuildInfoReq>(new RLSGetRoleGuildInfoResp { guildInfo = new GuildInfo { guildID = 77, guildName = "Moonlight" }, memberInfo = Member(10001, 7, OnlineState.USER_ONLINE) });
+        server.Push(new RLSGuildApplyNoti { answer = AnswerResultType.GAR_ACCESS, guildInfo = new GuildInfo { guildID = 77, guildName = "Moonlight" } });
+        EngineStandIn.Run(0.5f);
+
+        Assert.True(Shown("guildproxy_15"));
+        Assert.Null(UIManager.instance.GetPanel(UIPath.JoinGuildPanel));
+        Assert.Equal(77u, Singleton<GuildProxy>.instance.myGuildInfo.guildID);
+        Assert.True(UIManager.instance.IsPanelActive(UIPath.GuildPanel));
+    }
+
+    [Fact]
+    public void AGuildUpdateShowsMyContributionAndTheNewLevel()
+    {
+        GameServer server = GameBoot.Start();
+        GuildPanel panel = OpenGuild(server);
+        server.SetReply<RLSGetPostListReq>(new RLSGetPostListResp { postInfoList = { new PostInfo { postIndex = GuildPostType.EGPT_GuildLord } } });
+        server.received.Clear();
+
+        server.Push(new RLSGuildInfoUpdatedNoti { nRoleID = 10001, newInfo = new GuildInfo { guildID = 77, guildName = "Moonlight", guildLevel = 2, memContain = 60, currWealth = 40 } });
+        EngineStandIn.Run(0.2f);
+
+        Assert.True(Shown("guildproxy_gongxian"));
+        Assert.Equal("2/60", panel.infoPage.m_MemberLabel.text);
+        Assert.Equal(77u, server.Last<RLSGetPostListReq>().guildID);
     }
 
     [Fact]

@@ -79,7 +79,7 @@ public class RankTests
     }
 
     [Fact]
-    public void GuildBoardListsTheGuildsMyGuildAndTheTappedGuild()
+    public void GuildBoardListsTheGuildsMyGuildAndAppliesToTheTappedGuild()
     {
         GameServer server = GameBoot.Start();
         server.SetReply<RLSGetGuildRankInfoReq>(new RLSGetGuildRankInfoResp { arrGuildInfo = { new GuildInfo { guildID = 79, guildName = "Mine", guildLevel = 2 } }, arrValue = { 500 } });
@@ -102,6 +102,9 @@ public class RankTests
         Assert.Equal(new[] { 78 }, server.Last<RLSGetGuildInfoListByIDReq>().arrGuildID);
         Assert.Equal("Sun", Text(panel.transform, "guildInfo/guildName"));
         Assert.Equal("78", Text(panel.transform, "guildInfo/guildId"));
+        panel.transform.Find("guildInfo/applyBtn").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(78u, server.Last<RLSJoinGuildReq>().guildID);
     }
 
     [Fact]
