@@ -632,7 +632,7 @@ public class RankPanel : BaseDialogPanel, IRankProxy
             m_Lovers.ResetContent(m_RankItems.Count, changePage, false);
         }
 
-        if (currRankType == RankType.RankType_Guild)
+        else if (currRankType == RankType.RankType_Guild)
         {
             m_Guilds.ResetContent(m_RankItems.Count, changePage, false);
         }
@@ -1798,7 +1798,7 @@ public class RankPanel : BaseDialogPanel, IRankProxy
         if (currRankType == type && curRankTabIndex == RankProxy.RankTabIndex.Friend)
         {
             //获取玩家的名字信息
-                    StartCoroutine(GetRoleData(ids.ToArray(), dic));
+                    StartCoroutine(GetLoverRoleData(ids.ToArray(), dic));
 
             LoverItemSelect(0);
         }

@@ -39,9 +39,29 @@ public class RankTests
         return panel;
     }
 
+    /// <summary>
+    /// Opens the lover board on the player with 20004 first and Star (20001) with Rose (20002)
+    /// second, the player's own couple being Lily (20003), lover level 4.
+    /// </summary>
+    static RankPanel OpenLoverBoard(GameServer server)
+    {
+        server.SetReply<RLSGetLoverRankInfoReq>(new RLSGetLoverRankInfoResp
+        {
+            arrLoverInfo = { new LoverInfo { roleID = 10001, loverID = 20003, loverLevel = 4, loverFrindship = new FriendInfo { friendName = "Lily" } } },
+            arrValue = { 9 },
+        });
+        return OpenBoard(server, 6, RankType.RankTypeLover, Row(RankType.RankTypeLover, 1, 1, 10001, 20004), Row(RankType.RankTypeLover, 2, 2, 20001, 20002));
+    }
+
     static RoleGeneralInfo General(long roleId, string name)
     {
         return new RoleGeneralInfo { stRolePublicInfo = new RolePublicInfo { nRoleID = roleId, szRoleName = name } };
+    }
+
+    static void Tap(Transform button)
+    {
+        button.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
     }
 
     static string Text(Transform t, string path)
@@ -60,6 +80,7 @@ public class RankTests
 
         Assert.Equal(RankType.RankTypeLevel, server.Last<RASGetRankReq>().rankType);
         Assert.True(panel.m_RankList.gameObject.activeInHierarchy);
+        Assert.True(UIManager.instance.IsPanelActive(UIPath.WorldMapPanel));
         Assert.Equal("99", Text(panel.m_RankList.transform.Find("0"), "RankValue"));
         Assert.Equal("2", Text(panel.m_RankList.transform.Find("1"), "UpState/RankChangeNum"));
         Transform mine = panel.transform.Find("RankView/Myrank");
@@ -111,13 +132,8 @@ public class RankTests
     public void LoverBoardListsTheCouplesMyCoupleAndTheTappedCouple()
     {
         GameServer server = GameBoot.Start();
-        server.SetReply<RLSGetLoverRankInfoReq>(new RLSGetLoverRankInfoResp
-        {
-            arrLoverInfo = { new LoverInfo { roleID = 10001, loverID = 20003, loverLevel = 4, loverFrindship = new FriendInfo { friendName = "Lily" } } },
-            arrValue = { 9 },
-        });
 
-        RankPanel panel = OpenBoard(server, 6, RankType.RankTypeLover, Row(RankType.RankTypeLover, 1, 1, 10001, 20004), Row(RankType.RankTypeLover, 2, 2, 20001, 20002));
+        RankPanel panel = OpenLoverBoard(server);
 
         Assert.True(panel.m_LoverList.gameObject.activeInHierarchy);
         Assert.False(panel.m_RankList.gameObject.activeInHierarchy);
@@ -129,8 +145,24 @@ public class RankTests
         Assert.Equal("5", Text(mine, "RankNum"));
 
         server.received.Clear();
-        panel.m_LoverList.transform.Find("1").gameObject.SendMessage("OnClick");
-        EngineStandIn.Run(0.2f);
+        Tap(panel.m_LoverList.transform.Find("1"));
         Assert.Equal(new long[] { 20001, 20002 }, server.received.OfType<PDBGetRoleInfoReq>().Select(r => r.arrRoleID[0]));
+    }
+
+    [Fact]
+    public void FriendsLoverBoardListsAndShowsMyCoupleOnly()
+    {
+        GameServer server = GameBoot.Start();
+        RankPanel panel = OpenLoverBoard(server);
+        Tap(panel.m_LoverList.transform.Find("1"));
+        server.received.Clear();
+
+        panel.transform.Find("RankView/Tab/type/3").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.5f);
+
+        RankPanelLoveItem row = panel.m_LoverList.transform.Find("0").GetComponent<RankPanelLoveItem>();
+        Assert.Equal(new[] { "Lily", "Player" }, new[] { row.upName.text, row.downName.text });
+        Assert.Equal(new long[] { 20003, 10001 }, server.received.OfType<PDBGetRoleInfoReq>().Select(r => r.arrRoleID[0]));
+        Assert.DoesNotContain(panel.m_RankList.GetComponentsInChildren<RankPanelItem>(), item => item.gameObject.activeSelf);
     }
 }
