@@ -100,6 +100,19 @@ public class RankTests
     }
 
     [Fact]
+    public void SpendingBoardShowsMyRankWithTheSpendingOfTheRankReply()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBGetRoleRankInfoReq>(new PDBGetRoleRankInfoResp { arrRoleGeneralInfo = { General(10001, "Player") }, arrValue = { 33 } });
+
+        RankPanel panel = OpenBoard(server, 1, RankType.RankTypeAllConsume, Row(RankType.RankTypeAllConsume, 1, 1, 20001));
+
+        Assert.Equal(RankType.RankTypeAllConsume, server.Last<PDBGetRoleRankInfoReq>().rankType);
+        Assert.Equal("95", Text(panel.transform, "RankView/Myrank/RankValue"));
+        Assert.Equal("99", Text(panel.m_RankList.transform.Find("0"), "RankValue"));
+    }
+
+    [Fact]
     public void GuildBoardListsTheGuildsMyGuildAndAppliesToTheTappedGuild()
     {
         GameServer server = GameBoot.Start();
