@@ -126,5 +126,12 @@ public class CelebrityTests
         Assert.Equal("80", Label(grid.GetChild(1), "zannum"));
         Assert.False(grid.GetChild(2).gameObject.activeSelf);
         Assert.Equal("1/2", red.PageIndex.text);
+
+        red.m_pageDown.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(4, server.Last<ACSVoteStarsReq>().arrIndex.Count);
+        Assert.Equal("2/2", red.PageIndex.text);
+        red.m_pageDown.SendMessage("OnClick");
+        Assert.Equal("2/2", red.PageIndex.text);
     }
 }
