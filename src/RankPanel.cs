@@ -632,7 +632,7 @@ public class RankPanel : BaseDialogPanel, IRankProxy
             m_Lovers.ResetContent(m_RankItems.Count, changePage, false);
         }
 
-        if (currRankType == RankType.RankType_Guild)
+        else if (currRankType == RankType.RankType_Guild)
         {
             m_Guilds.ResetContent(m_RankItems.Count, changePage, false);
         }
@@ -1191,7 +1191,6 @@ public class RankPanel : BaseDialogPanel, IRankProxy
                 return;
             }
             currUnit = unit = dic[currRankType];
-            lastRank = baseUnit.lastRank - currRank;
             if (baseUnit.lastRank != -1)
             {
                 lastRank = baseUnit.lastRank - currRank;
@@ -1799,7 +1798,7 @@ public class RankPanel : BaseDialogPanel, IRankProxy
         if (currRankType == type && curRankTabIndex == RankProxy.RankTabIndex.Friend)
         {
             //获取玩家的名字信息
-                    StartCoroutine(GetRoleData(ids.ToArray(), dic));
+                    StartCoroutine(GetLoverRoleData(ids.ToArray(), dic));
 
             LoverItemSelect(0);
         }
@@ -2403,10 +2402,8 @@ public class RankPanel : BaseDialogPanel, IRankProxy
         else
         {
             hideLoverPlayer();
-            // A non-couple row loads the role's avatar, but only when the entry also has an other
-            // side.
-            if (temp.unit.ohterInfo != null)
-                GetAvatarInfo((uint)temp.unit.roleInfo.gender, temp.unit.roleInfo.entityID, RankType.RankType_FighterScore, null, (int)temp.unit.ohterInfo.vipLevel);
+            if (temp.unit.roleInfo != null)
+                GetAvatarInfo((uint)temp.unit.roleInfo.gender, temp.unit.roleInfo.entityID, RankType.RankType_FighterScore, null, (int)temp.unit.roleInfo.vipLevel);
         }
     }
 
