@@ -13,21 +13,29 @@ public class AchievementTests
     const int Dancer = 902;
 
     /// <summary>
-    /// Boots with the three levels of the Dancer achievement (targets 10, 20, 30) and loads the
-    /// server's info of it.
+    /// Boots with the three levels of the Dancer achievement (targets 10, 20, 30) in the table and
+    /// the server's info of it as its reply.
     /// </summary>
+    static GameServer Boot(int level, long prizeLv, long progress)
+    {
+        return GameBoot.Start(server =>
+        {
+            for (int lv = 1; lv <= 3; lv++)
+            {
+                AchievementTable.TKey key = new AchievementTable.TKey(Dancer, lv);
+                AchievementTable.instance.datas[key] = new AchievementTable.TInfo { key = key, tag = (int)AchievementType.Category1, type_name = "Dancer " + lv, desc = "Dance {0} times", progress = 10 * lv, points = lv };
+            }
+            server.SetReply<ACSAchievementInfoReq>(new ACSAchievementInfoResp
+            {
+                infos = { new AchievementInfo { type = Dancer, level = level, prizeLv = prizeLv, progress = progress } },
+            });
+        });
+    }
+
+    /// <summary>Boots as Boot does and loads the server's info.</summary>
     static GameServer Start(int level, long prizeLv, long progress)
     {
-        GameServer server = GameBoot.Start();
-        for (int lv = 1; lv <= 3; lv++)
-        {
-            AchievementTable.TKey key = new AchievementTable.TKey(Dancer, lv);
-            AchievementTable.instance.datas[key] = new AchievementTable.TInfo { key = key, tag = (int)AchievementType.Category1, type_name = "Dancer " + lv, desc = "Dance {0} times", progress = 10 * lv, points = lv };
-        }
-        server.SetReply<ACSAchievementInfoReq>(new ACSAchievementInfoResp
-        {
-            infos = { new AchievementInfo { type = Dancer, level = level, prizeLv = prizeLv, progress = progress } },
-        });
+        GameServer server = Boot(level, prizeLv, progress);
         CoroutineProvider.instance.StartCoroutine(AchievementProxy.instance.AchievementInfoReq(10001));
         EngineStandIn.Run(0.1f);
         return server;
@@ -127,20 +135,21 @@ public class AchievementTests
     }
 
     [Fact]
-    public void TheOverviewShowsTheRolesAchievementPointsAndGraysCategoriesItHasNot()
+    public void TheOverviewShowsTheRolesPointsAndEachCategorysClaimedLevels()
     {
-        // The table's levels are grouped when the proxy starts, before a test can add any, so the
-        // overview is tried with the shipped (empty) table.
-        GameServer server = GameBoot.Start();
+        GameServer server = Boot(2, 2, 25);
         server.SetReply<PDBGetRoleAssetReq>(new PDBGetRoleAssetResp { arrAsset = { 40 } });
 
         CoroutineProvider.instance.StartCoroutine(AchievementProxy.instance.AchievementInfoReq(10001, false));
         EngineStandIn.Run(0.2f);
 
         AchievementPanel overview = UIManager.instance.GetPanelComp<AchievementPanel>(UIPath.AchievementPanel);
+        Transform buttons = overview.m_scrollviewBtn.transform;
         Assert.Equal(AssetType.ASSET_TYPE_ACHIEVEMENT, Assert.Single(server.Last<PDBGetRoleAssetReq>().arrAssetType));
         Assert.Equal("40", overview.m_AchieveCoin.text);
-        Assert.True(UIGrayWidget.Get(overview.m_scrollviewBtn.transform.FindChild("TourBtn1").gameObject).Gray);
-        Assert.Equal("0/0", overview.m_bar_text.text);
+        Assert.Equal("2/3", buttons.FindChild("TourBtn1/label").GetComponent<UILabel>().text);
+        Assert.False(UIGrayWidget.Get(buttons.FindChild("TourBtn1").gameObject).Gray);
+        Assert.True(UIGrayWidget.Get(buttons.FindChild("TourBtn2").gameObject).Gray);
+        Assert.Equal("2/3", overview.m_bar_text.text);
     }
 }
