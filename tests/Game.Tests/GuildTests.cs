@@ -267,6 +267,10 @@ public class GuildTests
         Assert.Equal(Answer.AN_AGREE, sent.answerType);
         Assert.Equal(77u, sent.guildID);
         Assert.Equal(new[] { "4" }, Texts(panel.applyList.m_ApplyList, "level"));
+        // The same list comes again on a refresh, as the server still holds it.
+        panel.applyList.m_RefreshButton.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        Assert.Equal(new[] { "4" }, Texts(panel.applyList.m_ApplyList, "level"));
         Assert.Equal("20006", Singleton<GuildProxy>.instance.GetApplyInfo(0).stRolePublicInfo.nRoleID.ToString());
     }
 
