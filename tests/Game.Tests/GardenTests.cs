@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using SDO;
 using UnityEngine;
@@ -8,11 +9,36 @@ public class GardenTests
     [Fact]
     public void TheStartAsksForTheOwnGardensRedPoint()
     {
-        GameServer server = GameBoot.Start();
+        RLSGardenInfoResp garden = new RLSGardenInfoResp();
+        garden.arrPotInfo.Add(new PotInfo { id = 0, seedId = 101, shortageNum = 1 });
+        GameServer server = GameBoot.Start(s => s.SetReply<RLSGardenInfoReq>(garden));
 
         Assert.Equal(10001, server.Last<RLSGardenInfoReq>().nRoleID);
-        Assert.Equal(10001, Singleton<GardenProxy>.instance.m_GardenHostId);
-        Assert.Equal(0, Singleton<RedpointProxy>.instance.GetPointInfo(39));
+        Assert.Equal(1, Singleton<RedpointProxy>.instance.GetPointInfo(39));
+    }
+
+    [Fact]
+    public void AnEmptyPotIsSownWithTheSeedPickedFromItsPicker()
+    {
+        GameServer server = GameBoot.Start(s =>
+        {
+            GardenReader.instance.datas[new GardenReader.TKey(101)] = new GardenReader.TInfo { grow_time1 = 600, grow_time2 = 1800 };
+            ItemReader.instance.datas[101] = new ItemData(new TableLoader.Row(new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 } }, new[] { "101", "Rose Seed" }));
+            s.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 101, nQuantity = 2 } } });
+        });
+        CoroutineProvider.instance.StartCoroutine(ItemProxy.instance.Req_GetItemList());
+        GardenPanel panel = RoomTests.OpenGarden(server, new PotInfo { id = 0 });
+
+        panel.m_Pots[0].gameObject.SendMessage("OnClick");
+        Assert.Equal("Rose Seed", panel.m_SeedSlots[0].m_Name.text);
+        panel.m_SeedSlots[0].gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSGardenSowReq sow = server.Last<RLSGardenSowReq>();
+        Assert.Equal(0u, sow.nPotID);
+        Assert.Equal(101u, sow.nSeedID);
+        Assert.Equal("101_1", panel.m_Pots[0].m_Flower.spriteName);
+        Assert.False(panel.m_SeedRoot.activeSelf);
     }
 
     [Fact]
