@@ -1,11 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
+using SDO;
 using UnityEngine;
 using Xunit;
 
 public class RichTextTests
 {
-    [Fact]
-    public void ColourLinkAndLineBreakBecomeTheLinesItLaysOut()
+    static UIRichTextAdvanced NewRichText()
     {
         EngineStandIn.Reset();
         GameObject go = new GameObject("Chat");
@@ -14,6 +15,22 @@ public class RichTextTests
         label.transform.parent = go.transform;
         rich.labelTemp = label.AddComponent<UILabel>();
         rich.width = 400;
+        return rich;
+    }
+
+    /// <summary>
+    /// Every symbol of the rich text, nested paragraphs and columns included.
+    /// </summary>
+    static IEnumerable<RichTextFormat.TextSymbolInfo> Symbols(RichTextFormat.TextContentInfo content)
+    {
+        return content.lines.SelectMany(line => line.symbols).SelectMany(symbol => symbol is RichTextFormat.TextContentInfo
+            ? Symbols((RichTextFormat.TextContentInfo)symbol) : new[] { symbol });
+    }
+
+    [Fact]
+    public void ColourLinkAndLineBreakBecomeTheLinesItLaysOut()
+    {
+        UIRichTextAdvanced rich = NewRichText();
 
         rich.ApplyString("[t=color:ff0000]red[/t] and [t=url:role7]Ann[/t]\nnext line");
         EngineStandIn.Run(0.1f);
@@ -26,5 +43,39 @@ public class RichTextTests
         Assert.Equal("role7", first[2].url);
         Assert.Equal("next line", lines[1].symbols.Single().info);
         Assert.True(lines[1].symbols[0].position.y < first[0].position.y);
+    }
+
+    [Fact]
+    public void AnEmoticonInAChatLineKeepsItsOwnSize()
+    {
+        GameServer server = GameBoot.Start();
+        FullScreenChatPanel panel = SocialTests.OpenChatPanel();
+        panel.richText.width = 600;
+        RichTextCustomData emoticons = panel.richText.GetComponentInChildren<RichTextCustomData>();
+        emoticons.AllCustomNames = new[] { "smile" };
+        UIWidget smile = emoticons.GetCustomSprite("smile").GetComponent<UIWidget>();
+        smile.width = 40;
+        smile.height = 20;
+
+        server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.Current, content = "hi smile" });
+        EngineStandIn.Run(0.1f);
+
+        RichTextFormat.TextSymbolInfo emoticon = Symbols(panel.richText.content).OfType<RichTextFormat.CustomSymbolInfo>().Single();
+        Assert.Equal("smile", emoticon.info);
+        Assert.Equal(new[] { 40, 20 }, new[] { emoticon.width, emoticon.height });
+    }
+
+    [Fact]
+    public void DroppingAPieceNarrowsItsLine()
+    {
+        UIRichTextAdvanced rich = NewRichText();
+        RichTextFormat.TextContentInfo dropped = rich.ApplyString("[c=size:100*30]old[/c]");
+        RichTextFormat.TextContentInfo kept = rich.ApplyString("[c=size:120*30]new[/c]");
+        RichTextFormat.TextLineInfo line = rich.content.lines.Single();
+
+        rich.RemoveTextContentInfo(dropped);
+
+        Assert.Equal(new[] { kept }, line.symbols);
+        Assert.Equal(kept.borderWidth + line.spaceX, line.width);
     }
 }
