@@ -44,9 +44,9 @@ public class WrapContentImpl<T> where T : WrapItem
 
     /// <summary>
     /// Makes poolCount rows from the prefab under the list (named by their place in the pool) and
-    /// runs InitX and then onCreate on each (a row the list makes itself gets both when first bound). With sortByMovement the list orders its pool by the
-    /// rows' place along it, else the pool keeps the order the rows were made in. A second call for
-    /// the same list does nothing.
+    /// runs InitX and then onCreate on each (a row the list makes itself gets both when first
+    /// bound). With sortByMovement the list orders its pool by the rows' place along it, else the
+    /// pool keeps the order the rows were made in. A second call for the same list does nothing.
     /// </summary>
     public void Init(int poolCount, GameObject prefab, UIWrapContentEx wrap, Action<T> onCreate = null, bool sortByMovement = true)
     {
@@ -67,11 +67,7 @@ public class WrapContentImpl<T> where T : WrapItem
                 item = go.AddComponent<T>();
             }
             mItems[go] = item;
-            item.InitX();
-            if (onCreate != null)
-            {
-                onCreate(item);
-            }
+            SetUp(item);
         }
 
         if (sortByMovement)
@@ -125,6 +121,15 @@ public class WrapContentImpl<T> where T : WrapItem
         }
     }
 
+    void SetUp(T item)
+    {
+        item.InitX();
+        if (mOnCreate != null)
+        {
+            mOnCreate(item);
+        }
+    }
+
     void OnInitializeItem(GameObject go, int realIndex, int rowIndex)
     {
         T item;
@@ -137,11 +142,7 @@ public class WrapContentImpl<T> where T : WrapItem
             }
             mItems[go] = item;
             // A row the list made itself is set up when first met, as a pooled row is.
-            item.InitX();
-            if (mOnCreate != null)
-            {
-                mOnCreate(item);
-            }
+            SetUp(item);
         }
 
         int previous = item.index;
