@@ -439,10 +439,9 @@ namespace UnityEngine
             foreach (var s in m_states)
                 if (s.m_name == name && !s.m_queuedCopy) return s;
             // An Animation of a placeholder (missing art) has a blank clip for any name asked of it.
-            if (m_gameObject != null && m_gameObject.m_placeholder)
+            if (m_gameObject != null && m_gameObject.m_placeholder && name.Length > 0)
             {
-                var clip = new AnimationClip { m_name = name, m_length = Resources.BlankClipLength, m_frameRate = 30f, legacy = true };
-                var state = new AnimationState(this, clip, name);
+                var state = new AnimationState(this, Resources.Load<AnimationClip>(name), name);
                 m_states.Add(state);
                 return state;
             }
