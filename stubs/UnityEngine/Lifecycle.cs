@@ -473,8 +473,10 @@ namespace UnityEngine
                     if (c.m_destroyed) continue;
                     if (c.m_awake) c.RunOnDestroy();
                     else if (c is MonoBehaviour mb) InvokeScheduler.Cancel(mb, null);
-                    c.m_destroyed = true;
                 }
+            // As in Unity, every component stays usable until all the OnDestroy calls have run.
+            foreach (var g in all)
+                foreach (var c in g.m_components) c.m_destroyed = true;
             if (!go.m_destroyed) go.m_transform.DetachRaw();
             foreach (var g in all)
             {

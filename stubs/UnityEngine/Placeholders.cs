@@ -82,9 +82,32 @@ namespace UnityEngine
                 Transform next = null;
                 foreach (var child in t.m_children)
                     if (child.m_gameObject.m_name == part) { next = child; break; }
-                t = next ?? MakeChild(t.m_gameObject, part).m_transform;
+                t = next ?? (part == "Grid" ? TakeWrapList(t) : null) ?? MakeChild(t.m_gameObject, part).m_transform;
             }
             return t;
+        }
+
+        /// <summary>The Grid a panel's code finds under its scroll view is, in the art, the panel's
+        /// wrap list: the first wrap list that a field of the placeholder holds in a frame of its own
+        /// is moved there under that name, so the rows the code binds are the rows the list binds.</summary>
+        static Transform TakeWrapList(Transform scroll)
+        {
+            if (scroll.m_gameObject.m_name.Replace(" ", "").ToLowerInvariant() != "scrollview") return null;
+            for (var owner = scroll.m_parent; owner != null; owner = owner.m_parent)
+                foreach (var frame in owner.m_children)
+                {
+                    var name = frame.m_gameObject.m_name;
+                    if (!name.EndsWith("Frame", StringComparison.Ordinal)) continue;
+                    var list = frame.FindPath("Scroll View/" + name.Substring(0, name.Length - 5));
+                    if (list == null || scroll.IsChildOf(list) || list.m_gameObject.FindComponent(TypeIndex.FindComponentType("UIWrapContentEx")) == null) continue;
+                    list.m_gameObject.m_name = "Grid";
+                    list.SetParent(scroll, false);
+                    var scrollType = TypeIndex.FindComponentType("UIScrollView");
+                    if (scrollType != null && scroll.m_gameObject.FindComponent(scrollType) == null)
+                        Lifecycle.AddComponent(scroll.m_gameObject, scrollType, 1);
+                    return list;
+                }
+            return null;
         }
 
         /// <summary>GetComponent on a placeholder: a missing concrete component is added blank.</summary>

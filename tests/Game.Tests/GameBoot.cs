@@ -37,6 +37,10 @@ static class GameBoot
                 }
             }
         }
+        // The dropped proxies' finalizers run now, while the scene stands still, not on the
+        // finalizer thread in the middle of the next test.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
         GameServer server = new GameServer();
         if (setUp != null)
         {
