@@ -382,7 +382,7 @@ namespace SDO
         KIKI_OPT_ROLL = 1,
         DICE = KIKI_OPT_ROLL,
         KIKI_OPT_MOVE = 2,
-        MOVE = KIKI_OPT_MOVE,
+        MOVE = KIKI_OPT_ACCIDENT_MOVE,
         KIKI_OPT_ACCIDENT_MOVE = 3,
         KIKI_OPT_CHOOSE_ROLE = 4,
         CHANGE = KIKI_OPT_CHOOSE_ROLE,

@@ -278,22 +278,37 @@ public class MissionTests
     }
 
     [Fact]
-    public void FlyingChessRollSendsTheDiceAndMovesAlongTheOnlyPath()
+    public void FlyingChessRollWalksTheMascotAlongTheOnlyPathAndFreesTheNextRoll()
     {
         GameServer server = GameBoot.Start();
+        Transform row = Resources.Load<FlayStepGamePanel>(UIPath.FlayStepGamePanel).m_ListRoot.transform.Find("list (1)");
+        ACSGetKiKiMapResp map = new ACSGetKiKiMapResp { briefInfo = new KiKiMapBrief { curPos = new KPoint() } };
+        for (int x = 0; x < 4; x++)
+        {
+            row.Find("Sprite (" + (x + 1) + ")").localPosition = new Vector3(30 * x, 0, 0);
+            map.pointInfos.Add(new KPointInfo { point = new KPoint { x = x } });
+        }
+        server.SetReply<ACSGetKiKiMapReq>(map);
+        CoroutineProvider.instance.StartCoroutine(FlayStepGameProxy.instance.KiKiMapReq());
+        EngineStandIn.Run(0.2f);
         FlayStepGamePanel board = OpenBoard(server);
 
         board.m_Rand.SendMessage("OnClick");
         EngineStandIn.Run(0.1f);
         Assert.Equal(KiKiOperate.KIKI_OPT_ROLL, server.Last<ACSKiKiOperateReq>().opt);
         Assert.True(board.m_Animation.IsPlaying("TSZ3"));
-        server.SetReply<ACSKiKiOperateReq>(new ACSKiKiOperateResp());
-        EngineStandIn.Run(5f);
+        server.SetReply<ACSKiKiOperateReq>(new ACSKiKiOperateResp { briefInfo = new KiKiMapBrief { curPos = new KPoint { x = 3 } } });
+        EngineStandIn.Run(8f);
 
         ACSKiKiOperateReq move = server.Last<ACSKiKiOperateReq>();
-        Assert.Equal(KiKiOperate.KIKI_OPT_MOVE, move.opt);
+        Assert.Equal(KiKiOperate.MOVE, move.opt);
         Assert.Equal(3, move.moveToPoint.x);
         Assert.False(board.m_Animation.gameObject.activeSelf);
+        Assert.Equal(board.m_ListRoot.transform.Find("list (1)/Sprite (4)").position.x, board.m_EntityRoot.transform.position.x);
+        Assert.False(FlayStepGameProxy.instance.m_KKIsMoveing);
+        board.m_Rand.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        Assert.Equal(KiKiOperate.DICE, server.Last<ACSKiKiOperateReq>().opt);
     }
 
     [Fact]
