@@ -27,7 +27,7 @@ public class JoinGuildProxy : Singleton<JoinGuildProxy>
         req.joinType = JoinType.JT_ASK;
         var net = new WaitForResp<RLSJoinGuildReq, RLSJoinGuildResp>(req, true);
         yield return net;
-        if (net.error == null)
+        if (net.error == null && net.resp.nErrorCode == 0)
         {
             Singleton<MessageBoxManager>.instance.ShowMessage(Singleton<StringTableReader>.instance.GetItem("guildproxy_24"));
         }

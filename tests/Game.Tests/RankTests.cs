@@ -69,6 +69,17 @@ public class RankTests
         return t.Find(path).GetComponent<UILabel>().text;
     }
 
+    static bool Shown(string text)
+    {
+        MessagePanel shown = UIManager.instance.GetPanelComp<MessagePanel>(UIPath.MessagePanel);
+        return shown != null && shown.GetComponentsInChildren<UILabel>().Any(label => label.text == text);
+    }
+
+    static RankPanel OpenGuildBoard(GameServer server)
+    {
+        return OpenBoard(server, 4, RankType.RankTypeGuild, Row(RankType.RankTypeGuild, 1, 1, 0, 77));
+    }
+
     [Fact]
     public void LevelBoardListsTheRowsMyRankAndTheTappedRole()
     {
@@ -139,6 +150,38 @@ public class RankTests
         panel.transform.Find("guildInfo/applyBtn").gameObject.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
         Assert.Equal(78u, server.Last<RLSJoinGuildReq>().guildID);
+        Assert.True(Shown("guildproxy_24"));
+    }
+
+    [Fact]
+    public void ARefusedApplicationShowsTheRefusalNotSent()
+    {
+        GameServer server = GameBoot.Start();
+        RankPanel panel = OpenGuildBoard(server);
+        Tap(panel.m_GuildList.transform.Find("0"));
+        server.SetReply<RLSJoinGuildReq>(new RLSJoinGuildResp { nErrorCode = 9 });
+
+        Tap(panel.transform.Find("guildInfo/applyBtn"));
+
+        Assert.Equal(77u, server.Last<RLSJoinGuildReq>().guildID);
+        Assert.True(Shown(NetworkManager.instance.GetErrorMessage(9)));
+        Assert.False(Shown("guildproxy_24"));
+    }
+
+    [Fact]
+    public void AfterTheBoardIsClosedTheNextBoardShowsTheGuildFoundById()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<RLSGetGuildInfoListByIDReq>(new RLSGetGuildInfoListByIDResp { arrGuildInfo = { new GuildInfo { guildID = 77, memberNum = 9, memContain = 50, declaration = "Dance on" } } });
+        Tap(OpenGuildBoard(server).transform.Find("Exit"));
+        Assert.Null(UIManager.instance.GetPanel(UIPath.RankPanel));
+
+        RankPanel panel = OpenGuildBoard(server);
+        Tap(panel.m_GuildList.transform.Find("0"));
+
+        Assert.Equal(new[] { 77 }, server.Last<RLSGetGuildInfoListByIDReq>().arrGuildID);
+        Assert.Equal("9/50", Text(panel.transform, "guildInfo/num"));
+        Assert.Equal("Dance on", Text(panel.transform, "guildInfo/info"));
     }
 
     [Fact]
