@@ -89,4 +89,35 @@ public class GardenTests
         Assert.True(panel.m_Pots[0].m_WaterEffect.activeSelf);
         Assert.True(panel.m_Pots[2].m_Fruit.gameObject.activeSelf);
     }
+
+    [Fact]
+    public void TheEventLogListsVisitsAndHarvestsNewestFirst()
+    {
+        GameServer server = GameBoot.Start();
+        RLSGardenInterEventResp visits = new RLSGardenInterEventResp();
+        visits.arrEventInfo.Add(new GardenEventInfo { serialNum = 1, nRoleID = 30003, type = GardenEventType.GEVE_WATERING });
+        visits.arrEventInfo.Add(new GardenEventInfo { serialNum = 2, nRoleID = 30005, type = GardenEventType.GEVE_NONE });
+        visits.arrEventInfo.Add(new GardenEventInfo { serialNum = 3, nRoleID = 30004, type = GardenEventType.GEVE_REAP_BY_ME });
+        server.SetReply<RLSGardenInterEventReq>(visits);
+        RLSGardenReapEventResp harvests = new RLSGardenReapEventResp();
+        harvests.arrEventInfo.Add(new GardenEventInfo { serialNum = 4, fruitId = 184, fruitNum = 3 });
+        harvests.arrEventInfo.Add(new GardenEventInfo { serialNum = 7, fruitId = 183, fruitNum = 5, isTreasure = true });
+        server.SetReply<RLSGardenReapEventReq>(harvests);
+        GardenPanel garden = RoomTests.OpenGarden(server, new PotInfo { id = 0 });
+
+        garden.m_EventBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        GardenEventPanel panel = UIManager.instance.GetPanelComp<GardenEventPanel>(UIPath.GardenEventPanel);
+        Assert.Equal(new long[] { 30004, 30003 }, new[] { 0, 1 }.Select(i => panel.m_imp.GetItem(i).vo.roleId));
+        Assert.Equal(StringTableReader.instance.GetItem("garden_interact_6"), GameUtils.GetComponentInChildrenByName<UILabel>(panel.m_imp.GetItem(0).gameObject, "desc").text);
+        Assert.Null(panel.m_imp.GetItem(2));
+
+        panel.m_GatherTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        GatherItem newest = panel.n_imp.GetItem(0);
+        Assert.Equal(ItemReader.instance.GetItem(183).Name, GameUtils.GetComponentInChildrenByName<UILabel>(newest.gameObject, "fruit").text);
+        Assert.Equal(StoreProxy.GetItemQuantityString(ItemReader.instance.GetItem(183), 5), GameUtils.GetComponentInChildrenByName<UILabel>(newest.gameObject, "num").text);
+        Assert.True(GameUtils.FindGameObjectInChildrenByName(newest.gameObject, "treasure").activeSelf);
+        Assert.Equal(4u, panel.n_imp.GetItem(1).vo.serialNum);
+    }
 }

@@ -228,4 +228,34 @@ public class WeddingTests
         Assert.Equal(12, server.Last<COSJoinRoomReq>().nRoomIndex);
         Assert.Equal(JoinMeans.JM_Link, server.Last<COSJoinRoomReq>().joinMeans);
     }
+
+    [Fact]
+    public void TheWeddingRankListShowsTheCouplesAndPlaysARecordedWedding()
+    {
+        GameServer server = GameBoot.Start();
+        GASGetWeddingRankResp ranks = new GASGetWeddingRankResp();
+        ranks.arrWeddingInfo.Add(new WeddingRankInfo { nRank = 1, nWeddingID = 9, nState = 1, nLuxury = 520, szGroomName = "Ben", szBrideName = "Ann" });
+        ranks.arrWeddingInfo.Add(new WeddingRankInfo { nRank = 5, nWeddingID = 8, nLuxury = 90, szGroomName = "Cid", szBrideName = "Dee" });
+        server.SetReply<GASGetWeddingRankReq>(ranks);
+        string video = System.IO.Path.Combine(CloudStorage.Root, "wedding_9");
+        System.IO.File.WriteAllText(video, "video");
+
+        FriendManager.instance.OpenWeddingHall();
+        EngineStandIn.Run(0.5f);
+
+        GameObject[] rows = Enumerable.Range(0, 4).Select(i => UIManager.instance.GetPanelComp<WeddingHallPanel>(UIPath.WeddingHallPanel).rankWrap.transform.GetChild(i).gameObject).ToArray();
+        string Label(GameObject row, string name) => GameUtils.GetComponentInChildrenByName<UILabel>(row, name).text;
+        Assert.Equal(new[] { "Ben", "Cid" }, rows.Take(2).Select(row => Label(row, "GroomNameLabel")));
+        Assert.Equal(new[] { "Ann", "520" }, new[] { Label(rows[0], "BrideNameLabel"), Label(rows[0], "LuxuryLabel") });
+        Assert.Equal("1", GameUtils.GetComponentInChildrenByName<UISprite>(rows[0], "RankSprite").spriteName);
+        Assert.Equal("5", Label(rows[1], "RankLabel"));
+        Assert.False(GameUtils.FindGameObjectInChildrenByName(rows[1], "playRecordBtn").activeSelf);
+        Assert.All(rows.Skip(2), row => Assert.True(GameUtils.FindGameObjectInChildrenByName(row, "blank").activeSelf));
+
+        GameUtils.FindGameObjectInChildrenByName(rows[0], "playRecordBtn").SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        UIManager.instance.GetPanelComp<MessageBoxPanel>(UIPath.MessageBox).m_OKButton.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        Assert.Equal("file://" + video.Replace('\\', '/'), Object.FindObjectOfType<WebViewObject>().Url);
+    }
 }
