@@ -47,6 +47,8 @@ public class CameraManager : SingletonBehaviour<CameraManager>
         m_MainCamera = cameraObject.AddComponent<Camera>();
         m_Animation = cameraObject.AddComponent<Animation>();
         m_Animation.playAutomatically = false;
+        // The fixed camera's clip is asked for at once, so the first PlayAnim of it plays.
+        SingletonMonoBehaviour<AnimationManager>.instance.LoadCameraAnimationClip(fixedAnimName);
     }
 
     public Camera MainCamera
