@@ -101,8 +101,15 @@ namespace UnityEngine
 
     public sealed class StaticBatchingUtility
     {
-        /// <summary>Nothing is drawn here, so there is nothing to batch.</summary>
-        public static void Combine(GameObject staticBatchRoot) { }
+        /// <summary>Nothing is drawn here; the mesh renderers under the root are marked batched, as in Unity.</summary>
+        public static void Combine(GameObject staticBatchRoot)
+        {
+            foreach (var filter in staticBatchRoot.GetComponentsInChildren<MeshFilter>())
+            {
+                var renderer = filter.GetComponent<MeshRenderer>();
+                if (renderer != null && filter.sharedMesh != null) renderer.isPartOfStaticBatch = true;
+            }
+        }
 
         public static void Combine(GameObject[] gos, GameObject staticBatchRoot) { }
     }

@@ -33,8 +33,8 @@ namespace UnityEngine
         public static IReadOnlyList<string> OpenedUrls { get { return Application.s_openedUrls.ToArray(); } }
 
         /// <summary>Runs one frame of the given length: time advances; Start for new scripts;
-        /// FixedUpdate steps; Update; coroutines and Invokes that are due; LateUpdate; end-of-frame
-        /// coroutines; then the Destroys that are due.</summary>
+        /// FixedUpdate steps; Update; coroutines and Invokes that are due; LateUpdate; the cameras'
+        /// image effects; end-of-frame coroutines; then the Destroys that are due.</summary>
         public static void Tick(float deltaTime)
         {
             if (s_inTick) throw new InvalidOperationException("EngineStandIn.Tick was called from inside a frame.");
@@ -54,6 +54,7 @@ namespace UnityEngine
 
                 foreach (var c in Lifecycle.s_frameComponents.ToArray())
                     if (c.m_onEnableActive && c.m_started && !c.m_destroyed) c.RunLateUpdate();
+                Camera.RenderAll();
 
                 CoroutineScheduler.RunEndOfFramePhase();
                 Lifecycle.RunPendingDestroys();

@@ -12,7 +12,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, MessageTable> s_tables = new Dictionary<Type, MessageTable>();
 
         public MethodInfo Awake, OnEnable, OnDisable, Start, Update, LateUpdate, FixedUpdate, OnDestroy,
-            OnApplicationQuit, OnApplicationPause;
+            OnApplicationQuit, OnApplicationPause, OnRenderImage;
 
         internal static MessageTable For(Type type)
         {
@@ -30,6 +30,7 @@ namespace UnityEngine
                 OnDestroy = Messages.FindParameterless(type, "OnDestroy"),
                 OnApplicationQuit = Messages.FindParameterless(type, "OnApplicationQuit"),
                 OnApplicationPause = Messages.FindMethod(type, "OnApplicationPause", false, null),
+                OnRenderImage = type.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null),
             };
             s_tables[type] = table;
             return table;

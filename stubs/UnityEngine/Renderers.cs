@@ -147,6 +147,9 @@ namespace UnityEngine
             set { m_rendererEnabled = value; }
         }
 
+        /// <summary>Combined into a static batch (StaticBatchingUtility.Combine).</summary>
+        public bool isPartOfStaticBatch { get; internal set; }
+
         /// <summary>The first shared material.</summary>
         public Material sharedMaterial
         {

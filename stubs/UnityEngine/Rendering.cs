@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: rendering types (Texture, Texture2D, Font, Camera). They hold
 // their state and draw nothing: a Texture2D keeps its size, format and pixels (LoadImage takes the
 // size and format from a PNG or JPEG header; the pixels it would decode, and those ReadPixels would
-// read from a screen where nothing is drawn, are left clear); a camera keeps its settings.
+// read from a screen where nothing is drawn, are left clear); a camera keeps its settings and runs
+// its image effects each frame.
 using System;
 using System.Collections.Generic;
 
@@ -287,6 +288,40 @@ namespace UnityEngine
 
         /// <summary>Draws the camera's view now: nothing is drawn here.</summary>
         public void Render() { }
+
+        /// <summary>
+        /// The frame's drawing: nothing is drawn, but each enabled camera runs its image effects (the
+        /// OnRenderImage of its enabled scripts) in order, each from the last one's output, the last
+        /// into the camera's target.
+        /// </summary>
+        internal static void RenderAll()
+        {
+            var cameras = new List<Camera>();
+            var scripts = Lifecycle.s_frameComponents;
+            for (int i = 0; i < scripts.Count; i++)
+            {
+                var script = scripts[i] as MonoBehaviour;
+                if (script == null || script.m_destroyed || script.Table.OnRenderImage == null || !script.isActiveAndEnabled) continue;
+                Camera camera = script.GetComponent<Camera>();
+                if (camera != null && camera.enabled && !cameras.Contains(camera)) cameras.Add(camera);
+            }
+            cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+            foreach (Camera camera in cameras)
+            {
+                var effects = new List<MonoBehaviour>();
+                foreach (MonoBehaviour script in camera.GetComponents<MonoBehaviour>())
+                    if (script.isActiveAndEnabled && script.Table.OnRenderImage != null) effects.Add(script);
+                if (effects.Count == 0) continue;
+                RenderTexture source = RenderTexture.GetTemporary(camera.pixelWidth, camera.pixelHeight, 24);
+                for (int i = 0; i < effects.Count; i++)
+                {
+                    RenderTexture dest = i == effects.Count - 1 ? camera.targetTexture : RenderTexture.GetTemporary(camera.pixelWidth, camera.pixelHeight, 0);
+                    Messages.Call(effects[i].Table.OnRenderImage, effects[i], new object[] { source, dest });
+                    RenderTexture.ReleaseTemporary(source);
+                    source = dest;
+                }
+            }
+        }
 
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
