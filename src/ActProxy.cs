@@ -892,11 +892,11 @@ public class ActProxy : Singleton<ActProxy>
 					}
 				}
 			}
-			// Runs after the branches above and sets EStateGet on the first matching entry, also
+			// Runs after the branches above and sets EStateGet on the first matching entry, except
 			// in the EStateOpen branch.
 			foreach (var item in m_ActivityAllInfo[key]) 
 			{
-				if (item.ActInfo.ID == id)
+				if (item.ActInfo.ID == id && net.resp.nErrorCode != (int)isNotInTimeSeg)
 				{
 					item.ActInfo.State = ActivityState.EStateGet;
 					break;

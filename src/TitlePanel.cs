@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -17,8 +18,12 @@ public class TitlePanel : BaseDialogPanel
         UIEventListener.Get(m_CloseButton).onClick = delegate(GameObject go) { Close(); };
     }
 
-    void Start()
+    IEnumerator Start()
     {
+        if (Singleton<ItemProxy>.instance.TransferItems.Count == 0)
+        {
+            yield return SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(Singleton<ItemProxy>.instance.Req_GetItemList());
+        }
         foreach (SDO.ItemUnit unit in Singleton<ItemProxy>.instance.TransferItems.Values)
         {
             TitleReader.TInfo title = Singleton<TitleReader>.instance.GetItem((uint)unit.nItemID);

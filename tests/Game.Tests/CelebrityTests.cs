@@ -61,7 +61,7 @@ public class CelebrityTests
     }
 
     [Fact]
-    public void MyInfoShowsMyLikesAndTheFansAndIdolsAsked()
+    public void MyInfoShowsMyLikesAndTheFansThenTheShorterIdolsList()
     {
         GameServer server = GameBoot.Start();
         CelebrityMngPanel mng = OpenMng(server, Profile(10001, 40));
@@ -69,17 +69,17 @@ public class CelebrityTests
         Assert.Equal("40", info.num.text);
         Transform slots = info.scrollview.transform.Find("Grid");
 
-        server.SetReply<ACSVoteStarsReq>(new ACSVoteStarsResp { playerProfile = { Profile(20001, 5), Profile(20002, 6) } });
+        server.SetReply<ACSVoteStarsReq>(new ACSVoteStarsResp { playerProfile = { Profile(20003, 1), Profile(20004, 2), Profile(20005, 3), Profile(20006, 4), Profile(20007, 9) } });
         info.m_fans.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
         Assert.Equal(VoteActOpt.EnmVoteActOpt_GetMyFollowers, server.Last<ACSVoteStarsReq>().opt);
-        Assert.Equal(new[] { "5", "6" }, new[] { Label(slots.GetChild(0), "num"), Label(slots.GetChild(1), "num") });
+        Assert.Equal(new[] { "1", "2", "3", "4", "9" }, Enumerable.Range(0, 5).Select(i => Label(slots.GetChild(i), "num")));
 
-        server.SetReply<ACSVoteStarsReq>(new ACSVoteStarsResp { playerProfile = { Profile(20003, 1), Profile(20004, 2), Profile(20005, 3), Profile(20006, 4), Profile(20007, 9) } });
+        server.SetReply<ACSVoteStarsReq>(new ACSVoteStarsResp { playerProfile = { Profile(20001, 5), Profile(20002, 6) } });
         info.m_idol.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
         Assert.Equal(VoteActOpt.EnmVoteActOpt_GetMyIDols, server.Last<ACSVoteStarsReq>().opt);
-        Assert.Equal(new[] { "1", "2", "3", "4", "9" }, Enumerable.Range(0, 5).Select(i => Label(slots.GetChild(i), "num")));
+        Assert.Equal(new[] { "5", "6" }, slots.Cast<Transform>().Where(row => row.gameObject.activeSelf).Select(row => Label(row, "num")));
     }
 
     [Fact]
