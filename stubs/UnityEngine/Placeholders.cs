@@ -102,9 +102,7 @@ namespace UnityEngine
                     if (list == null || scroll.IsChildOf(list) || list.m_gameObject.FindComponent(TypeIndex.FindComponentType("UIWrapContentEx")) == null) continue;
                     list.m_gameObject.m_name = "Grid";
                     list.SetParent(scroll, false);
-                    var scrollType = TypeIndex.FindComponentType("UIScrollView");
-                    if (scrollType != null && scroll.m_gameObject.FindComponent(scrollType) == null)
-                        Lifecycle.AddComponent(scroll.m_gameObject, scrollType, 1);
+                    GiveScrollView(scroll.m_gameObject, 1);
                     return list;
                 }
             return null;
@@ -114,6 +112,8 @@ namespace UnityEngine
         internal static Component MakeMissingComponent(GameObject go, Type type)
         {
             if (!Lifecycle.IsConcreteComponent(type)) return null;
+            // A wrap list sits in a scroll view of its own, as NGUI's wrap content does.
+            if (type.Name == "UIWrapContentEx" && go.m_transform.m_parent != null) GiveScrollView(go.m_transform.m_parent.m_gameObject, 1);
             var c = Lifecycle.AddComponent(go, type, 1);
             // The real prefab holds it, so it comes before what the code added at run time and
             // gets a message (a tap) first.
@@ -203,15 +203,19 @@ namespace UnityEngine
             // A wrap list sits in a scroll view inside a frame of its own, as NGUI's wrap content does.
             if (type.Name == "UIWrapContentEx")
             {
-                var scroll = MakeChild(MakeChild(parent, name + "Frame"), "Scroll View");
-                var scrollType = TypeIndex.FindComponentType("UIScrollView");
-                if (scrollType != null) Lifecycle.AddComponent(scroll, scrollType, level + 1);
-                parent = scroll;
+                parent = MakeChild(MakeChild(parent, name + "Frame"), "Scroll View");
+                GiveScrollView(parent, level + 1);
             }
             var child = MakeChild(parent, name);
             if (type == typeof(GameObject)) return child;
             if (type == typeof(Transform)) return child.m_transform;
             return Lifecycle.AddComponent(child, type, level + 1);
+        }
+
+        static void GiveScrollView(GameObject go, int level)
+        {
+            var scrollType = TypeIndex.FindComponentType("UIScrollView");
+            if (scrollType != null && go.FindComponent(scrollType) == null) Lifecycle.AddComponent(go, scrollType, level);
         }
 
         internal static void Reset() { s_prefabs.Clear(); }

@@ -13,8 +13,26 @@ static class GameBoot
 {
     public static GameServer Start(Action<GameServer> setUp = null)
     {
+        ForgetStatics();
+        // The dropped proxies' finalizers run now, on the old scene, not on the finalizer thread
+        // in the middle of the next test.
+        GC.Collect();
+        GC.WaitForPendingFinalizers();
         EngineStandIn.Reset();
         PlatformSdk.Reset();
+        ForgetStatics();
+        GameServer server = new GameServer();
+        if (setUp != null)
+        {
+            setUp(server);
+        }
+        PlayerHost.StartGame(server);
+        EngineStandIn.Run(0.5f);
+        return server;
+    }
+
+    static void ForgetStatics()
+    {
         // A new process would make each Singleton anew and have no static callbacks set.
         foreach (Type type in typeof(GameManager).Assembly.GetTypes())
         {
@@ -37,17 +55,5 @@ static class GameBoot
                 }
             }
         }
-        // The dropped proxies' finalizers run now, while the scene stands still, not on the
-        // finalizer thread in the middle of the next test.
-        GC.Collect();
-        GC.WaitForPendingFinalizers();
-        GameServer server = new GameServer();
-        if (setUp != null)
-        {
-            setUp(server);
-        }
-        PlayerHost.StartGame(server);
-        EngineStandIn.Run(0.5f);
-        return server;
     }
 }
