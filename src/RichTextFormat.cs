@@ -1625,10 +1625,8 @@ public static class RichTextFormat
 			{
 				return;
 			}
-			// When a symbol does not fit the rest of the line, it recurses with newLine=true. If
-			// it is wider than the whole content it still will not fit, because the width clamp
-			// above only applies at MaxContentWidth or more.
-			if (line.width + w + labelTemp.spacingX >= contentInfo.MaxContentWidth)
+			// When a symbol does not fit the rest of the line, it recurses with newLine=true.
+			if (line.width + w + labelTemp.spacingX > contentInfo.MaxContentWidth)
 			{
 				FormatCustomLine(node, contentInfo, back, true);
 			}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using SDO;
 using UnityEngine;
 using Xunit;
@@ -93,6 +94,8 @@ public class ChatTests
         Assert.Equal(new[] { ChatType.Current, ChatType.Private, ChatType.Guild }, chats.Select(chat => chat.chatType));
         Assert.Equal("Fay", chats[0].roleName);
         Assert.Contains("hello room", SocialTests.Words(panel.richText.content));
+        // The private line opens its conversation, which refills the panel: it is drawn once.
+        Assert.Single(Regex.Matches(SocialTests.Words(panel.richText.content), "psst"));
         Assert.Equal(20010, ChatManager.instance.GetAllPrivateChatRoles().Single().roleId);
         RecordChatVO voice = (RecordChatVO)chats[2];
         Assert.Equal("file7", voice.fileId);

@@ -19,12 +19,11 @@ public class RichTextTests
     }
 
     /// <summary>
-    /// Every symbol of the rich text, nested paragraphs and columns included.
+    /// Every line of the rich text, those of nested paragraphs and columns included.
     /// </summary>
-    static IEnumerable<RichTextFormat.TextSymbolInfo> Symbols(RichTextFormat.TextContentInfo content)
+    static IEnumerable<RichTextFormat.TextLineInfo> Lines(RichTextFormat.TextContentInfo content)
     {
-        return content.lines.SelectMany(line => line.symbols).SelectMany(symbol => symbol is RichTextFormat.TextContentInfo
-            ? Symbols((RichTextFormat.TextContentInfo)symbol) : new[] { symbol });
+        return content.lines.Concat(content.lines.SelectMany(line => line.symbols).OfType<RichTextFormat.TextContentInfo>().SelectMany(Lines));
     }
 
     [Fact]
@@ -46,23 +45,23 @@ public class RichTextTests
     }
 
     [Fact]
-    public void AnEmoticonInAChatLineKeepsItsOwnSize()
+    public void AnEmoticonWiderThanTheChatLineIsNarrowedToIt()
     {
         GameServer server = GameBoot.Start();
         FullScreenChatPanel panel = SocialTests.OpenChatPanel();
-        panel.richText.width = 600;
         RichTextCustomData emoticons = panel.richText.GetComponentInChildren<RichTextCustomData>();
         emoticons.AllCustomNames = new[] { "smile" };
         UIWidget smile = emoticons.GetCustomSprite("smile").GetComponent<UIWidget>();
-        smile.width = 40;
+        smile.width = 2 * panel.richText.width;
         smile.height = 20;
 
         server.Push(new CHSChatNoti { roleID = 20010, multiType = ChatType.Current, content = "hi smile" });
         EngineStandIn.Run(0.1f);
 
-        RichTextFormat.TextSymbolInfo emoticon = Symbols(panel.richText.content).OfType<RichTextFormat.CustomSymbolInfo>().Single();
+        RichTextFormat.TextLineInfo line = Lines(panel.richText.content).Single(l => l.symbols.Any(symbol => symbol is RichTextFormat.CustomSymbolInfo));
+        RichTextFormat.TextSymbolInfo emoticon = line.symbols.Single();
         Assert.Equal("smile", emoticon.info);
-        Assert.Equal(new[] { 40, 20 }, new[] { emoticon.width, emoticon.height });
+        Assert.Equal(new[] { line.MaxWidth - panel.richText.labelTemp.spacingX, 20 }, new[] { emoticon.width, emoticon.height });
     }
 
     [Fact]
