@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using SDO;
 using UnityEngine;
 using Xunit;
@@ -334,6 +335,39 @@ public partial class StoreTests
         Assert.Null(UIManager.instance.GetPanel(UIPath.RewardViewEx_prefabName));
         RankUp(server, refine, 3);
         Assert.NotNull(UIManager.instance.GetPanel(UIPath.RewardViewEx_prefabName));
+    }
+
+    [Fact]
+    public void LevelUpOnTheRefinePanelRaisesTheBagItemOneLevel()
+    {
+        // The role is level 1: the jacket, at level 0 of rank 1, may go up to level 1 and no further.
+        GameServer server = Start();
+        Wearable(Jacket, "Red Jacket");
+        Items<int, ItemAttributeReader.TInfo>(ItemAttributeReader.instance)[(int)Jacket] = new ItemAttributeReader.TInfo { rank = 1, maxRank = 3, man = 250, attrs = new int[3, 5] };
+        Dictionary<int, ItemStrengthReader.TInfo> levels = (Dictionary<int, ItemStrengthReader.TInfo>)typeof(ItemStrengthReader)
+            .GetField("m_Levels", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ItemStrengthReader.instance);
+        levels[0] = new ItemStrengthReader.TInfo { man = 4, coin = 100 };
+        levels[1] = new ItemStrengthReader.TInfo { man = 4, coin = 150 };
+        Own(server, new ItemUnit { nItemID = (int)Jacket, nItemInsID = 901, nQuantity = int.MaxValue, nRank = 1, nMaxRank = 3, stItemAttr = new AttrInfo { nMan = 250 } });
+        Singleton<ItemTipsProxy>.instance.ShowItemDetailInfo(901, true);
+        EngineStandIn.Run(0.5f);
+
+        Tap(UIManager.instance.GetPanelComp<ItemTipsPanel>(UIPath.ItemTipsPanel).m_Button_2_1);
+        LevelUpItemPage page = UIManager.instance.GetPanelComp<RefinePanel>(UIPath.RefinePanel).levelUpPage;
+        Assert.Equal(new[] { "", "+1", "100", "+10" }, new[] { page.m_Strength.text, page.m_NextStrength.text, page.m_Cost.text, page.m_AttrAdds[0].text });
+        server.SetReply<PDBLevelUpItemReq>(new PDBLevelUpItemResp { nNewLevel = 1 });
+        Tap(page.m_LevelUpBtn);
+        PDBItemUpdateNoti update = new PDBItemUpdateNoti();
+        update.arrUpdatedItemUnit.Add(new ItemUnit { nItemID = (int)Jacket, nItemInsID = 901, nQuantity = int.MaxValue, nRank = 1, nMaxRank = 3, nLevel = 1, stItemAttr = new AttrInfo { nMan = 260 } });
+        server.Push(update);
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(901, server.Last<PDBLevelUpItemReq>().nItemInsID);
+        Assert.Equal(1, server.Last<PDBLevelUpItemReq>().nNewLevel);
+        Assert.True(Shown("levelup_ok"));
+        Assert.True(page.m_LevelUpEffect.activeSelf);
+        Assert.Equal(new[] { "+1", "260" }, new[] { page.m_Strength.text, page.m_Attributes[0].text });
+        Assert.False(page.m_LevelUpBtn.isEnabled);
     }
 
     [Fact]
