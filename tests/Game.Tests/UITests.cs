@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -267,5 +268,30 @@ public class UITests
         EngineStandIn.Run(0.5f);
 
         Assert.Equal(slide.from, content.transform.localPosition);
+    }
+    /// <summary>
+    /// Nothing in the code opens the web ad panel; it is opened here as UIManager opens any panel.
+    /// </summary>
+    [Fact]
+    public void TheWebAdPanelShowsItsPagesInTurnAndClosesAfterTheLast()
+    {
+        GameBoot.Start();
+        WebAdPanel ad = null;
+        bool closed = false;
+        UIManager.instance.AddPanelStartAsync<WebAdPanel>(UIPath.WebAdPanel, panel => ad = panel);
+        EngineStandIn.Run(0.1f);
+        ad.CallBack(() => closed = true);
+
+        ad.ShowContent(new ArrayList { "ad/first.html", "ad/second.html" });
+        WebViewObject view = ad.GetComponent<WebViewObject>();
+        Assert.Equal("ad/first.html", view.Url);
+        ad.m_Exit.SendMessage("OnClick");
+        Assert.Equal("ad/second.html", view.Url);
+        Assert.False(closed);
+        ad.m_Exit.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.True(closed);
+        Assert.False(UIManager.instance.IsPanelActive(UIPath.WebAdPanel));
     }
 }
