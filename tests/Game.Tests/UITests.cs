@@ -269,6 +269,7 @@ public class UITests
 
         Assert.Equal(slide.from, content.transform.localPosition);
     }
+
     /// <summary>
     /// Nothing in the code opens the web ad panel; it is opened here as UIManager opens any panel.
     /// </summary>
