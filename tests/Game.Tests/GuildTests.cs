@@ -277,15 +277,25 @@ public class GuildTests
         Assert.False(Singleton<GuildProxy>.instance.IsHavePower(GuildPowerType.EGP_Appoint, false));
     }
 
-    [Fact]
-    public void AnAcceptedApplicationLeavesTheServersNextList()
+    /// <summary>
+    /// Opens the guild's applications tab, the server holding the applications of 20005 (level 3)
+    /// and 20006 (level 4).
+    /// </summary>
+    static GuildPanel OpenApplications(GameServer server)
     {
-        GameServer server = GameBoot.Start();
         server.SetReply<RLSGetApplyListReq>(new RLSGetApplyListResp { roleGenInfo = { Applicant(20005, 3), Applicant(20006, 4) }, applyTime = { 100, 200 } });
         GuildPanel panel = OpenGuild(server);
         panel.m_MemberTab.SendMessage("OnClick");
         panel.memberPage.m_ApplyTab.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
+        return panel;
+    }
+
+    [Fact]
+    public void AnAcceptedApplicationLeavesTheServersNextList()
+    {
+        GameServer server = GameBoot.Start();
+        GuildPanel panel = OpenApplications(server);
         Assert.Equal(new[] { "3", "4" }, Texts(panel.applyList.m_ApplyList, "level"));
 
         server.SetReply<RLSHandleJoinReq>(new RLSHandleJoinResp { answerType = Answer.AN_AGREE, dealList = { 20005 }, errorCodeList = { 0 } });
@@ -309,11 +319,7 @@ public class GuildTests
     public void RejectingAllApplicationsEmptiesTheList()
     {
         GameServer server = GameBoot.Start();
-        server.SetReply<RLSGetApplyListReq>(new RLSGetApplyListResp { roleGenInfo = { Applicant(20005, 3), Applicant(20006, 4) }, applyTime = { 100, 200 } });
-        GuildPanel panel = OpenGuild(server);
-        panel.m_MemberTab.SendMessage("OnClick");
-        panel.memberPage.m_ApplyTab.SendMessage("OnClick");
-        EngineStandIn.Run(0.2f);
+        GuildPanel panel = OpenApplications(server);
 
         server.SetReply<RLSHandleJoinReq>(new RLSHandleJoinResp { answerType = Answer.AN_REJECT, dealList = { 20005, 20006 }, errorCodeList = { 0, 0 } });
         server.SetReply<RLSGetApplyListReq>(new RLSGetApplyListResp());
