@@ -89,6 +89,13 @@ public class GameManager : SingletonBehaviour<GameManager>
         _ = SingletonMonoBehaviour<FriendManager>.instance;
         StartCoroutine(Singleton<ActProxy>.instance.GetActivityInfoReq());
         StartCoroutine(Singleton<ActProxy>.instance.GetSpecialActInfoReq());
+        StartCoroutine(Singleton<ItemProxy>.instance.Req_GetItemList());
+        StartCoroutine(Singleton<MissionProxy>.instance.Req_GetCompleteTask());
+        StartCoroutine(Singleton<MissionProxy>.instance.Req_GetResetTaskUse());
+        StartCoroutine(Singleton<RaffleProxy>.instance.GetRaffleFrameInfoReq());
+        StartCoroutine(Singleton<StoreProxy>.instance.Req_ExperInfo());
+        StartCoroutine(Singleton<AchievementProxy>.instance.AchievementInfoReq(RoleManager.instance.RoleId));
+        StartCoroutine(Singleton<FlayStepGameProxy>.instance.KiKiMapReq());
     }
 
     /// <summary>

@@ -50,18 +50,20 @@ public class ActivityTests
     }
 
     /// <summary>
-    /// The server's achievement info: type 901 reached level 1 of 2 with progress 12, nothing claimed.
+    /// Starts with the server's achievement info, which the start loads: type 901 reached level 1
+    /// of 2 with progress 12, nothing claimed.
     /// </summary>
-    static void LoadAchievements(GameServer server)
+    static GameServer StartWithAchievements()
     {
-        AddAchievementRow(1, 10);
-        AddAchievementRow(2, 20);
-        server.SetReply<ACSAchievementInfoReq>(new ACSAchievementInfoResp
+        return GameBoot.Start(server =>
         {
-            infos = { new AchievementInfo { type = AchieveType, level = 1, prizeLv = 0, progress = 12 } },
+            AddAchievementRow(1, 10);
+            AddAchievementRow(2, 20);
+            server.SetReply<ACSAchievementInfoReq>(new ACSAchievementInfoResp
+            {
+                infos = { new AchievementInfo { type = AchieveType, level = 1, prizeLv = 0, progress = 12 } },
+            });
         });
-        CoroutineProvider.instance.StartCoroutine(AchievementProxy.instance.AchievementInfoReq(10001));
-        EngineStandIn.Run(0.1f);
     }
 
     /// <summary>
@@ -119,8 +121,7 @@ public class ActivityTests
     [Fact]
     public void AchievementInfoFillsTheCategoryList()
     {
-        GameServer server = GameBoot.Start();
-        LoadAchievements(server);
+        GameServer server = StartWithAchievements();
 
         AchievementListProxy.instance.showAchievementListPanel(AchievementType.Category1);
         EngineStandIn.Run(0.1f);
@@ -135,8 +136,7 @@ public class ActivityTests
     [Fact]
     public void ClaimingAnAchievementFromItsBoxSendsTheType()
     {
-        GameServer server = GameBoot.Start();
-        LoadAchievements(server);
+        GameServer server = StartWithAchievements();
         server.SetReply<ACSAchievementPrizeReq>(new ACSAchievementPrizeResp
         {
             infos = new AchievementInfo { type = AchieveType, level = 1, prizeLv = 1, progress = 12 },

@@ -26,7 +26,6 @@ public class GardenTests
             ItemReader.instance.datas[101] = new ItemData(new TableLoader.Row(new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 } }, new[] { "101", "Rose Seed" }));
             s.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 101, nQuantity = 2 } } });
         });
-        CoroutineProvider.instance.StartCoroutine(ItemProxy.instance.Req_GetItemList());
         GardenPanel panel = RoomTests.OpenGarden(server, new PotInfo { id = 0 });
 
         panel.m_Pots[0].gameObject.SendMessage("OnClick");

@@ -48,12 +48,18 @@ public class GuildTests
     }
 
     /// <summary>
-    /// Opens the donation window from the facility tab, the bag holding five of item 5274.
+    /// Starts with the bag the start loads holding five of item 5274.
+    /// </summary>
+    static GameServer StartWithDonationItems()
+    {
+        return GameBoot.Start(server => server.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 5274, nQuantity = 5 } } }));
+    }
+
+    /// <summary>
+    /// Opens the donation window from the facility tab.
     /// </summary>
     static DonatePanel OpenDonation(GameServer server)
     {
-        server.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 5274, nQuantity = 5 } } });
-        CoroutineProvider.instance.StartCoroutine(ItemProxy.instance.Req_GetItemList());
         GuildPanel guild = OpenGuild(server);
         guild.m_FacilityTab.SendMessage("OnClick");
         guild.facilitypage.m_DonateButton.SendMessage("OnClick");
@@ -159,7 +165,7 @@ public class GuildTests
     [Fact]
     public void DisbandClosesTheDonationWindowAndForgetsTheGuild()
     {
-        GameServer server = GameBoot.Start();
+        GameServer server = StartWithDonationItems();
         OpenDonation(server);
         Assert.True(UIManager.instance.IsPanelActive(UIPath.DonatePanel));
 
@@ -174,7 +180,7 @@ public class GuildTests
     [Fact]
     public void DonatingSendsTheChosenItems()
     {
-        GameServer server = GameBoot.Start();
+        GameServer server = StartWithDonationItems();
         DonatePanel panel = OpenDonation(server);
         Transform row = panel.m_DonateList.transform.Find("0");
         Assert.Equal("5", row.Find("count").GetComponent<UILabel>().text);
@@ -197,7 +203,7 @@ public class GuildTests
     [Fact]
     public void DonationStopsAtTheDailyLimit()
     {
-        GameServer server = GameBoot.Start();
+        GameServer server = StartWithDonationItems();
         DonatePanel panel = OpenDonation(server);
         Singleton<GuildProxy>.instance.m_MemberInfo.todayWealth = 185;
         GameObject add = panel.m_DonateList.transform.Find("0/add").gameObject;
