@@ -58,7 +58,7 @@ public class ActionCardPanel : BaseDialogPanel
 
 		public ItemTipsBridge tips;
 
-		public int index;
+		public int index = -1;
 
 	}
 
@@ -279,8 +279,18 @@ public class ActionCardPanel : BaseDialogPanel
 
 
 
-		// The old index key is not removed, so several indexes may point at one view; SetCard then
-		// updates whichever view last took that index.
+		// The old index key is removed while it still points at this view, so SetCard ignores
+		// indexes the view no longer holds.
+		GameObject oldView;
+
+		if (lastIndex != realIndex && m_CardsIndexs.TryGetValue(lastIndex, out oldView) && oldView == go)
+
+		{
+
+			m_CardsIndexs.Remove(lastIndex);
+
+		}
+
 		m_CardsIndexs[realIndex] = go;
 
 		m_Cards[go].index = realIndex;
