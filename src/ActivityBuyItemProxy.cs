@@ -121,8 +121,9 @@ public class ActivityBuyItemProxy : Singleton<ActivityBuyItemProxy>
                 }                                                                                       //设置界面信息
                 panel.SetActInfo(Actinfo[0].nEndTime, Actinfo[0].nStartTime, 0, 0, Mainttl, Subttl);
 
-                // This handler is attached again on every refresh, and nothing here ever detaches
-                // it.
+                // The handler is detached before being attached, so each refresh keeps a single
+                // registration.
+                panel.m_BuyitemImpl.Action_ShowItems -= ShowFriendRecord;
                 panel.m_BuyitemImpl.Action_ShowItems += ShowFriendRecord;  //注册显示功能
                 panel.m_activesList.ResetContent(Actinfo.Count,true,false);//重置
 
@@ -207,6 +208,7 @@ public class ActivityBuyItemProxy : Singleton<ActivityBuyItemProxy>
                     Mainttl = m_ActivityAllInfo[0].act.Mainttl;
                 }
                 panel.SetActInfo(0, 0, 0, 0, Mainttl, Subttl);
+                panel.m_BuyitemImpl.Action_ShowItems -= ShowFriendRecord;
                 panel.m_BuyitemImpl.Action_ShowItems += ShowFriendRecord;
                 panel.m_activesList.ResetContent(Actinfo.Count, true, false);
             }
@@ -219,6 +221,7 @@ public class ActivityBuyItemProxy : Singleton<ActivityBuyItemProxy>
                     Mainttl = m_ActivityAllInfo[0].act.Mainttl;
                 }
                 panel.SetActInfo(Actinfo[0].nEndTime, Actinfo[0].nStartTime, 0, 0, Mainttl, Subttl);
+                panel.m_BuyitemImpl.Action_ShowItems -= ShowFriendRecord;
                 panel.m_BuyitemImpl.Action_ShowItems += ShowFriendRecord;
                 panel.m_activesList.ResetContent(Actinfo.Count, true, false);
 
