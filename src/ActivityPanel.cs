@@ -183,8 +183,11 @@ public class ActivityPanel : BaseDialogPanel
             InitActivityItem(go);
         }
 
-        // The row now shows realIndex. Older index keys that still point at this row are not
-        // removed.
+        // The row now shows realIndex. The key for the index it showed before is removed.
+        int oldIndex = m_ActivityItems[go].index;
+        GameObject oldGo;
+        if (m_ActivityItemIndexs.TryGetValue(oldIndex, out oldGo) && oldGo == go)
+            m_ActivityItemIndexs.Remove(oldIndex);
         m_ActivityItemIndexs[realIndex] = go;
         m_ActivityItems[go].index = realIndex;
 
