@@ -157,6 +157,9 @@ public class ActivityRechangePanel : BaseDialogPanel
         }
 
         // Pooled rows are reused, so this index map is overwritten as the list scrolls.
+        int oldIndex = m_ActivityItems[go].index;
+        if (oldIndex != realIndex && m_ActivityItemIndexs.ContainsKey(oldIndex) && m_ActivityItemIndexs[oldIndex] == go)
+            m_ActivityItemIndexs.Remove(oldIndex);
         m_ActivityItemIndexs[realIndex] = go;
         m_ActivityItems[go].index = realIndex;
 
