@@ -90,9 +90,9 @@ public class AnimationIdleGroupControl : AnimationIdleControl
                 }
                 else
                 {
-                    // Adding to the map does not replace an entry already there, so a control
-                    // built earlier for the same model is kept.
-                    actorIdleMaps.TryAddValue(anims[i], idleControl);
+                    // Setting the map entry replaces a control built earlier for the same
+                    // model, so its names reflect the current postfix.
+                    actorIdleMaps[anims[i]] = idleControl;
                 }
             }
         }
