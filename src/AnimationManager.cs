@@ -107,6 +107,10 @@ public class AnimationManager : SingletonMonoBehaviour<AnimationManager>,InitDat
         } else if (pendingFaceLoadList.ContainsKey(name)) {//角色表情
             AnimationClip clip = ResourceManager.instance.GetAsset(name) as AnimationClip;
             AddFaceAnimation(pendingFaceLoadList[name], GenderPolicy.FEMALE, clip);
+            if (pendingMaleFaceLoadList.ContainsKey(name)) {
+                AddFaceAnimation(pendingMaleFaceLoadList[name], GenderPolicy.MALE, clip);
+                pendingMaleFaceLoadList.Remove(name);
+            }
             ResourceManager.instance.RemoveAsset(name, true);
             this._current++;
             pendingFaceLoadList.Remove(name);
