@@ -2501,7 +2501,7 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
                 {
                     return node1.rentLevel != 0 ? -1 : 1;
                 }
-                if (node1.rentLevel != 0)
+                if (node1.rentLevel != node2.rentLevel)
                 {
                     return node1.rentLevel < node2.rentLevel ? -1 : 1;
                 }
@@ -2510,7 +2510,7 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
                 {
                     return node1.rentCount != 0 ? -1 : 1;
                 }
-                if (node1.rentCount != 0)
+                if (node1.rentCount != node2.rentCount)
                 {
                     return node1.rentCount < node2.rentCount ? -1 : 1;
                 }
@@ -2519,9 +2519,9 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
                 {
                     return node1.rentItem != 0 ? -1 : 1;
                 }
-                if (node1.rentItem != 0)
+                if (node1.rentItem != node2.rentItem)
                 {
-                    return node1.rentItem != 0 ? -1 : 1;
+                    return node1.rentItem < node2.rentItem ? -1 : 1;
                 }
             }
             else if (satisfied1 == false && has1 == false)
@@ -2545,15 +2545,15 @@ public class AvatarStyleProxy : Singleton<AvatarStyleProxy>
                     return money1 ? -1 : 1;
                 }
 
-                if (goin1 && goin2)
+                if (goin1 && goin2 && node1.gcoin != node2.gcoin)
                 {
                     return node1.gcoin < node2.gcoin ? -1 : 1;
                 }
-                if (score1 && score2)
+                if (score1 && score2 && node1.score != node2.score)
                 {
                     return node1.score < node2.score ? -1 : 1;
                 }
-                if (money1 && money2)
+                if (money1 && money2 && node1.money != node2.money)
                 {
                     return node1.money < node2.money ? -1 : 1;
                 }
