@@ -56,7 +56,7 @@ public class CartPanel : BaseDialogPanel
 		public UISprite add;
 		public UISprite minus;
 		public UISprite inputbk;
-        public int index;
+        public int index = -1;
 		
 		public UISprite[] moneyTypes = new UISprite[2];
 		public UILabel[] moneyValues = new UILabel[2];
@@ -389,7 +389,7 @@ public class CartPanel : BaseDialogPanel
 		if (!m_GoodsIndexs.ContainsKey(i))
 			return;
 		
-		if (!m_Goods.ContainsKey(m_GoodsIndexs[i]))
+		if (!m_Goods.ContainsKey(m_GoodsIndexs[i]) || m_Goods[m_GoodsIndexs[i]].index != i)
 			return;
 		
 		GoodsItem item = m_Goods[m_GoodsIndexs[i]];
@@ -431,7 +431,7 @@ public class CartPanel : BaseDialogPanel
         if (!m_GoodsIndexs.ContainsKey(i))
             return;
 
-        if (!m_Goods.ContainsKey(m_GoodsIndexs[i]))
+        if (!m_Goods.ContainsKey(m_GoodsIndexs[i]) || m_Goods[m_GoodsIndexs[i]].index != i)
             return;
 		
 		GoodsItem item = m_Goods[m_GoodsIndexs[i]];
