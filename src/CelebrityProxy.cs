@@ -46,7 +46,7 @@ public class CelebrityProxy : Singleton<CelebrityProxy>
 
     public System.Action OnRefreshPanel;//刷新页面
     public List<VotePlayerProfile> m_playerProfileArr = new List<VotePlayerProfile>();//头榜和红人榜数据
-    public List<VotePlayerProfile> m_TopplayerProfileArr;//头榜数据
+    public List<VotePlayerProfile> m_TopplayerProfileArr = new List<VotePlayerProfile>();//头榜数据
     public List<VotePlayerProfile> m_IdolProfileArr = new List<VotePlayerProfile>();
     public List<VotePlayerProfile> m_FansProfileArr = new List<VotePlayerProfile>();
     public System.Action<bool> upDateRedInfo;
