@@ -81,6 +81,7 @@ public class FailAvatarItem : WrapItem
         }
 
         NGUIUtil.SetUITexturePath(this.icon, favavatarVo.icon);
+        this.rarity.spriteName = favavatarVo.rarity;
         this.btn.spriteName = favavatarVo.btnSprite;
         this.btnLabel.text = favavatarVo.btnLabel;
         this.desc.text = favavatarVo.desc;
