@@ -542,7 +542,7 @@ public class FlayStepGamePanel : BaseDialogPanel
         this.m_MapCamera.transform.position = new Vector3((m_MinPointX.x + m_MaxPointX.x) / 2, (m_MinPointY.y + m_MaxPointY.y) / 2, this.m_MapCamera.transform.position.z);
         // Example: span 1700 by 510 on an 850 by 510 texture gives ratios 2 and 1, so size 2, plus
         // 0.2 margin.
-        float MaxSize = (GetMapSizeX(m_MinPointX, m_MaxPointX) / m_TextureObj.width) > (GetMapSizeY(m_MinPointY, m_MaxPointY) / m_TextureObj.height) ? (float)GetMapSizeX(m_MinPointX, m_MaxPointX) / (float)m_TextureObj.width : (float)GetMapSizeY(m_MinPointY, m_MaxPointY) / (float)m_TextureObj.height;
+        float MaxSize = ((float)GetMapSizeX(m_MinPointX, m_MaxPointX) / (float)m_TextureObj.width) > ((float)GetMapSizeY(m_MinPointY, m_MaxPointY) / (float)m_TextureObj.height) ? (float)GetMapSizeX(m_MinPointX, m_MaxPointX) / (float)m_TextureObj.width : (float)GetMapSizeY(m_MinPointY, m_MaxPointY) / (float)m_TextureObj.height;
 
         if (GetMapSizeX(m_MinPointX, m_MaxPointX) == 0 || GetMapSizeX(m_MinPointY, m_MaxPointY) == 0)
         {
