@@ -203,10 +203,12 @@ public class FlayStepGameProxy : Singleton<FlayStepGameProxy>
     /// <returns></returns>
     public IEnumerator ShowFlayStepEventPanel(FlayGameStepInfo info)
     {
+        bool loaded = false;
         SingletonBehaviour<UIManager>.instance.AddPanelStartAsync(
                  UIPath.FlayStepEventPanel,
                  go =>
                  {
+                     loaded = true;
                      FlayStepEventPanel comp = go.GetComponent<FlayStepEventPanel>();
                      if (comp != null)
                      {
@@ -214,6 +216,10 @@ public class FlayStepGameProxy : Singleton<FlayStepGameProxy>
                      }
                  }
             );
+        while (!loaded)
+        {
+            yield return null;
+        }
         // Polls once per frame while the event panel can still be found, so a caller yielding on
         // this coroutine resumes only after that panel is gone.
         while (SingletonBehaviour<UIManager>.instance.GetPanelComp<FlayStepEventPanel>(UIPath.FlayStepEventPanel, false) != null)
