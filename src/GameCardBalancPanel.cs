@@ -105,8 +105,11 @@ public class GameCardBalancPanel : BaseDialogPanel
 
         UITexture itemIcon = GameUtils.GetComponentInChildrenByName<UITexture>(go, "ItemIcon");
 
-        // Only the first gained item is shown; with no items, the name, count and icon labels keep
-        // their previous content.
+        // Only the first gained item is shown; with no items, the name, count and icon labels are
+        // cleared.
+        itemName.text = string.Empty;
+        itemCount.text = string.Empty;
+        itemIcon.mainTexture = null;
         if (roleCash.arrItemBase.Count > 0)
         {
             SDO.ItemBase itemBase = roleCash.arrItemBase[0];
