@@ -15,7 +15,7 @@ public class GameGUI : MonoBehaviour
         WWW www = WWW.LoadFromCacheOrDownload("http://assets.example/upload/Assets._Sound.0002.assetbundle", 0);
         yield return www;
 
-        if (www.isDone)
+        if (www.isDone && string.IsNullOrEmpty(www.error) && www.assetBundle != null)
         {
             SingletonBehaviour<AudioManager>.instance.PlayBG(www.assetBundle.mainAsset as AudioClip, false);
         }
