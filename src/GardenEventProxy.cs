@@ -91,11 +91,12 @@ public class GardenEventProxy : Singleton<GardenEventProxy>
     {
 		RegisterEvent();
 		UIManager.instance.AddPanelStartAsync<GardenEventPanel>(UIPath.GardenEventPanel, (GardenEventPanel panel) =>
-		{ });
-		// Taken right after the async add; if the panel is not yet available this is null and
-		// Action_Show(1) returns without fetching.
-		m_panel = UIManager.instance.GetPanelComp<GardenEventPanel>(UIPath.GardenEventPanel, false);
-		Action_Show(1);
+		{
+			// Taken once the async add has completed, so the panel is available before
+			// Action_Show(1) fetches.
+			m_panel = panel;
+			Action_Show(1);
+		});
 	}
 
 	public void Action_Exit()
