@@ -196,15 +196,20 @@ public class GardenProxy : Singleton<GardenProxy>
             {
                 m_Pots.Add(noti.arrPotInfo[i]);
             }
-            m_CurOpPot = noti.arrPotInfo[i];
-            if (m_CurOpPot != null)
+            PotInfo notiPot = noti.arrPotInfo[i];
+            if (notiPot != null)
             {
+                // The selected pot takes the new data only when the push is about that pot.
+                if (m_CurOpPot != null && m_CurOpPot.id == notiPot.id)
+                {
+                    m_CurOpPot = notiPot;
+                }
                 // Converted to an absolute second right away, as in RLSGardenInfoResp.
-                watertime[(int)m_CurOpPot.id] = (int)m_CurOpPot.waterCountdownTime + TimeManager.instance.GetServerSeconds();
+                watertime[(int)notiPot.id] = (int)notiPot.waterCountdownTime + TimeManager.instance.GetServerSeconds();
             }
 
             UpdateFlower(noti.arrPotInfo[i]);
-            m_Pots[(int)m_CurOpPot.id] = noti.arrPotInfo[i];
+            m_Pots[(int)notiPot.id] = noti.arrPotInfo[i];
         }
 
         // Without an open garden panel only the data is updated. The one-key loop and the red
@@ -613,6 +618,10 @@ public class GardenProxy : Singleton<GardenProxy>
         {
             if (m_GardenHostId != m_RoleId)
             {
+                if (list.Count == 0)
+                {
+                    return;
+                }
                 m_WaterIds.Add(m_GardenHostId);
                 SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(Water(list[0]));
                 return;
@@ -677,6 +686,10 @@ public class GardenProxy : Singleton<GardenProxy>
                             {
                                 Singleton<MessageBoxManager>.instance.ShowMessage(string.Format("{0}{1}",Singleton<StringTableReader>.instance.GetItem("reap_tool"), Singleton<StringTableReader>.instance.GetItem("not_enough")));
                             }
+                            return;
+                        }
+                        if (reaprpot.Count == 0)
+                        {
                             return;
                         }
                         m_GatherIds.Add(m_GardenHostId);
