@@ -579,7 +579,7 @@ public class GuildProxy : Singleton<GuildProxy>
             iCur = GetDonateCount(m_GuildDonateItems);
             if (iCur < taskNum || iValue < 0)
             {
-                di.donateCount = Mathf.Clamp(iValue,0,di.totalCount);
+                di.donateCount = Mathf.Clamp(iValue,0,Mathf.Min(di.totalCount, taskNum - iCur + di.donateCount));
             }
             else
             {
@@ -2209,7 +2209,7 @@ public class GuildProxy : Singleton<GuildProxy>
 		{
 			return;
 		}
-		// Only newInfo means a member joined or changed; any oldInfo means the member left and is
+		// Only newInfo means a member joined or changed; only oldInfo means the member left and is
 		// removed; otherwise an existing entry is updated in place.
 		if (noti.newInfo != null && noti.oldInfo == null)
 		{
@@ -2222,7 +2222,7 @@ public class GuildProxy : Singleton<GuildProxy>
 				m_Members[noti.newInfo.roleID] = noti.newInfo;
 			}
 		}
-		else if (noti.oldInfo != null)
+		else if (noti.oldInfo != null && noti.newInfo == null)
 		{
 			m_Members.Remove(noti.oldInfo.roleID);
 		}
