@@ -342,7 +342,7 @@ public class GuildTaskPanel : BaseDialogPanel
             string songName = string.Empty;
             string playMode = string.Empty;
             // If the song is not found both placeholders are replaced with empty strings.
-            if (Singleton<MusicInfoManager>.instance.GetSongInfo(themeMusic.nMusicID) != null)
+            if (themeMusic != null && Singleton<MusicInfoManager>.instance.GetSongInfo(themeMusic.nMusicID) != null)
             {
                 songName = Singleton<MusicInfoManager>.instance.GetSongInfo(themeMusic.nMusicID).songName;
                 playMode = Singleton<StringTableReader>.instance.GetItem(SingletonMonoBehaviour<WaitingRoomManager>.instance.allPlayMode[(int)Singleton<MusicInfoManager>.instance.GetSongInfo(themeMusic.nMusicID).playType]);
@@ -400,7 +400,10 @@ public class GuildTaskPanel : BaseDialogPanel
     {
         // The clicked row's GameObject name is its position ("0", "1", "2"), so it indexes
         // taskInfo directly; the selection itself is stored as the task ID, not the row.
-        SelectIndex = taskInfo[Convert.ToInt32(go.name)].nTaskID;
+        int row = Convert.ToInt32(go.name);
+        if (taskInfo == null || row >= taskInfo.Count)
+            return;
+        SelectIndex = taskInfo[row].nTaskID;
 
         UpdateTaskList();
 
