@@ -833,8 +833,8 @@ public class ItemProxy : Singleton<ItemProxy>
     
     /// <summary>
     /// With isNever it returns 1 as soon as any time instance of itemId has quantity 0 or
-    /// Int32.MaxValue. Otherwise it returns a quantity value from the time instances, or 0 when
-    /// none exist. Stackable items are skipped in both modes.
+    /// Int32.MaxValue. Otherwise it returns the most seconds left of the time instances, or 0 when
+    /// none has time left. Stackable items are skipped in both modes.
     /// </summary>
     public int GetItemTimeByItemID(int itemId, bool isNever = false)
     {
@@ -868,9 +868,10 @@ public class ItemProxy : Singleton<ItemProxy>
                         else
                         {
                             int nCurrentTick = TimeManager.instance.GetServerSeconds();
-                            if (maxTime < (long)(pair.Value.nQuantity) - nCurrentTick)
+                            long nLeft = (long)pair.Value.nOwnTick + pair.Value.nQuantity - nCurrentTick;
+                            if (maxTime < nLeft)
                             {
-                                maxTime = (int)pair.Value.nQuantity;
+                                maxTime = (int)Math.Min(nLeft, Int32.MaxValue);
                             }
                         }
                         
@@ -4117,6 +4118,20 @@ public class ItemProxy : Singleton<ItemProxy>
         }
 
         this.T_UpdateList_Fast<BagPanel>(UIPath.BagPanel, false);
+        AvatarInfo savedInfo = RoleManager.instance.myPlayerData.publicInfo.AvatrInfo;
+        if (savedInfo != null && savedInfo.arrAvatarItem != null)
+        {
+            foreach (AvatarItem saved in savedInfo.arrAvatarItem)
+            {
+                ItemData savedData = Singleton<ItemReader>.instance.GetItem((uint)saved.nItemID);
+                if (savedData != null && savedData.isTitle)
+                {
+                    AvatarItem ai = new AvatarItem();
+                    ai.nItemInsID = saved.nItemInsID;
+                    wearing.Add(ai);
+                }
+            }
+        }
         Req_UpdateAvatar(wearing);
     }
 
@@ -4176,12 +4191,26 @@ public class ItemProxy : Singleton<ItemProxy>
         {
             return false;
         }
-        if (m_TryAvatars.Count != info.arrAvatarItem.Count)
+        int savedCount = 0;
+        foreach (AvatarItem ai in info.arrAvatarItem)
+        {
+            ItemData aiData = Singleton<ItemReader>.instance.GetItem((uint)ai.nItemID);
+            if (aiData != null && !aiData.isTitle)
+            {
+                ++savedCount;
+            }
+        }
+        if (m_TryAvatars.Count != savedCount)
         {
             return true;
         }
         foreach (AvatarItem ai in info.arrAvatarItem)
         {
+            ItemData aiData = Singleton<ItemReader>.instance.GetItem((uint)ai.nItemID);
+            if (aiData == null || aiData.isTitle)
+            {
+                continue;
+            }
             if (!m_TryAvatars.ContainsKey(ai.nItemInsID))
             {
                 return true;
@@ -4300,7 +4329,7 @@ public class ItemProxy : Singleton<ItemProxy>
 		
         m_DestroyInfo.itemInsId = insItemId;
         m_DestroyInfo.iItemId = (uint)item.nItemID;
-        m_DestroyInfo.quantity = (int)item.nQuantity;
+        m_DestroyInfo.quantity = (int)GetItemQuantity(item.nItemID, item.nQuantity);
         SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.DestroyItemExPanel, delegate(GameObject go)
         {
             DestroyItemExPanel comp = SingletonBehaviour<UIManager>.instance.GetPanelComp<DestroyItemExPanel>(UIPath.DestroyItemExPanel);
