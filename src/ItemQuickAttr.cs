@@ -38,7 +38,7 @@ public class ItemQuickAttr : MonoBehaviour
     public UITexture icon;
     public UISprite tagx;
     public UIGrayWidget gray;
-    public int index;
+    public int index = -1;
   }
   private Dictionary<GameObject, SkillItem> m_SkillItems = new Dictionary<GameObject, SkillItem>();
   
@@ -149,8 +149,13 @@ public class ItemQuickAttr : MonoBehaviour
     {
       lastIndex = m_SkillItems[go].index;
     }
-    // The index-to-slot map is never cleared, so a stale realIndex can still point to a slot that
-    // now shows another entry.
+    // The slot's previous index is unmapped so late data for it cannot reach a slot that now
+    // shows another entry.
+    GameObject lastGo;
+    if (m_SkillItemIndexs.TryGetValue(lastIndex, out lastGo) && lastGo == go)
+    {
+      m_SkillItemIndexs.Remove(lastIndex);
+    }
     m_SkillItemIndexs[realIndex] = go;
     m_SkillItems[go].index = realIndex;
     if (Action_ShowSkillItem != null)
