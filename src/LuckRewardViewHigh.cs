@@ -88,9 +88,12 @@ public class LuckRewardViewHigh : BaseDialogPanel
             // whose gender is neither (e.g. 3 or 0) always pass.
             uint excludedGender = SingletonMonoBehaviour<RoleManager>.instance.RoleGender == 1u ? 2u : 1u;
             // A chip is judged by the gender of the item it converts to, not its own.
-            uint itemGender = info.isChip
-                ? Singleton<ItemReader>.instance.GetItem(Singleton<ItemReader>.instance.GetChipToItem(info.Id)).Gender
-                : info.Gender;
+            ItemData target = info.isChip
+                ? Singleton<ItemReader>.instance.GetItem(Singleton<ItemReader>.instance.GetChipToItem(info.Id))
+                : info;
+            if (target == null)
+                continue;
+            uint itemGender = target.Gender;
             if (itemGender != excludedGender)
                 filtered.Add(data);
         }
