@@ -87,7 +87,7 @@ public class MarryWelfare : BaseDialogPanel
 			return;
 		}
 		
-		if (realIndex < 0 || rowIndex > m_wishVoDatas.Count)
+		if (realIndex < 0 || realIndex >= m_wishVoDatas.Count)
         {
 			return;
 		}
