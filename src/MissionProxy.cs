@@ -834,6 +834,10 @@ public class MissionProxy : Singleton<MissionProxy>
 		}
 		else
 		{
+			if (task.arrTask.Count == 0)
+			{
+				return;
+			}
 			nickName = SingletonMonoBehaviour<RoleManager>.instance.myPlayerData.publicInfo.Nick;
 		}
 		
@@ -859,8 +863,7 @@ public class MissionProxy : Singleton<MissionProxy>
 
 		vo.rank = rank;
 		vo.name = nickName;
-		// The score shown is the first task entry's score; for the player's own row an empty task
-		// list would fail here.
+		// The score shown is the first task entry's score.
 		vo.score = task.arrTask[0].nTaskScore.ToString();
 		
 		impl.SetItem(index, vo);
@@ -1895,7 +1898,7 @@ public class MissionProxy : Singleton<MissionProxy>
         });
 		yield return SingletonMonoBehaviour<CoroutineProvider>.instance.StartCoroutine(net);
 
-        if (net.error == null)
+        if (net.error == null && net.resp.nErrorCode == 0)
         {
             // A local reset zeros today's completions and counts one more reset, which raises the
             // next reset's price.
