@@ -172,7 +172,10 @@ public class OpenGift : BaseDialogPanel
             for (int i = 0; i < count; i++)
             {
                 GameObject go = scrollview.transform.Find("Grid").GetChild(i).gameObject;
-                SetGoodsInfo(go);
+                if (Convert.ToInt32(go.name) < _Curtinfo.Count)
+                {
+                    SetGoodsInfo(go);
+                }
             }
         }
            
