@@ -206,10 +206,10 @@ public class PlayerListPanel : BaseDialogPanel
         {
             if (isAdd)
             {
-                // The step is converted to a whole number every frame. A low Speed at a high frame
-                // rate can round the step to 0, which stalls the count. Convert.ToUInt32 throws if
+                // The step is converted to a whole number every frame and kept at least 1, so a
+                // low Speed at a high frame rate still reaches the end. Convert.ToUInt32 throws if
                 // the product is negative.
-                StartValue += Convert.ToUInt32(Speed * Time.deltaTime);
+                StartValue += Math.Max(1u, Convert.ToUInt32(Speed * Time.deltaTime));
                 if (StartValue >= EndValue) isStart = false;
             }
             else
