@@ -60,11 +60,11 @@ public class PokedexCollectBox : BaseDialogPanel
         UILabel rightTag = m_rightPageTag.transform.FindChild("text").gameObject.GetComponent<UILabel>();
         UILabel leftTag = m_leftPageTag.transform.FindChild("text").gameObject.GetComponent<UILabel>();
         int totalCountPage = 0;
-        // The page total is capped at 4 when allpage / 4 is 4. Otherwise it is allpage / 4 + 1,
-        // for example 10 items give 3 pages.
-        if (allpage / 4 == 4)
+        // The page total is allpage / 4 when allpage is a non-zero multiple of 4. Otherwise it is
+        // allpage / 4 + 1, for example 10 items give 3 pages.
+        if (allpage > 0 && allpage % 4 == 0)
         {
-            totalCountPage = 4;
+            totalCountPage = allpage / 4;
         }
         else
         {
