@@ -33,10 +33,18 @@ public class PokedexCollectProxy: Singleton<PokedexCollectProxy>
         // ItemForPage replaces the shared page list, so each side must be reset right after its
         // own call, before the next page is loaded.
         PokedexHelper.instance.ItemForPage(page);
-        panel.m_wrapImpl_left.Action_ShowItems = ShowPokedexCloth;
+        panel.m_wrapImpl_left.Action_ShowItems = (impl, index, deIndex) =>
+        {
+            PokedexHelper.instance.ItemForPage(page);
+            ShowPokedexCloth(impl, index, deIndex);
+        };
         panel.m_wrapEx_left.ResetContent(PokedexHelper.instance.getPageList.Count, true, false);
         PokedexHelper.instance.ItemForPage(page+1);
-        panel.m_wrapImpl_right.Action_ShowItems = ShowPokedexCloth;
+        panel.m_wrapImpl_right.Action_ShowItems = (impl, index, deIndex) =>
+        {
+            PokedexHelper.instance.ItemForPage(page + 1);
+            ShowPokedexCloth(impl, index, deIndex);
+        };
         panel.m_wrapEx_right.ResetContent(PokedexHelper.instance.getPageList.Count, true, false);
         // An empty favourite list shows the "not collected" hint, and the hint is not hidden again
         // here.
