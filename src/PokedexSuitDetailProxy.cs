@@ -200,25 +200,27 @@ public class PokedexSuitDetailProxy : Singleton<PokedexSuitDetailProxy>
 		PokedexSuitDetailPanel panel = SingletonBehaviour<UIManager>.instance.GetPanelComp<PokedexSuitDetailPanel>(UIPath.PokedexSuitDetailPanel, false);
 		
 		Singleton<PokedexHelper>.instance.Prize(prize);
-		// PokedexHelper keeps one shared prize array, so each ResetContent must run right after
+		List<KeyValuePair<int, int>> prizeArr1 = new List<KeyValuePair<int, int>>(Singleton<PokedexHelper>.instance.getPrizeArr);
+		// PokedexHelper keeps one shared prize array, so each list takes its own copy right after
 		// its own Prize call, before the next Prize replaces it.
-		panel.m_prizeImpl1.Action_ShowItems = ShowPrizeItems;
-		panel.m_prizeItemList1.ResetContent(Singleton<PokedexHelper>.instance.getPrizeArr.Count, true, false);
+		panel.m_prizeImpl1.Action_ShowItems = (impl, index, deIndex) => ShowPrizeItems(prizeArr1, impl, index, deIndex);
+		panel.m_prizeItemList1.ResetContent(prizeArr1.Count, true, false);
 		
 		Singleton<PokedexHelper>.instance.Prize(prize2);
-		panel.m_prizeImpl2.Action_ShowItems = ShowPrizeItems;
-		panel.m_prizeItemList2.ResetContent(Singleton<PokedexHelper>.instance.getPrizeArr.Count, true, false);
+		List<KeyValuePair<int, int>> prizeArr2 = new List<KeyValuePair<int, int>>(Singleton<PokedexHelper>.instance.getPrizeArr);
+		panel.m_prizeImpl2.Action_ShowItems = (impl, index, deIndex) => ShowPrizeItems(prizeArr2, impl, index, deIndex);
+		panel.m_prizeItemList2.ResetContent(prizeArr2.Count, true, false);
 		
 		string desc = Singleton<ItemReader>.instance.GetItem(suitid).Desc;
 
 		panel.setPrizeView(name,hascollect,itemdat.Count,desc);
 	}
 	
-	private void ShowPrizeItems(WrapContentImpl<PokedexSuitPrizeItem> impl, int index, int deIndex)
+	private void ShowPrizeItems(List<KeyValuePair<int, int>> prizeArr, WrapContentImpl<PokedexSuitPrizeItem> impl, int index, int deIndex)
 	{
-		if (index < 0 || index >= Singleton<PokedexHelper>.instance.getPrizeArr.Count) return;
+		if (index < 0 || index >= prizeArr.Count) return;
 
-		KeyValuePair<int, int> priceList =Singleton<PokedexHelper>.instance.getPrizeArr[index];
+		KeyValuePair<int, int> priceList =prizeArr[index];
 		
 		uint itemid = (uint)priceList.Key;
 		ItemData itemdat = Singleton<ItemReader>.instance.datas[itemid];
