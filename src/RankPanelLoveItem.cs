@@ -157,8 +157,8 @@ public class RankPanelLoveItem : WrapItem
         {
             if (zoneLabel != null)
             {
-                // Zone comes from roleInfo here, so a null roleInfo on the All tab throws.
-                Zone zone = ZoneManager.instance.GetZone(fvo.unit.roleInfo.zoneID);
+                // Zone comes from roleInfo here; a null roleInfo on the All tab shows as unknown.
+                Zone zone = fvo.unit.roleInfo != null ? ZoneManager.instance.GetZone(fvo.unit.roleInfo.zoneID) : null;
                 if (zone == null)
                 {
                     zoneLabel.text = "Unknown";
