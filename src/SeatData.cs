@@ -68,6 +68,8 @@ public class SeatData : MonoBehaviour, ICharacter {
     {
         if (IsValidIndex(index))
         {
+            if (seatType == SeatType.Effect && !this.IsEmpty)
+                SingletonMonoBehaviour<EffectManager>.instance.StopEffect(effectIndex);
             this.Locations[index].seatTarget = player.gameObject;
             // The flag is cleared so that DoSeatAnimation repositions every occupant, including
             // the new one.
