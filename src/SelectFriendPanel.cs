@@ -587,10 +587,14 @@ public class SelectFriendPanel : BaseDialogPanel
 
         if (go.GetComponent<UIToggle>().value)
         {
-            // Checking one role clears all the others, so at most one role is selected at a time.
-            foreach (IRoleData friend in friends)
+            // In single-select mode, checking one role clears all the others, so at most one role
+            // is selected at a time.
+            if (!multiterm)
             {
-                friend.selected = false;
+                foreach (IRoleData friend in friends)
+                {
+                    friend.selected = false;
+                }
             }
             data.selected = true;
         }
