@@ -1551,7 +1551,7 @@ public class StoreLobbyProxy : Singleton<StoreLobbyProxy>{
 
         if (attribute_a == null || attribute_b == null)
         {
-            return -1;
+            return attribute_a == attribute_b ? 0 : (attribute_a == null ? 1 : -1);
         }
 
         if (attribute_a.rarity != attribute_b.rarity)
@@ -1598,6 +1598,9 @@ public class StoreLobbyProxy : Singleton<StoreLobbyProxy>{
     /// </summary>
     void ResetGoods(List<SDO.GoodsPriceInfo> goodsList)
     {
+        DoRestore();
+        m_TryGoods.Clear();
+        m_CartGoodsList.Clear();
         m_Goods.Clear();
         for(int i = 0; i  < goodsList.Count; i++)
         {
