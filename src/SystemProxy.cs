@@ -25,7 +25,9 @@ public class SystemProxy : Singleton<SystemProxy>
         UserRulePanel.Action_PageClick = UserRulePage;
         // A step of 0 shows the page already held in m_UserRuleCurrentPage, which is not reset
         // here, so reopening resumes where the player left off.
-        UserRulePage(0);
+        SingletonBehaviour<UIManager>.instance.AddPanelStartAsync<UserRulePanel>(UIPath.UserRulePanel, delegate(UserRulePanel panel) {
+            UserRulePage(0);
+        });
     }
 
     private void UserRuleAgree(bool agree)
@@ -40,8 +42,7 @@ public class SystemProxy : Singleton<SystemProxy>
 
     private void UserRulePage(int dir)
     {
-        // Returns early when the panel is not yet available, so the first call may show nothing
-        // until the player pages.
+        // Returns early when the panel is not yet available.
         UserRulePanel panel = SingletonBehaviour<UIManager>.instance.GetPanelComp<UserRulePanel>(UIPath.UserRulePanel);
         if(panel == null)
             return;
@@ -77,21 +78,22 @@ public class SystemProxy : Singleton<SystemProxy>
             return;
 
         SingletonBehaviour<UIManager>.instance.AddPanelAsync(UIPath.CommonRulePanel);
-        CommonRulePanel panel = SingletonBehaviour<UIManager>.instance.GetPanelComp<CommonRulePanel>(UIPath.CommonRulePanel);
-        panel.ResetView();
-        // Entry 0 of each rule list is the panel title; every later entry becomes a body label.
-        for(int i = 0; i < ruleDescs.Count; i++)
-        {
-            if(i == 0)
+        SingletonBehaviour<UIManager>.instance.AddPanelStartAsync<CommonRulePanel>(UIPath.CommonRulePanel, delegate(CommonRulePanel panel) {
+            panel.ResetView();
+            // Entry 0 of each rule list is the panel title; every later entry becomes a body label.
+            for(int i = 0; i < ruleDescs.Count; i++)
             {
-                panel.SetTitle(ruleDescs[i].desc);
+                if(i == 0)
+                {
+                    panel.SetTitle(ruleDescs[i].desc);
+                }
+                else
+                {
+                    panel.AddLabel(ruleDescs[i].desc, ruleDescs[i].iSpaceY, ruleDescs[i].color, ruleDescs[i].iFontSize, ruleDescs[i].align);
+                }
             }
-            else
-            {
-                panel.AddLabel(ruleDescs[i].desc, ruleDescs[i].iSpaceY, ruleDescs[i].color, ruleDescs[i].iFontSize, ruleDescs[i].align);
-            }
-        }
-        panel.EndScrollView();
+            panel.EndScrollView();
+        });
     }
     #endregion
     /// <summary>
