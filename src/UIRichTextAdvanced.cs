@@ -991,9 +991,9 @@ public class UIRichTextAdvanced : UIWidget
     }
     void OnDestroy()
     {
-        if (panel != null)
+        if (MPanel != null)
         {
-            panel.onClipMove -= OnMove;
+            MPanel.onClipMove -= OnMove;
         }
         // Clear returns every spawned item before the pool registered under PoolName is destroyed.
         Clear();
