@@ -2019,16 +2019,22 @@ public class WaitingRoomManager : NetSingletonMonoBehaviour<WaitingRoomManager>
             return;
         }
 
-        // The old host is cleared before nHostID changes. Both the old and new host must be in the
-        // room, since neither lookup is checked for null.
+        // The old host is cleared before nHostID changes. The new host must be in the room, since
+        // its lookup is not checked for null.
         RoleRoomDetail old = roomInfo.GetRoleRoomDetailByRoleId(roomInfo.nHostID);
-        old.generalInfo.bIsHost = false;
+        if (old != null)
+        {
+            old.generalInfo.bIsHost = false;
+        }
 
         mRoomInfo.nHostID = noti.nNewHostID;
         RoleRoomDetail newer = roomInfo.GetRoleRoomDetailByRoleId(roomInfo.nHostID);
         newer.generalInfo.bIsHost = true;
         roomInfo.nHostID = noti.nNewHostID;
-        WeakAction.Execute<Int64>(ReadyChangeNoti, old.player.RoleID);
+        if (old != null)
+        {
+            WeakAction.Execute<Int64>(ReadyChangeNoti, old.player.RoleID);
+        }
         WeakAction.Execute<Int64>(ReadyChangeNoti, newer.player.RoleID);
         WeakAction.Execute(RoomInfoChange);
     }
