@@ -158,7 +158,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void NoRunsLeftOffersAResetThatGivesTodaysRunsBack()
+    public void NoRunsLeftOffersAResetThatGivesTodaysRunsBackOnceTheServerAgrees()
     {
         GameServer server = GameBoot.Start(start =>
         {
@@ -168,14 +168,22 @@ public class MissionTests
         ((System.Collections.IDictionary)typeof(VIPReader).GetField("m_Items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .GetValue(VIPReader.instance))[new VIPReader.TKey(VIPConfigType.PATHIND, 0)] = new VIPReader.TInfo { value = 1 };
         MissionChallengePanel challenge = OpenFirstLevel(server);
+        System.Action sweepAndReset = () =>
+        {
+            challenge.m_Sweep.SendMessage("OnClick");
+            EngineStandIn.Run(0.2f);
+            Assert.Null(server.Last<TSKSweepTaskReq>());
+            UIManager.instance.GetPanelComp<MessageBoxPanel>(UIPath.MessageBox).m_OKButton.SendMessage("OnClick");
+            EngineStandIn.Run(0.5f);
+        };
 
-        challenge.m_Sweep.SendMessage("OnClick");
-        EngineStandIn.Run(0.2f);
-        Assert.Null(server.Last<TSKSweepTaskReq>());
-        UIManager.instance.GetPanelComp<MessageBoxPanel>(UIPath.MessageBox).m_OKButton.SendMessage("OnClick");
-        EngineStandIn.Run(0.5f);
-
+        server.SetReply<TSKResetTaskCompleteCntReq>(new TSKResetTaskCompleteCntResp { nErrorCode = 1 });
+        sweepAndReset();
         Assert.Equal(10100001, server.Last<TSKResetTaskCompleteCntReq>().nTaskID);
+        Assert.Equal("0/5", challenge.m_TodayFinish.text);
+
+        server.SetReply<TSKResetTaskCompleteCntReq>(new TSKResetTaskCompleteCntResp());
+        sweepAndReset();
         Assert.Equal("5/5", challenge.m_TodayFinish.text);
     }
 
@@ -242,26 +250,41 @@ public class MissionTests
         Assert.False(UIManager.instance.IsPanelActive(UIPath.NewProcess));
     }
 
+    /// <summary>
+    /// Opens the favourites box from the pokedex's clothes page, the server keeping the items.
+    /// </summary>
+    static PokedexCollectBox OpenFavourites(GameServer server, params int[] favourites)
+    {
+        server.SetReply<PDBGetFavourReq>(new PDBGetFavourResp { arrItemID = favourites.ToList() });
+        PokedexMainProxy.instance.showPokedexMainPanel();
+        EngineStandIn.Run(0.2f);
+        UIManager.instance.GetPanelComp<PokedexMainPanel>(UIPath.PokedexMianPanel).m_PokedGrid.transform.Find("1").SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        UIManager.instance.GetPanelComp<PokedexPanel>(UIPath.PokedexPanel).m_rootRightView.transform.Find("3").SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        return UIManager.instance.GetPanelComp<PokedexCollectBox>(UIPath.PokedexCollectBox);
+    }
+
     [Fact]
     public void PokedexCollectionShowsTheFavouritesTheServerKeeps()
     {
         GameServer server = GameBoot.Start();
-        server.SetReply<PDBGetFavourReq>(new PDBGetFavourResp { arrItemID = new List<int> { 183, 184 } });
-
-        PokedexMainProxy.instance.showPokedexMainPanel();
-        EngineStandIn.Run(0.2f);
-        PokedexMainPanel main = UIManager.instance.GetPanelComp<PokedexMainPanel>(UIPath.PokedexMianPanel);
-        main.m_PokedGrid.transform.Find("1").SendMessage("OnClick");
-        EngineStandIn.Run(0.2f);
-        PokedexPanel clothes = UIManager.instance.GetPanelComp<PokedexPanel>(UIPath.PokedexPanel);
-        clothes.m_rootRightView.transform.Find("3").SendMessage("OnClick");
-        EngineStandIn.Run(0.2f);
+        PokedexCollectBox box = OpenFavourites(server, 183, 184);
 
         Assert.Equal(10001, server.Last<PDBGetFavourReq>().nRoleID);
-        PokedexCollectBox box = UIManager.instance.GetPanelComp<PokedexCollectBox>(UIPath.PokedexCollectBox);
         string[] shown = box.m_wrapEx_left.GetComponentsInChildren<PokedexCollectItem>()
             .Where(item => item.gameObject.activeSelf).Select(item => item.m_label.text).ToArray();
         Assert.Equal(new[] { "经验", "金币" }, shown);
+    }
+
+    [Fact]
+    public void EightFavouritesFillExactlyTwoPages()
+    {
+        PokedexCollectBox box = OpenFavourites(GameBoot.Start(), 183, 184, 185, 328, 5274, 5275, 5276, 5277);
+
+        Assert.Equal("1/2", box.m_leftPageTag.transform.Find("text").GetComponent<UILabel>().text);
+        Assert.Equal("2/2", box.m_rightPageTag.transform.Find("text").GetComponent<UILabel>().text);
+        Assert.False(box.m_rightBtn.activeSelf);
     }
 
     /// <summary>
