@@ -90,6 +90,52 @@ public class GardenTests
     }
 
     [Fact]
+    public void WaterAllInAVisitedGardenWhosePotRipenedMeanwhileSendsNothingAndKeepsTheVisit()
+    {
+        GameServer server = GameBoot.Start(s => GardenReader.instance.datas[new GardenReader.TKey(101)] = new GardenReader.TInfo { grow_time1 = 600, grow_time2 = 1800 });
+        server.SetReply<COSGetChannelIdlePlayersReq>(new COSGetChannelIdlePlayersResp { arrRoleChannelIdleInfo = { new RoleChannelIdleInfo { nRoleID = 30003, nLevel = 20 } } });
+        uint now = (uint)TimeManager.instance.GetServerSeconds();
+        GardenPanel panel = RoomTests.OpenGarden(server,
+            new PotInfo { id = 0, seedId = 101, fruitId = 184, ripeTimestamp = now - 60 },
+            new PotInfo { id = 1, seedId = 101, ripeTimestamp = now + 10 });
+        GardenListPanel list = UIManager.instance.GetPanelComp<GardenListPanel>(UIPath.GardenListPanel);
+        list.m_FreeTimeTab.gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        list.m_GardenList.GetComponentsInChildren<GardenItem>().First(row => row.vo != null && row.vo.roleId == 30003).gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(20f);
+
+        panel.m_WaterAllBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        Assert.Null(server.Last<RLSGardenWaterReq>());
+
+        server.Push(new RLSGardenInfoNoti { arrPotInfo = { new PotInfo { id = 1, seedId = 101, shortageNum = 1, ripeTimestamp = now + 3600 } } });
+        EngineStandIn.Run(0.1f);
+        panel.m_WaterAllBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+        RLSGardenWaterReq water = Assert.Single(server.received.OfType<RLSGardenWaterReq>());
+        Assert.Equal(1u, water.nPotID);
+        Assert.Equal(30003, water.nRoleID);
+    }
+
+    [Fact]
+    public void APushAboutAnotherPotLeavesTheSelectedPotToBeWatered()
+    {
+        GameServer server = GameBoot.Start(s => GardenReader.instance.datas[new GardenReader.TKey(101)] = new GardenReader.TInfo { grow_time1 = 600, grow_time2 = 1800 });
+        uint now = (uint)TimeManager.instance.GetServerSeconds();
+        GardenPanel panel = RoomTests.OpenGarden(server,
+            new PotInfo { id = 0, seedId = 101, shortageNum = 1, ripeTimestamp = now + 3600 },
+            new PotInfo { id = 1, seedId = 101, ripeTimestamp = now + 3600 });
+
+        panel.m_Pots[0].gameObject.SendMessage("OnClick");
+        server.Push(new RLSGardenInfoNoti { arrPotInfo = { new PotInfo { id = 1, seedId = 101, shortageNum = 1, ripeTimestamp = now + 3600 } } });
+        EngineStandIn.Run(0.1f);
+        panel.m_WaterBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(0u, server.Last<RLSGardenWaterReq>().nPotID);
+    }
+
+    [Fact]
     public void TheEventLogListsVisitsAndHarvestsNewestFirst()
     {
         GameServer server = GameBoot.Start();
