@@ -147,6 +147,23 @@ public class GuildTests
     }
 
     [Fact]
+    public void AMemberWhoseWealthChangedStaysOnTheRosterWithTheNewWealth()
+    {
+        GameServer server = GameBoot.Start();
+        GuildPanel panel = OpenGuild(server);
+        GuildMemberInfo richer = Member(10002, 9, OnlineState.OFFLINE);
+        richer.totalWealth = 300;
+
+        server.Push(new RLSGuildMemberUpdatedNoti { oldInfo = Member(10002, 9, OnlineState.OFFLINE), newInfo = richer });
+        EngineStandIn.Run(0.1f);
+        panel.m_MemberTab.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal("2/50", panel.infoPage.m_MemberLabel.text);
+        Assert.Equal(new[] { "120", "300" }, Texts(panel.memberList.m_MemberList, "history").OrderBy(n => n));
+    }
+
+    [Fact]
     public void KickedOutClosesTheGuildAndSaysWhoDidIt()
     {
         GameServer server = GameBoot.Start();
@@ -215,6 +232,33 @@ public class GuildTests
         EngineStandIn.Run(0.1f);
 
         Assert.Equal(2u, Assert.Single(server.Last<RLSDonateReq>().donateItemList).nQuantity);
+    }
+
+    [Fact]
+    public void ATypedTaskDonationStopsAtTheItemsTheTaskStillNeeds()
+    {
+        GameServer server = GameBoot.Start(s => s.SetReply<PDBGetItemListReq>(new PDBGetItemListResp { arrItemUnit = { new ItemUnit { nItemInsID = 1, nItemID = 9301, nQuantity = 5 } } }));
+        Singleton<ItemReader>.instance.datas[9301] = new ItemData(new TableLoader.Row(new Dictionary<string, int> { { "Id", 0 }, { "Name", 1 }, { "Kind", 2 } }, new[] { "9301", "Silk", "Material" }));
+        var materials = (Dictionary<uint, ClothMateReader.TInfo>)typeof(ClothMateReader).GetField("m_Items", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Singleton<ClothMateReader>.instance);
+        materials[9301] = new ClothMateReader.TInfo { Level = 2 };
+        GuildTaskPanel tasks = OpenTasks(server, new GuildMemberTask { nTaskID = 902, nState = 1, nStdValue = 4, nTaskArgv = 1 });
+        GuildTaskVo give = Singleton<GuildTaskTable>.instance.GetItem(902);
+        give.Type = 1;
+        give.SubType = 2;
+        tasks.transform.Find("goto").gameObject.SendMessage("OnClick");
+        EngineStandIn.Run(0.2f);
+        DonatePanel panel = UIManager.instance.GetPanelComp<DonatePanel>(UIPath.DonatePanel);
+
+        panel.m_DonateList.transform.Find("0/inputbk").gameObject.SendMessage("OnClick");
+        Singleton<NumberBoardProxy>.instance.InputNumber(9);
+        EngineStandIn.Run(0.2f);
+        Assert.Equal("3", panel.m_DonateList.transform.Find("0/inputbk/count").GetComponent<UILabel>().text);
+        panel.m_Conform.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        RLSDonateReq sent = server.Last<RLSDonateReq>();
+        Assert.Equal(GuildDoanteType.EDonateType_Task, sent.Type);
+        Assert.Equal(3u, Assert.Single(sent.donateItemList).nQuantity);
     }
 
     [Fact]
