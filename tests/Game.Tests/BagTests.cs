@@ -268,6 +268,50 @@ public class BagTests
         Assert.Contains(server.Last<PDBUpdateAvatarReq>().stAvatarInfo.arrAvatarItem, a => a.nItemInsID == 7102);
     }
 
+    /// <summary>
+    /// Opens the bag with the clothes on its Cloth tab, the saved outfit being the hair (7101) and
+    /// a title (7201), and opens it again so that it tries on that outfit.
+    /// </summary>
+    static GameServer OpenBagWearingHairAndTitle()
+    {
+        GameServer server = OpenBagWithClothes();
+        AddItemRow(91005, "Star Dancer", "Title", "");
+        List<AvatarItem> saved = RoleManager.instance.myPlayerData.publicInfo.AvatrInfo.arrAvatarItem;
+        saved.Add(new AvatarItem { nItemID = (int)Hair, nItemInsID = 7101 });
+        saved.Add(new AvatarItem { nItemID = 91005, nItemInsID = 7201 });
+        ItemProxy.instance.PendingShowBagPanel();
+        EngineStandIn.Run(0.5f);
+        Tap(UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel).m_ClothTab);
+        return server;
+    }
+
+    [Fact]
+    public void SavingTheOutfitUnchangedBesideItsTitleSendsNoUpdate()
+    {
+        GameServer server = OpenBagWearingHairAndTitle();
+        BagPanel bag = UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel);
+
+        Tap(ShownRows().Find(r => r.namex.text == "Red Jacket").root.transform);
+        Tap(ShownRows().Find(r => r.namex.text == "Red Jacket").root.transform);
+        Tap(bag.m_Save.transform);
+
+        Assert.Null(server.Last<PDBUpdateAvatarReq>());
+        Assert.True(Shown("save_avatar_ok"));
+    }
+
+    [Fact]
+    public void SavingANewOutfitKeepsTheTitleOfTheSavedOne()
+    {
+        GameServer server = OpenBagWearingHairAndTitle();
+
+        Tap(ShownRows().Find(r => r.namex.text == "Red Jacket").root.transform);
+        Tap(UIManager.instance.GetPanelComp<BagPanel>(UIPath.BagPanel).m_Save.transform);
+
+        List<AvatarItem> sent = server.Last<PDBUpdateAvatarReq>().stAvatarInfo.arrAvatarItem;
+        Assert.Contains(sent, a => a.nItemInsID == 7102);
+        Assert.Contains(sent, a => a.nItemInsID == 7201);
+    }
+
     [Fact]
     public void TappingTheSecondChoiceOfAPickOneBoxSendsIt()
     {
@@ -366,6 +410,27 @@ public class BagTests
         Assert.Equal(7102, req.nItemInsID);
         Assert.Equal(1, req.nQuantity);
         Assert.Null(UIManager.instance.GetPanel(UIPath.DestroyItemExPanel));
+    }
+
+    [Fact]
+    public void SellingATimedJacketOnTheRecyclePanelsSellPageSellsOneUnit()
+    {
+        ItemUnit jacket = Unit(Jacket, 7102, 604800);
+        jacket.nOwnTick = (uint)System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        GameServer server = OpenBag(jacket);
+        AddItemRow(Jacket, "Red Jacket", "Jacket", "", GoodsUseMeans.EnmUseMeans_Time);
+        AddRow<DecomReader>("m_Ranks", 0, new DecomReader.TInfo { avatarCost = 100 });
+        AddRow<ItemAttributeReader>("m_Items", (int)Jacket, new ItemAttributeReader.TInfo { rank = 1, maxRank = 1, attrs = new int[1, 5] });
+        Tap(OpenTips(7102).m_Button_2_2);
+
+        DestroyItemExPanel recycle = UIManager.instance.GetPanelComp<DestroyItemExPanel>(UIPath.DestroyItemExPanel);
+        Tap(recycle.m_SellToggle);
+        Tap(recycle.m_OK.transform);
+        Confirm();
+
+        ItemExtra sold = Assert.Single(server.Last<PDBSaleItemReq>().arrItemExtra);
+        Assert.Equal(7102ul, sold.nItemInsID);
+        Assert.Equal(1u, sold.nQuantity);
     }
 
     [Fact]
