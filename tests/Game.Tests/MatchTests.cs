@@ -78,6 +78,17 @@ public class MatchTests
     }
 
     [Fact]
+    public void ALevelsResultPanelCountsALowScoreAllTheWayUp()
+    {
+        GameServer server = GameBoot.Start();
+        server.Push(new TSKCompleteTaskNoti { nTaskID = 10100001, nTaskStar = 1, MissionResult = 0, nActionScore = 40 });
+        EngineStandIn.Run(3f);
+
+        PlayerListPanel panel = UIManager.instance.GetPanelComp<PlayerListPanel>(UIPath.PlayerListPanel);
+        Assert.Equal("40", panel.transform.Find("success/score/value").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
     public void TheHudShowsTheSongTheGoAndThePlayControlsAtTheStart()
     {
         GameServer server = BootInRoom();

@@ -262,6 +262,27 @@ public partial class StoreTests
     }
 
     [Fact]
+    public void SpecialMallRefreshTakesOffWhatWasTriedOn()
+    {
+        GameServer server = Start();
+        Wearable(Jacket, "Red Jacket");
+        Wearable(Shirt, "Silk Shirt");
+        server.SetReply<PDBGetSaleListReq>(SaleList(new GoodsPriceInfo { nItemID = (int)Jacket, nQuantity = 604800, nGameCoinPrice = 300, nReset = 1 }));
+        server.SetReply<PDBRefreshSaleListReq>(new PDBRefreshSaleListResp { goodsList = { new GoodsPriceInfo { nItemID = (int)Shirt, nQuantity = 604800, nGameCoinPrice = 200, nReset = 1 } }, nRefreshTimes = 1 });
+        Singleton<StoreLobbyProxy>.instance.SelectStore(StoreType.Welfare);
+        EngineStandIn.Run(0.5f);
+        StoreSpecPanel store = UIManager.instance.GetPanelComp<StoreSpecPanel>(UIPath.StoreSpecPanel);
+        Tap(store.m_Goods.GetItem(0).root);
+        Assert.Equal("1", store.m_CartCount.text);
+
+        Tap(store.m_Refresh);
+
+        Assert.StartsWith("Silk Shirt", store.m_Goods.GetItem(0).namex.text);
+        Assert.False(store.m_Goods.GetItem(0).tryOn.activeSelf);
+        Assert.False(store.m_CartCount.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void AchievementMallLocksGoodsPastTheRolesAchievementAndSellsTheRest()
     {
         // The role has no achievement points: the coins (50 needed) are locked and listed last.
