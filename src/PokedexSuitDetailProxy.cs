@@ -220,9 +220,9 @@ public class PokedexSuitDetailProxy : Singleton<PokedexSuitDetailProxy>
 	{
 		if (index < 0 || index >= prizeArr.Count) return;
 
-		KeyValuePair<int, int> priceList =prizeArr[index];
+		KeyValuePair<int, int> prize = prizeArr[index];
 		
-		uint itemid = (uint)priceList.Key;
+		uint itemid = (uint)prize.Key;
 		ItemData itemdat = Singleton<ItemReader>.instance.datas[itemid];
 
 		if (itemdat == null) return;
@@ -232,7 +232,7 @@ public class PokedexSuitDetailProxy : Singleton<PokedexSuitDetailProxy>
 		vo.itemID = itemid;
 		vo.icon = StoreProxy.GetItemIconPath(itemdat);
 		vo.icon_bg = StoreProxy.GetItemRaritySpriteEx(itemdat.Id);
-		vo.number = priceList.Value;
+		vo.number = prize.Value;
 		
 		impl.SetItem(index, vo);
 	}
