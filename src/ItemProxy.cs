@@ -4191,26 +4191,18 @@ public class ItemProxy : Singleton<ItemProxy>
         {
             return false;
         }
-        int savedCount = 0;
-        foreach (AvatarItem ai in info.arrAvatarItem)
+        // The try-on set holds no titles, so the saved titles are left out of the comparison.
+        List<AvatarItem> saved = info.arrAvatarItem.FindAll(ai =>
         {
             ItemData aiData = Singleton<ItemReader>.instance.GetItem((uint)ai.nItemID);
-            if (aiData != null && !aiData.isTitle)
-            {
-                ++savedCount;
-            }
-        }
-        if (m_TryAvatars.Count != savedCount)
+            return aiData != null && !aiData.isTitle;
+        });
+        if (m_TryAvatars.Count != saved.Count)
         {
             return true;
         }
-        foreach (AvatarItem ai in info.arrAvatarItem)
+        foreach (AvatarItem ai in saved)
         {
-            ItemData aiData = Singleton<ItemReader>.instance.GetItem((uint)ai.nItemID);
-            if (aiData == null || aiData.isTitle)
-            {
-                continue;
-            }
             if (!m_TryAvatars.ContainsKey(ai.nItemInsID))
             {
                 return true;
