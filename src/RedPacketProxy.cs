@@ -446,9 +446,8 @@ public class RedPacketProxy : Singleton<RedPacketProxy>
         req.bRandom = info.m_Random;
         var net = new WaitForResp<PDBSendRedBagReq, PDBSendRedBagResp>(req);
         yield return CoroutineProvider.instance.StartCoroutine(net);
-        // The success message is shown whenever the transport succeeds. The response error code is
-        // not checked here.
-        if (net.error == null)
+        // The success message is shown only when the server accepted the resend (error code 0).
+        if (net.error == null && net.resp.nErrorCode == 0)
         {
             //messagebox
             Singleton<MessageBoxManager>.instance.ShowMessage(Singleton<StringTableReader>.instance.GetItem("redpacket_success"));

@@ -419,6 +419,19 @@ public class SocialTests
     }
 
     [Fact]
+    public void RedPacketResendTheServerRefusesIsNotCalledSent()
+    {
+        GameServer server = GameBoot.Start();
+        server.SetReply<PDBSendRedBagReq>(new PDBSendRedBagResp { nErrorCode = 7 });
+
+        OpenSentRedPackets(server).sendList.GetComponentInChildren<PacketSendItem>(true).reSendBtn.SendMessage("OnClick");
+        EngineStandIn.Run(0.1f);
+
+        Assert.Equal(55, server.Last<PDBSendRedBagReq>().nBagID);
+        Assert.False(MessageShown("redpacket_success"));
+    }
+
+    [Fact]
     public void SentRedPacketShowsWhoCaughtIt()
     {
         GameServer server = GameBoot.Start();
