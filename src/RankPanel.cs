@@ -1197,7 +1197,11 @@ public class RankPanel : BaseDialogPanel, IRankProxy
             }
         }
 
-        currGuildID = 0;
+        // Only a menu change drops the selected guild; a redraw of the own row keeps it.
+        if (isForce)
+        {
+            currGuildID = 0;
+        }
 
         UISprite fontUp = null;
         UISprite fontDown = null;

@@ -169,6 +169,19 @@ public class RankTests
     }
 
     [Fact]
+    public void MyGuildRankArrivingAfterTheGuildIsShownKeepsItToApplyTo()
+    {
+        GameServer server = GameBoot.Start();
+        RankPanel panel = OpenGuildBoard(server);
+        server.SetReply<RLSGetGuildRankInfoReq>(new RLSGetGuildRankInfoResp { arrGuildInfo = { new GuildInfo { guildID = 79 } }, arrValue = { 500 } });
+
+        Tap(panel.transform.Find("RankView/Tab/type/2"));
+        Tap(panel.transform.Find("guildInfo/applyBtn"));
+
+        Assert.Equal(77u, server.Last<RLSJoinGuildReq>()?.guildID);
+    }
+
+    [Fact]
     public void AfterTheBoardIsClosedTheNextBoardShowsTheGuildFoundById()
     {
         GameServer server = GameBoot.Start();
