@@ -1236,10 +1236,10 @@ public class StoreProxy : Singleton<StoreProxy>
             if (itemAttr2 != null)
                 rank2 = itemAttr2.rank;
 
-            // ItemAttributeValues returns null when the table row is missing; the Length test
-            // below relies on both rows existing.
-            int[] one = ItemAttributeValues(a, rank1, 0);
-            int[] other = ItemAttributeValues(b, rank2, 0);
+            // ItemAttributeValues returns null when the table row is missing; such goods sort as
+            // having six zero attributes.
+            int[] one = ItemAttributeValues(a, rank1, 0) ?? new int[6];
+            int[] other = ItemAttributeValues(b, rank2, 0) ?? new int[6];
             if (one.Length != 6 || other.Length != 6)
                 return 0;
 
