@@ -294,7 +294,7 @@ public class ItemTipsProxy
 					bool bDisable = false;
 					// The 86400 column is the trial option, per the comment above. It is disabled
 					// when no trial resets remain or the item was already tried. The other columns
-					// are disabled when the goods have no price for that quantity.
+					// are disabled when there is no goods entry or it has no price for that quantity.
 					if (StoreProxy.Time_IndexToQuantity[i] == 86400)
 					{
 						// 服务器未配置商品  或者   体验卡已经使用过
@@ -303,7 +303,7 @@ public class ItemTipsProxy
 					}
 					else
 					{
-						PriceVO kPrice = kGoods.getPriceByQuantity((uint)quantity);
+						PriceVO kPrice = (kGoods != null) ? kGoods.getPriceByQuantity((uint)quantity) : null;
 						if (kPrice == null)
 						{
 							bDisable = true;
