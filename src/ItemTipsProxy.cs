@@ -101,6 +101,7 @@ public class ItemTipsProxy
 	public void ItemUseItemPanel(ulong insId, long targetId, System.Action<uint, ulong, uint> ActionUse = null)
 	{
 		ItemTipsPanel.Action_Exit = TipsPanelExit;
+		m_ActionBagItemUse = ActionUse;
 		// Store 代表时间的选择
 		ItemTipsPanel.Action_TimeChanged = TipsTimeChanged;
 		ItemTipsPanel.Action_CountChanged = TipsCountChanged;

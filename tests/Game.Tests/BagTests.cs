@@ -169,6 +169,24 @@ public class BagTests
     }
 
     [Fact]
+    public void TheUseTipsRunTheirOwnUseCallbackNotAnEarlierDetailViews()
+    {
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+        string ran = null;
+        ItemTipsProxy.instance.ShowItemDetailInfo(TicketIns, true, (id, ins, count) => ran = "detail");
+        EngineStandIn.Run(0.1f);
+        Tap(UIManager.instance.GetPanelComp<ItemTipsPanel>(UIPath.ItemTipsPanel).m_Exit.transform);
+
+        ItemTipsProxy.instance.ItemUseItemPanel(TicketIns, 20010, (id, ins, count) => ran = "use " + id + " " + ins + " " + count);
+        EngineStandIn.Run(0.1f);
+        Tap(UIManager.instance.GetPanelComp<ItemTipsPanel>(UIPath.ItemTipsPanel).m_Button_1);
+        Confirm();
+
+        Assert.Equal("use " + Ticket + " " + TicketIns + " 1", ran);
+        Assert.Null(server.Last<PDBUseItemReq>());
+    }
+
+    [Fact]
     public void SellInTheTipsSendsTheSaleRequestAndClosesOnSuccess()
     {
         GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
