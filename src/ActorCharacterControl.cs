@@ -165,20 +165,20 @@ public class ActorCharacterControl : CharacterControl
     }
 
     /// <summary>
-    /// Waits until the clip has finished loading before the action card starts. Otherwise
-    /// ActionCardBegin would replace the proxy and stop the clip before it had played.
+    /// The action card starts before the clip is played. Otherwise ActionCardBegin would replace
+    /// the proxy and stop the clip before it had played.
     /// </summary>
     public IEnumerator PlayAnimationCoroutine(int animId, int layer)
     {
+        // Sets the do-nothing proxy so idle and walk calls made during the action do not override
+        // the clip.
+        ActionCardBegin();
         PlayAnimation(animId, layer, PlayMode.StopSameLayer, 0.5f);
         while (animController.IsLoading(animId))
         {
             yield return null;
         }
 
-        // Sets the do-nothing proxy so idle and walk calls made during the action do not override
-        // the clip.
-        ActionCardBegin();
         yield return StartCoroutine(actor.WaitForPlayAnimationEnd(animId));
         ActionCardEnd();
     }

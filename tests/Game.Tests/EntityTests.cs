@@ -31,6 +31,21 @@ public class EntityTests
     }
 
     [Fact]
+    public void AnActionPlayedWithNoCardActivePlaysUntilItsEnd()
+    {
+        GameBoot.Start();
+        Player player = EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE);
+        EngineStandIn.Run(0.5f);
+        AvatarCharacterControl control = player.GetComponent<AvatarCharacterControl>();
+
+        control.StartCoroutine(control.PlayAnimationCoroutine(20, 0));
+        EngineStandIn.Run(0.5f);
+
+        Assert.True(player.actorAnimation.IsPlaying(20));
+        Assert.False(player.actorAnimation.IsPlaying(0));
+    }
+
+    [Fact]
     public void StoneCardTakesOverTheActorAndGivesItBack()
     {
         GameBoot.Start();
