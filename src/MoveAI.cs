@@ -132,6 +132,7 @@ public class MoveAI : AvatarCharacterControl
 
 	public override void Stop () {
 		base.Stop ();
+		destPoss.Clear();
 		if(moveTask != null) {
 			moveTask.Stop();
 			moveTask = null;

@@ -159,6 +159,22 @@ public class EntityTests
     }
 
     [Fact]
+    public void AnNpcStoppedOnTheWayWalksStraightToItsNextDestination()
+    {
+        GameBoot.Start();
+        MoveAI npc = CharacterControl.Get<MoveAI>(EntityManager.instance.CreatePlayer(GenderPolicy.FEMALE).gameObject);
+        EngineStandIn.Run(0.1f);
+
+        npc.MoveTo(new Vector3(0, 0, 10), 1f);
+        EngineStandIn.Run(0.5f);
+        npc.Stop();
+        npc.MoveTo(new Vector3(0, 0, -10), 1f);
+        EngineStandIn.Run(1f);
+
+        Assert.InRange(npc.transform.localPosition.z, -0.7f, -0.3f);
+    }
+
+    [Fact]
     public void LookAtTurnsTheBoneAllTheWayToTheTarget()
     {
         GameBoot.Start();
