@@ -339,6 +339,9 @@ public class AStarMoveAI : AvatarCharacterControl {
 		if(!seat.IsValidIndex(index))
 			return;
 		
+		// A seat still held is given up first, as LeaveSeat does.
+		if (mSeat != null && actor != null)
+			mSeat.LeaveSeat(actor);
 		mSitSeatID = seat.nID;
 		mSeat = seat;
 		

@@ -142,6 +142,32 @@ public class EntityTests
         Assert.Equal(SeatData.Invalid_ID, ai.SeatId);
     }
 
+    /// <summary>
+    /// A scene's seat of one place, with its dummy and the point to leave it by.
+    /// </summary>
+    static SeatData SeatOfOne(int id)
+    {
+        SeatData seat = new GameObject("Seat" + id).AddComponent<SeatData>();
+        seat.nID = id;
+        seat.Locations = new[] { new SeatData.Location { Dummy = new GameObject("Dummy").transform, Path = new GameObject("Path").transform } };
+        return seat;
+    }
+
+    [Fact]
+    public void SittingOnAnotherSeatFreesTheFirst()
+    {
+        AStarMoveAI ai = BootWithWalker();
+        SeatData first = SeatOfOne(1);
+        SeatData second = SeatOfOne(2);
+
+        ai.doSit(first);
+        ai.doSit(second);
+
+        Assert.True(first.IsEmpty);
+        Assert.False(second.IsEmpty);
+        Assert.Equal(2, ai.SeatId);
+    }
+
     [Fact]
     public void AnNpcWalksAtTheSpeedItIsGiven()
     {
