@@ -1880,9 +1880,8 @@ public static class RichTextFormat
 		int contentWidth = w - mLeft - mRight;
 		int contentHeight = h - mTop - mBottom;
 		// If the box leaves no more than one font size of room after its margins, it retries on a
-		// fresh line. The call recurses with newLine=true, so on a fresh line that is still too
-		// narrow it keeps recursing and never ends.
-		if (contentWidth <= labelTemp.fontSize)
+		// fresh line; on a line that is still empty it goes in as it is.
+		if (contentWidth <= labelTemp.fontSize && line.symbols.Length != 0)
 		{
 			return FormatBBCodeContent(node, contentInfo, back,true);
 		}

@@ -65,6 +65,17 @@ public class RichTextTests
     }
 
     [Fact]
+    public void ABoxNoWiderThanTheFontTakesAFreshLineOnce()
+    {
+        UIRichTextAdvanced rich = NewRichText();
+
+        rich.ApplyString("hi[c=size:10*30]x[/c]");
+
+        Assert.Equal(new[] { 1, 1 }, rich.content.lines.Select(line => line.symbols.Length));
+        Assert.Equal(10, rich.content.lines[1].symbols.OfType<RichTextFormat.TextContentInfo>().Single().width);
+    }
+
+    [Fact]
     public void DroppingAPieceNarrowsItsLine()
     {
         UIRichTextAdvanced rich = NewRichText();
