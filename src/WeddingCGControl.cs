@@ -258,6 +258,7 @@ public class WeddingCGControl : BaseModeControl
         if (MPlayBack)
         {
             Play();
+            currentPlayBackBarrages.AddRange(totalBarrages);
         }
     }
 

@@ -175,6 +175,24 @@ public class WeddingTests
     }
 
     [Fact]
+    public void AReplayedWeddingShowsItsRecordedComments()
+    {
+        GameBoot.Start();
+        List<BarrageData> shown = new List<BarrageData>();
+        ChatManager.instance.OnBarrageAction.Add(shown.Add);
+        BarrageData comment = new BarrageData { info = new BarrageInfo(), time = 0.5f };
+        Animation timeline = Resources.Load<GameObject>("assets/weddingcg/cg_l_bg").GetComponent<CGDirector>().timeline;
+        timeline.clip = new AnimationClip { name = "cg", wrapMode = WrapMode.Loop };
+        timeline.AddClip(timeline.clip, "cg");
+
+        WaitingRoomManager.instance.StartGame(new WeddingCgGameInfo { isPlayBack = true, Barrages = { comment } }, true);
+        EngineStandIn.Run(3f);
+
+        Assert.True(Object.FindObjectOfType<CGDirector>().IsPlaying);
+        Assert.Equal(new[] { comment }, shown);
+    }
+
+    [Fact]
     public void TheCoupleIsAskedAndTheirAnswerGoesToTheRoom()
     {
         RoomDetailInfo wedding = RoomTests.Room(3, RoomType.Wedding, 10001, 10001, 20002);
