@@ -464,12 +464,11 @@ public class RedPacketProxy : Singleton<RedPacketProxy>
             return;
         }
         UIManager.instance.AddPanelStartAsync<OpenPacketPanel>(UIPath.OpenPacketPanel,delegate(OpenPacketPanel panel) {
-            
+            // The panel is filled once it is added, with the notification fields cached last,
+            // not with data looked up by bagID.
+            m_OpenPanel = panel;
+            m_OpenPanel.InitPanel(bagID, m_OpenBagOwner, m_OpenBagMessage, m_OpenRandom);
         });
-        // The component is fetched right after the asynchronous add is requested. It is filled
-        // with the notification fields cached last, not with data looked up by bagID.
-        m_OpenPanel = UIManager.instance.GetPanelComp<OpenPacketPanel>(UIPath.OpenPacketPanel);
-        m_OpenPanel.InitPanel(bagID, m_OpenBagOwner, m_OpenBagMessage, m_OpenRandom);
     }
     
     /// <summary>
