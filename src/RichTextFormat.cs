@@ -969,9 +969,8 @@ public static class RichTextFormat
 				case MaxLineCutType.CutTop:
 					while (content.RealLineCount > maxLine)
 					{
-						// CutTop keeps the first line and removes the second one each pass, so the
-						// top line stays while those under it are dropped.
-						TextLineInfo line = content.lines[1];
+						// CutTop removes the top line each pass, so the newest lines stay.
+						TextLineInfo line = content.lines[0];
 						content.RemoveLine(line);
 					}
 					return true;
@@ -2049,7 +2048,7 @@ public static class RichTextFormat
 			}
 			else if (n > 0)
 			{
-				lst.AddRange(FormatTextLine(str.Substring(0, n),contentInfo,back,false,0));								
+				lst.AddRange(FormatTextLine(str.Substring(0, n),contentInfo,back,newLine,0));								
 				lst.AddRange(FormatTextLine(str.Substring(n + 1, str.Length - n - 1), contentInfo, back, true,n+1));				
 			}
 			else

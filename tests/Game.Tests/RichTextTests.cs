@@ -42,6 +42,13 @@ public class RichTextTests
         Assert.Equal("role7", first[2].url);
         Assert.Equal("next line", lines[1].symbols.Single().info);
         Assert.True(lines[1].symbols[0].position.y < first[0].position.y);
+
+        // Three lines, cut at the top to two, keep the two newest.
+        UIRichTextAdvanced cut = NewRichText();
+        cut.maxLine = 2;
+        cut.CutType = RichTextFormat.MaxLineCutType.CutTop;
+        cut.ApplyString("a\nb\nc");
+        Assert.Equal(new[] { "b", "c" }, cut.content.lines.Select(line => line.symbols.Single().info));
     }
 
     [Fact]
