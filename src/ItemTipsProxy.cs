@@ -120,9 +120,8 @@ public class ItemTipsProxy
 		m_iItemTipsItemId = (uint)opItem.nItemID;
 		m_iItemTipsQuantity = (int)opItem.nQuantity;
 
-		// Setting 0 here, not -1, means a select box opened through this path does not ask for a
-		// choice in DoTipsPanelUse.
-		m_OpenBoxSelectedItem = 0;
+		// -1: no reward is chosen yet, so DoTipsPanelUse opens the chooser for a select box.
+		m_OpenBoxSelectedItem = -1;
 		m_OpenBoxSelectedPage = 0;
 
 		ShowUseItemPanel(m_iItemTipsItemId);

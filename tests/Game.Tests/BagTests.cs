@@ -171,7 +171,7 @@ public class BagTests
     [Fact]
     public void TheUseTipsRunTheirOwnUseCallbackNotAnEarlierDetailViews()
     {
-        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3));
+        GameServer server = OpenBag(Unit(Ticket, TicketIns, 3), Unit(Box, 7002, 1));
         string ran = null;
         ItemTipsProxy.instance.ShowItemDetailInfo(TicketIns, true, (id, ins, count) => ran = "detail");
         EngineStandIn.Run(0.1f);
@@ -184,6 +184,13 @@ public class BagTests
 
         Assert.Equal("use " + Ticket + " " + TicketIns + " 1", ran);
         Assert.Null(server.Last<PDBUseItemReq>());
+
+        // A pick-one box used through these tips asks for its choice.
+        ItemTipsProxy.instance.ItemUseItemPanel(7002, 0);
+        EngineStandIn.Run(0.1f);
+        Tap(UIManager.instance.GetPanelComp<ItemTipsPanel>(UIPath.ItemTipsPanel).m_Button_1);
+        Confirm();
+        Assert.NotNull(UIManager.instance.GetPanel(UIPath.OpenBoxSelectPanel));
     }
 
     [Fact]
