@@ -1181,6 +1181,14 @@ public class RankPanel : BaseDialogPanel, IRankProxy
         {
             currRank = mySingleRank[currRankType].currRank;
             Dictionary<RankType, RankInfoUnit> dic = mySingle;
+            // On the All tab the own entry and its ranks come from the All-tab own ranks, once
+            // they hold this category.
+            if (curRankTabIndex == RankProxy.RankTabIndex.All && myAll != null && myAll.ContainsKey(currRankType))
+            {
+                baseUnit = myAll[currRankType];
+                currRank = baseUnit.currRank;
+                dic = myAll;
+            }
             // The detailed own entry arrives through the getSelfRankResp_* callbacks. If it is
             // missing, it is requested here, and the callback calls setMyRank again when it
             // arrives.
@@ -2262,6 +2270,7 @@ public class RankPanel : BaseDialogPanel, IRankProxy
             }
             currRankType = unit.rankType;
             setMyRank(false);
+            showRankView();
         }
     }
 

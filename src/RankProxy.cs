@@ -265,13 +265,16 @@ public class RankProxy : BaseProxy<IRankProxy>
 
     /// <summary>
     /// Menu positions map to rank types out of enum order, for example 1 gives AllConsume and 3
-    /// gives Level. Any other index, including 0, gives RankTypeNone.
+    /// gives Level. Index 0 is the overview, FighterScore, and any other index gives RankTypeNone.
     /// </summary>
     public RankType getRankTypeByMenuIndex(int index)
     {
         RankType type = RankType.RankTypeNone;
         switch (index)
         {
+            case 0:
+                type = RankType.RankType_FighterScore;
+                break;
             case 3:
                 type = RankType.RankTypeLevel;
                 break;

@@ -86,6 +86,7 @@ public class RankTests
         GameServer server = GameBoot.Start();
         server.SetReply<PDBGetRoleRankInfoReq>(new PDBGetRoleRankInfoResp { arrRoleGeneralInfo = { General(10001, "Player") }, arrValue = { 33 } });
         server.SetReply<PDBGetRoleInfoReq>(new PDBGetRoleInfoResp { arrRolePublicInfo = { new RolePublicInfo { nRoleID = 20001, szRoleName = "Star" }, new RolePublicInfo { nRoleID = 20002, szRoleName = "Rose" } } });
+        server.SetReply<RASGetAllRankReq>(new RASGetAllRankResp { mode = 2, rankInfoList = { Row(RankType.RankTypeLevel, 7, 9, 10001) } });
 
         RankPanel panel = OpenBoard(server, 3, RankType.RankTypeLevel, Row(RankType.RankTypeLevel, 1, 1, 20001), Row(RankType.RankTypeLevel, 2, 4, 20002));
 
@@ -108,6 +109,30 @@ public class RankTests
         mine.gameObject.SendMessage("OnClick");
         EngineStandIn.Run(0.2f);
         Assert.Equal(10001, server.Last<PDBGetRoleInfoReq>().arrRoleID[0]);
+
+        // The All tab shows my rank across the servers, up 2 from 9.
+        Tap(panel.transform.Find("RankView/Tab/type/2"));
+        Assert.Equal(new[] { "7", "2" }, new[] { Text(mine, "RankNum"), Text(mine, "RankChangeNum") });
+    }
+
+    [Fact]
+    public void AnOverviewSlotShowsItsBoardFromRowsAlreadyFetched()
+    {
+        GameServer server = GameBoot.Start();
+        RankPanel panel = OpenBoard(server, 3, RankType.RankTypeLevel, Enumerable.Range(1, 10).Select(rank => Row(RankType.RankTypeLevel, rank, rank, 20000 + rank)).ToArray());
+        server.SetReply<RASGetRankReq>(new RASGetRankResp { mode = 0, rankType = RankType.RankTypeGuild, rankInfoList = { Row(RankType.RankTypeGuild, 1, 1, 0, 77) } });
+        Tap(panel.transform.Find("Menu/MenuScroll/MenuGrid/Tab_4"));
+        server.SetReply<RASGetRankReq>(new RASGetRankResp { mode = 1, openRank = { RankType.RankTypeLevel }, rankInfoList = { Row(RankType.RankTypeLevel, 1, 1, 20001) } });
+        Tap(panel.transform.Find("Menu/MenuScroll/MenuGrid/Tab_0"));
+        Assert.True(panel.transform.Find("RankAll").gameObject.activeSelf);
+        server.received.Clear();
+
+        Tap(panel.transform.Find("RankAll/Contianer/Item_1"));
+
+        Assert.Empty(server.received.OfType<RASGetRankReq>());
+        Assert.True(panel.m_RankList.gameObject.activeInHierarchy);
+        Assert.False(panel.m_GuildList.gameObject.activeInHierarchy);
+        Assert.Equal("99", Text(panel.m_RankList.transform.Find("0"), "RankValue"));
     }
 
     [Fact]
